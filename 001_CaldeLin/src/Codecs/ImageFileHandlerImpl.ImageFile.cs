@@ -1,0 +1,867 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+using System.Text.RegularExpressions;
+using CaldeLin.Imaging.Basic;
+using CaldeLin.Imaging.Basic.Core;
+using CaldeLin.Imaging.Basic.IO;
+using CaldeLin.Imaging.Raster.Core;
+
+namespace Codecs
+{
+    // PBM
+    internal class PbmBitReader
+    {
+        internal PbmBitReader()
+        {
+        }
+
+        internal static REImage Read(FileIOMgr ioMgr)
+        {
+            int width = 0;
+            int height = 0;
+            ioMgr.SeekBegin(0);
+            byte b = ioMgr.ReadByte(); //"P4"
+            if (ioMgr.ReadByte() != 0x34 || b != 0x50)
+            {
+                throw new Exception("error stream . Please check it and try again");
+            }
+            ioMgr.SeekCurrent(1);
+            b = ioMgr.ReadByte();
+            if (b == 0x23)//#
+            {
+                do
+                {
+                    b = ioMgr.ReadByte();
+                }
+                while (b != 0x0A);
+            }
+            else
+            {
+                ioMgr.SeekCurrent(-1); //I don't judge the correct.
+            }
+            StringBuilder StrBuilder = new StringBuilder();
+            while ((b = ioMgr.ReadByte()) != 0x20)
+            {
+                StrBuilder.Append((char)b);
+            }
+            width = Convert.ToInt32(StrBuilder.ToString());
+            StrBuilder.Remove(0, StrBuilder.Length);
+            while ((b = ioMgr.ReadByte()) != 0x0A)
+            {
+                StrBuilder.Append((char)b);
+            }
+            height = Convert.ToInt32(StrBuilder.ToString());
+            if (width < 0 || height < 0 || ((long)width + 7) / 8 * height > ioMgr.GetFileLength())
+            {
+                throw new Exception("error stream . Please check it and try again");
+            }
+            //change the format
+            int b1 = (width + 7) / 8;//byte length of one row.
+            int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
+
+            byte[] imageBuffer = new byte[height * b2];
+            for (int i = 0; i < height; i++)
+            {
+                for (int j = 0; j < b1; j++)
+                {
+                    imageBuffer[i * b2 + j] = ioMgr.ReadByte();
+                }
+            }
+            byte[] tmpBuffer = new byte[imageBuffer.Length];
+            for (int i = 0; i < height; i++)//up-down mirror
+            {
+                for (int j = 0; j < b2; j++)
+                {
+                    tmpBuffer[(height - i - 1) * b2 + j] = imageBuffer[i * b2 + j];
+                }
+            }
+            for (int i = 0; i < tmpBuffer.Length; i++)
+            {
+                tmpBuffer[i] = (byte)~tmpBuffer[i];
+            }
+            REImage output = new REImage(width, height, ImageMode.Indexed1bpp, tmpBuffer);
+            return output;
+        }
+    }
+
+    // PBM
+    internal class PbmBitWriter
+    {
+        internal PbmBitWriter()
+        {
+        }
+
+        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        {
+            byte[] comment = new byte[] { 35, 83, 97, 109, 112, 108, 101, 32, 67, 114, 101, 97, 116, 101, 0x0A };
+            fileIoMgr.SeekBegin(0);
+            fileIoMgr.WriteByte(0x50);
+            fileIoMgr.WriteByte(0x34);
+            fileIoMgr.WriteByte(0x0A);
+            fileIoMgr.WriteBytes(comment, 0, comment.Length);
+            int width = cvtBmp.GetWidth();
+            int height = cvtBmp.GetHeight();
+            int b1 = (width + 7) / 8;
+            int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
+
+            string str = width.ToString() + " " + height.ToString() + "\n";
+            byte[] b1Buffer = Encoding.Default.GetBytes(str);
+            fileIoMgr.WriteBytes(b1Buffer, 0, b1Buffer.Length);
+
+            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            for (int i = 0; i < imgBuffer.Length; i++)
+            {
+                imgBuffer[i] = (byte)~imgBuffer[i];
+            }
+            byte[] tempBuffer = new byte[imgBuffer.Length];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < b2; iCol++)
+                {
+                    tempBuffer[(height - iRow - 1) * b2 + iCol] = imgBuffer[iRow * b2 + iCol];
+                }
+            }
+            byte[] b2Buffer = new byte[height * b1];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < b1; iCol++)
+                {
+                    b2Buffer[iRow * b1 + iCol] = tempBuffer[iRow * b2 + iCol];
+                }
+            }
+            fileIoMgr.WriteBytes(b2Buffer, 0, b2Buffer.Length);
+        }
+    }
+
+    // PGM
+    internal class PgmReader
+    {
+        internal PgmReader()
+        {
+        }
+
+        internal static REImage Read(FileIOMgr ioMgr)
+        {
+            int width = 0;
+            int height = 0;
+            int maxGrayValue = 0;
+            ioMgr.SeekBegin(0);
+            byte b = ioMgr.ReadByte(); //"P5"
+            if (ioMgr.ReadByte() != 0x35 || b != 0x50)
+            {
+                throw new Exception("error stream . Please check it and try again");
+            }
+            ioMgr.SeekCurrent(1);
+            b = ioMgr.ReadByte();
+            if (b == 0x23)//#
+            {
+                do
+                {
+                    b = ioMgr.ReadByte();
+                }
+                while (b != 0x0A);
+            }
+            else
+            {
+                ioMgr.SeekCurrent(-1); //I don't judge the correct.
+            }
+            StringBuilder StrBuilder = new StringBuilder();
+            while ((b = ioMgr.ReadByte()) != 0x20)
+            {
+                StrBuilder.Append((char)b);
+            }
+            width = Convert.ToInt32(StrBuilder.ToString());
+            StrBuilder.Remove(0, StrBuilder.Length);
+            while ((b = ioMgr.ReadByte()) != 0x0A)
+            {
+                StrBuilder.Append((char)b);
+            }
+            height = Convert.ToInt32(StrBuilder.ToString());
+            StrBuilder.Remove(0, StrBuilder.Length);
+            while ((b = ioMgr.ReadByte()) != 0x0A)
+            {
+                StrBuilder.Append((char)b);
+            }
+            maxGrayValue = Convert.ToInt32(StrBuilder.ToString());
+            int bytesPerSample = maxGrayValue <= 255 ? 1 : 2;
+            long fileLength = ioMgr.GetFileLength();
+            if (width < 0 || height < 0 || (long)width * bytesPerSample > fileLength || (long)width * bytesPerSample * height > fileLength)
+            {
+                throw new Exception("error stream . Please check it and try again");
+            }
+            if (maxGrayValue <= 255)
+            {
+                int b1 = width;
+                int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
+
+                byte[] imageBuffer = new byte[height * b2];
+                for (int i = 0; i < height; i++)
+                {
+                    for (int j = 0; j < b1; j++)
+                    {
+                        imageBuffer[i * b2 + j] = ioMgr.ReadByte();
+                    }
+                }
+                byte[] tmpBuffer = new byte[imageBuffer.Length];
+                for (int i = 0; i < height; i++)
+                {
+                    for (int j = 0; j < b2; j++)
+                    {
+                        tmpBuffer[(height - i - 1) * b2 + j] = imageBuffer[i * b2 + j];
+                    }
+                }
+                REImage output = new REImage(width, height, ImageMode.Indexed8bpp, tmpBuffer);
+                return output;
+            }
+            else
+            {
+                int b1 = width * 2;
+                int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
+
+                byte[] imageBuffer = new byte[height * b2];
+                for (int i = 0; i < height; i++)
+                {
+                    for (int j = 0; j < b1; j++)
+                    {
+                        imageBuffer[i * b2 + j] = ioMgr.ReadByte();
+                    }
+                }
+                byte[] tmpBuffer = new byte[imageBuffer.Length];
+                for (int i = 0; i < height; i++)
+                {
+                    for (int j = 0; j < b2; j++)
+                    {
+                        tmpBuffer[(height - i - 1) * b2 + j] = imageBuffer[i * b2 + j];
+                    }
+                }
+                REImage output = new REImage(width, height, ImageMode.GrayScale16bpp, tmpBuffer);
+                return output;
+            }
+        }
+    }
+
+    // PGM
+    internal class PgmWriter
+    {
+        internal PgmWriter()
+        {
+        }
+
+        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        {
+            byte[] comment = new byte[] { 35, 83, 97, 109, 112, 108, 101, 32, 67, 114, 101, 97, 116, 101, 0x0A };
+            fileIoMgr.SeekBegin(0);
+            fileIoMgr.WriteByte(0x50);
+            fileIoMgr.WriteByte(0x35);
+            fileIoMgr.WriteByte(0x0A);
+            fileIoMgr.WriteBytes(comment, 0, comment.Length);
+            int width = cvtBmp.GetWidth();
+            int height = cvtBmp.GetHeight();
+            int b1 = width;
+            int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
+
+            string str = width.ToString() + " " + height.ToString() + "\n" + 255.ToString() + "\n";
+            byte[] widAndHeiBuffer = Encoding.Default.GetBytes(str);
+            fileIoMgr.WriteBytes(widAndHeiBuffer, 0, widAndHeiBuffer.Length);
+
+            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] tempBuffer = new byte[imgBuffer.Length];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < b2; iCol++)
+                {
+                    tempBuffer[(height - iRow - 1) * b2 + iCol] = imgBuffer[iRow * b2 + iCol];
+                }
+            }
+            byte[] b1Buffer = new byte[height * b1];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < b1; iCol++)
+                {
+                    b1Buffer[iRow * b1 + iCol] = tempBuffer[iRow * b2 + iCol];
+                }
+            }
+            fileIoMgr.WriteBytes(b1Buffer, 0, b1Buffer.Length);
+        }
+    }
+
+    // PPM
+    internal class PpmReader
+    {
+        internal PpmReader()
+        {
+        }
+
+        internal static REImage Read(FileIOMgr ioMgr)
+        {
+            int width = 0;
+            int height = 0;
+            int maxPixVal = 0;
+            ioMgr.SeekBegin(0);
+            byte b = ioMgr.ReadByte(); //"P6"
+            if (ioMgr.ReadByte() != 0x36 || b != 0x50)
+            {
+                throw new Exception("error stream . Please check it and try again");
+            }
+            ioMgr.SeekCurrent(1);
+            b = ioMgr.ReadByte();
+            if (b == 0x23)//#
+            {
+                do
+                {
+                    b = ioMgr.ReadByte();
+                }
+                while (b != 0x0A);
+            }
+            else
+            {
+                ioMgr.SeekCurrent(-1); //I don't judge the correct.
+            }
+            StringBuilder StrBuilder = new StringBuilder();
+            while ((b = ioMgr.ReadByte()) != 0x20)
+            {
+                StrBuilder.Append((char)b);
+            }
+            width = Convert.ToInt32(StrBuilder.ToString());
+            StrBuilder.Remove(0, StrBuilder.Length);
+            while ((b = ioMgr.ReadByte()) != 0x0A)
+            {
+                StrBuilder.Append((char)b);
+            }
+            height = Convert.ToInt32(StrBuilder.ToString());
+            StrBuilder.Remove(0, StrBuilder.Length);
+            while ((b = ioMgr.ReadByte()) != 0x0A)
+            {
+                StrBuilder.Append((char)b);
+            }
+            maxPixVal = Convert.ToInt32(StrBuilder.ToString());
+            if (maxPixVal <= 255)
+            {
+                long fileLength = ioMgr.GetFileLength();
+                if (width < 0 || height < 0 || (long)width * 3 > fileLength || (long)width * 3 * height > fileLength)
+                {
+                    throw new Exception("error stream . Please check it and try again");
+                }
+                int b1 = width * 3;
+                int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
+                byte[] oneBMPline = new byte[height * b2];
+                for (int i = 0; i < height; i++)
+                {
+                    for (int j = 0; j < b1; j = j + 3)
+                    {
+                        oneBMPline[i * b2 + j + 2] = ioMgr.ReadByte();
+                        oneBMPline[i * b2 + j + 1] = ioMgr.ReadByte();
+                        oneBMPline[i * b2 + j + 0] = ioMgr.ReadByte();
+                    }
+                }
+                byte[] tmpBuffer = new byte[oneBMPline.Length];
+                for (int i = 0; i < height; i++)
+                {
+                    for (int j = 0; j < b2; j++)
+                    {
+                        tmpBuffer[(height - i - 1) * b2 + j] = oneBMPline[i * b2 + j];
+                    }
+                }
+                REImage RGBBMP = new REImage(width, height, ImageMode.RGB888, tmpBuffer);
+                return RGBBMP;
+            }
+            else
+            {
+                return null;
+            }
+        }
+    }
+
+    // PPM
+    internal class PpmWriter
+    {
+        internal PpmWriter()
+        {
+        }
+
+        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        {
+            byte[] comment = new byte[] { 35, 83, 97, 109, 112, 108, 101, 32, 67, 114, 101, 97, 116, 101, 0x0A };
+            fileIoMgr.SeekBegin(0);
+            fileIoMgr.WriteByte(0x50);
+            fileIoMgr.WriteByte(0x36);
+            fileIoMgr.WriteByte(0x0A);
+            fileIoMgr.WriteBytes(comment, 0, comment.Length);
+            int width = cvtBmp.GetWidth();
+            int height = cvtBmp.GetHeight();
+            int b1 = width * 3;
+            int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
+
+            string str = width.ToString() + " " + height.ToString() + "\n" + 255.ToString() + "\n";
+            byte[] b1Buffer = Encoding.Default.GetBytes(str);
+            fileIoMgr.WriteBytes(b1Buffer, 0, b1Buffer.Length);
+
+            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] tempBuffer = new byte[imgBuffer.Length];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < b2; iCol++)
+                {
+                    tempBuffer[(height - iRow - 1) * b2 + iCol] = imgBuffer[iRow * b2 + iCol];
+                }
+            }
+            byte[] b2Buffer = new byte[height * width * 3];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < b1; iCol = iCol + 3)
+                {
+                    b2Buffer[iRow * b1 + iCol + 2] = tempBuffer[iRow * b2 + iCol];
+                    b2Buffer[iRow * b1 + iCol + 1] = tempBuffer[iRow * b2 + iCol + 1];
+                    b2Buffer[iRow * b1 + iCol] = tempBuffer[iRow * b2 + iCol + 2];
+                }
+            }
+            fileIoMgr.WriteBytes(b2Buffer, 0, b2Buffer.Length);
+        }
+    }
+
+    // BWMP
+    internal class MultiByteHeaderReader
+    {
+        internal MultiByteHeaderReader()
+        {
+        }
+
+        private static int ReadHeader(FileIOMgr ioMgr, ImageHeader header)
+        {
+            int fileLength = ioMgr.GetFileLength();
+            byte[] fileBuffer = new byte[fileLength];
+            ioMgr.ReadBytes(fileBuffer, 0, fileLength);
+            ioMgr.SeekBegin(0);
+
+            List<byte> field = new List<byte>();
+            int pos = 0;
+            do
+            {
+                field.Add(fileBuffer[pos]);
+            }
+            while ((fileBuffer[pos++] & 0x80) != 0);
+            MultiBytesTypeData typeField = new MultiBytesTypeData(field);
+            header.TypeField = typeField;
+            field.Clear();
+
+            field.Add(fileBuffer[pos++]);
+            MultiBytesTypeData fixHeaderField = new MultiBytesTypeData(field);
+            if ((fixHeaderField.Value[0] & 0x80) != 0)
+            {
+                throw new Exception("has ExtHeaderField,this type is not supported");
+            }
+            header.FixHeaderField = fixHeaderField;
+            field.Clear();
+
+            do
+            {
+                field.Add(fileBuffer[pos]);
+            }
+            while ((fileBuffer[pos++] & 0x80) != 0);
+            MultiBytesTypeData widthField = new MultiBytesTypeData(field);
+            header.Width = widthField;
+            field.Clear();
+
+            do
+            {
+                field.Add(fileBuffer[pos]);
+            }
+            while ((fileBuffer[pos++] & 0x80) != 0);
+            MultiBytesTypeData heightField = new MultiBytesTypeData(field);
+            header.Height = heightField;
+            field.Clear();
+
+            header.ImageData = new byte[fileBuffer.Length - pos];
+            Array.Copy(fileBuffer, pos, header.ImageData, 0, fileBuffer.Length - pos);
+            return 0;
+        }
+
+        internal static REImage Read(FileIOMgr ioMgr)
+        {
+            int iRow, iCol;
+            int tmp;
+            ImageHeader header = new ImageHeader();
+            if (ReadHeader(ioMgr, header) != 0)
+            {
+                return null;
+            }
+            int width = header.Width.ToInt32();
+            int widthBytes = (width % 8) == 0 ? width / 8 : width / 8 + 1;
+            int height = header.Height.ToInt32();
+            if (width < 0 || height < 0 || (long)widthBytes * height > header.ImageData.Length)
+            {
+                throw new REException(REException.UnvalidateData);
+            }
+            int widthPad = (widthBytes % 4) == 0 ? widthBytes : widthBytes + 4 - (widthBytes % 4);
+
+            byte[] imageBuffer = new byte[widthPad * height];
+            int srcIndex = 0;
+            int dstIndex = 0;
+            for (iRow = 0; iRow < height; iRow++)
+            {
+                for (iCol = 0; iCol < widthBytes; iCol++)
+                {
+                    imageBuffer[dstIndex++] = header.ImageData[srcIndex++];
+                }
+                if (widthPad - widthBytes != 0)
+                {
+                    for (tmp = 0; tmp < widthPad - widthBytes; tmp++)
+                    {
+                        imageBuffer[dstIndex++] = 0x00;
+                    }
+                }
+            }
+            REImage output = new REImage(header.Width.ToInt32(), header.Height.ToInt32(), ImageMode.Indexed1bpp, imageBuffer);
+            output.UpsideDown = false;
+            return output;
+        }
+    }
+
+    // BWMP
+    internal class BwmpWriter
+    {
+        internal BwmpWriter()
+        {
+        }
+
+        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        {
+            if ((cvtBmp as REImage).GetImageMode() != ImageMode.Indexed1bpp)
+            {
+                throw new Exception("BWMP Format just support 1bpp image ");
+            }
+
+            (cvtBmp as REImage).UpsideDown = false;
+            fileIoMgr.SeekBegin(0);
+
+            byte[] pMyArray = (cvtBmp as REImage).GetImageDataBytes();
+
+            byte x1 = 0x00;
+            fileIoMgr.WriteByte(x1);
+            byte x2 = 0x00;
+            fileIoMgr.WriteByte(x2);
+
+            int width = cvtBmp.GetWidth();
+            int stride = (width % 8) == 0 ? (width / 8) : (width / 8 + 1);
+            MultiBytesTypeData xWidth = new MultiBytesTypeData(width);
+
+            byte[] temData = new byte[xWidth.Value.Count];
+            for (int i = 0; i < xWidth.Value.Count; i++)
+            {
+                temData[i] = xWidth.Value[i];
+            }
+            fileIoMgr.WriteBytes(temData, 0, temData.Length);
+
+            int height = cvtBmp.GetHeight();
+            MultiBytesTypeData xHeight = new MultiBytesTypeData(height);
+
+            temData = new byte[xHeight.Value.Count];
+            for (int i = 0; i < xHeight.Value.Count; i++)
+            {
+                temData[i] = xHeight.Value[i];
+            }
+            fileIoMgr.WriteBytes(temData, 0, temData.Length);
+            int strideFix = (stride) % 4 == 0 ? stride : stride + 4 - (stride) % 4;
+            int pMypos = 0;
+            for (int row = 0; row < height; row++)
+            {
+                byte[] oneRowBuffer = new byte[stride];
+                Array.Copy(pMyArray, pMypos, oneRowBuffer, 0, oneRowBuffer.Length);
+                fileIoMgr.WriteBytes(oneRowBuffer, 0, oneRowBuffer.Length);
+                pMypos = (row + 1) * strideFix;
+            }
+        }
+    }
+
+    // XBM
+    internal class XbmReader
+    {
+        internal XbmReader()
+        {
+        }
+
+        internal static REImage Read(FileIOMgr ioMgr)
+        {
+            byte[] buffer = new byte[ioMgr.Length];
+            ioMgr.ReadBytes(buffer, 0, buffer.Length);
+            string data = new string(new ASCIIEncoding().GetChars(buffer));
+            if (data[0] != '#')
+            {
+                throw new REException(REException.UnvalidateData);
+            }
+            int width = 0, height = 0;
+            Match widthMa = Regex.Match(data, "_width");
+            for (int i = widthMa.Index; i < data.Length; i++)
+            {
+                if ((Convert.ToChar(data.Substring(i, 1)) >= '0') && (Convert.ToChar(data.Substring(i, 1)) <= '9'))
+                {
+                    width = width * 10;
+                    width += Convert.ToInt16(data.Substring(i, 1));
+                }
+                if (Convert.ToChar(data.Substring(i, 1)) == '#') { break; }
+            }
+            Match heightMa = Regex.Match(data, "_height");
+            for (int i = heightMa.Index; i < data.Length; i++)
+            {
+                if ((Convert.ToChar(data.Substring(i, 1)) >= '0') && (Convert.ToChar(data.Substring(i, 1)) <= '9'))
+                {
+                    height = height * 10;
+                    height += Convert.ToInt16(data.Substring(i, 1));
+                }
+                if ((Convert.ToChar(data.Substring(i, 1)) == '#') || (Convert.ToChar(data.Substring(i, 1)) == '='))
+                {
+                    break;
+                }
+            }
+            Regex reg = new Regex("0x[0-9|A-F|a-f][0-9|A-F|a-f]");
+            MatchCollection mat = reg.Matches(data);
+            if (width < 0 || height < 0 || ((long)width + 7) / 8 * height > mat.Count)
+            {
+                throw new REException(REException.UnvalidateData);
+            }
+
+            int wid = (width + 7) / 8;
+            int widPad = ((wid % 4) == 0) ? wid : (wid / 4) * 4 + 4;
+            byte[] imgBuffer = new byte[widPad * height];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < wid; iCol++)
+                {
+                    // bitnot
+                    int n = ~byte.Parse(mat[iRow * wid + iCol].Value.Substring(2), System.Globalization.NumberStyles.HexNumber) & 0xFF;
+                    int sum = 0;
+                    for (int i = 0; i < 8; i++)
+                    {
+                        sum += (n % 2) << (7 - i);
+                        n /= 2;
+                    }
+                    imgBuffer[iRow * widPad + iCol] = (byte)sum;
+                }
+            }
+            byte[] buf = new byte[widPad * height];//up-down mirror
+            for (int i = 0; i < height; i++)
+            {
+                for (int j = 0; j < widPad; j++)
+                {
+                    buf[(height - i - 1) * widPad + j] = imgBuffer[i * widPad + j];
+                }
+            }
+            REImage output = new REImage(width, height, ImageMode.Indexed1bpp, buf);
+            return output;
+        }
+    }
+
+    // XBM
+    internal class XbmWriter
+    {
+        internal const string XbmWidthPrefix = "#define CaldeLin.xbm_width ";
+        internal const string XbmHeightPrefix = "#define CaldeLin.xbm_height ";
+        internal const string XbmXHotLine = "#define CaldeLin.xbm_x_hot " + "0";
+        internal const string XbmYHotLine = "#define CaldeLin.xbm_y_hot " + "0";
+        internal const string XbmArrayHeader = "static unsigned char gs.t.bm_bits[] = {";
+        internal const string XbmArrayFooter = " };";
+
+        internal XbmWriter()
+        {
+        }
+
+        // the function is used to save 1bpp image as XBM
+        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        {
+            int width = cvtBmp.GetWidth(), height = cvtBmp.GetHeight();
+            byte[] temp = Encoding.Default.GetBytes(XbmWidthPrefix);
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+            temp = Encoding.Default.GetBytes(cvtBmp.GetWidth().ToString() + "\n");
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+            temp = Encoding.Default.GetBytes(XbmHeightPrefix);
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+            temp = Encoding.Default.GetBytes(cvtBmp.GetHeight().ToString() + "\n");
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+            temp = Encoding.Default.GetBytes(XbmXHotLine + "\n" + XbmYHotLine + "\n");
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+            temp = Encoding.Default.GetBytes(XbmArrayHeader + "\n");
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+            int wid = (width + 7) / 8;
+            int widPad = (wid % 4) == 0 ? wid : (wid / 4) * 4 + 4;
+
+            byte[] imageBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] buf = new byte[imageBuffer.Length];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < widPad; iCol++)
+                {
+                    buf[(height - iRow - 1) * widPad + iCol] = (byte)~imageBuffer[iRow * widPad + iCol];
+                }
+            }
+            byte[] bufferXBM = new byte[height * wid];
+            int n, sum;
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < wid; iCol++)
+                {
+                    n = buf[iRow * widPad + iCol];
+                    sum = 0;
+                    for (int i = 0; i < 8; i++)
+                    {
+                        sum += (n % 2) << (7 - i);
+                        n /= 2;
+                    }
+                    bufferXBM[iRow * wid + iCol] = (byte)sum;
+                }
+            }
+            for (int i = 0; i < bufferXBM.Length; i++)
+            {
+                temp = Encoding.Default.GetBytes("0x" + bufferXBM[i].ToString("x").PadLeft(2, '0') + ", ");
+                fileIoMgr.WriteBytes(temp, 0, temp.Length);
+                if (((i + 1) % 8) == 0) fileIoMgr.WriteByte(0x0A);
+            }
+            fileIoMgr.SeekCurrent(-1);
+            temp = Encoding.Default.GetBytes("\n" + XbmArrayFooter);
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+        }
+    }
+
+    // XPM
+    internal class XpmReader
+    {
+        internal XpmReader()
+        {
+        }
+
+        internal static REImage Read(FileIOMgr ioMgr)
+        {
+            byte[] buffer = new byte[ioMgr.Length];
+            ioMgr.ReadBytes(buffer, 0, buffer.Length);
+            string data = new string(new ASCIIEncoding().GetChars(buffer));
+            Regex reg = new Regex("\".*\"");
+            MatchCollection mat = reg.Matches(data);
+            string temStr = mat[0].Value.Replace("\"", "");
+            string[] str = temStr.Split(' ');
+            int width = Convert.ToInt16(str[0]),
+                height = Convert.ToInt16(str[1]),
+                colorNum = Convert.ToInt16(str[2]);
+            if (width < 0 || height < 0 || colorNum < 0 || (long)mat.Count < 1L + colorNum + height)
+            {
+                throw new REException(REException.UnvalidateData);
+            }
+            RColor[] palette = new RColor[colorNum];
+            List<char> cArray = new List<char>();
+            for (int i = 0; i < colorNum; i++)
+            {
+                //convert color from XPM to 1bpp,24bpp
+                if (mat[i + 1].Value.Contains("#"))
+                    palette[i] = GetRColor(mat[i + 1].Value.Replace("\"", ""));
+                else
+                    palette[i] = GetRColor(mat[i + 1].Value.Replace("\"", "").Replace("c black", "#000000000000").Replace("c white", "#FFFFFFFFFFFF").Replace("none", "#000000000000").Replace("c blue", "#00000000FFFF").Replace("c red", "#FFFF00000000").Replace("c green", "#0000FFFF0000"));
+                cArray.Add(mat[i + 1].Value[1]);
+            }
+            string[] pixArray = new string[height];
+            for (int i = 0; i < height; i++)
+            {
+                pixArray[i] = mat[i + 1 + colorNum].Value.Replace("\"", "").Replace(",", "");
+                if (pixArray[i].Length < width)
+                {
+                    throw new REException(REException.UnvalidateData);
+                }
+            }
+            int wi = width;
+            int widPad = (wi % 4) == 0 ? wi : (wi / 4) * 4 + 4;
+
+            byte[] imageBuffer = new byte[height * widPad];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                for (int iCol = 0; iCol < wi; iCol++)
+                {
+                    imageBuffer[(height - iRow - 1) * widPad + iCol] = (byte)cArray.IndexOf(pixArray[iRow][iCol]);
+                }
+            }
+            REImage output = new REImage(width, height, ImageMode.Indexed8bpp, imageBuffer, palette);
+            return output;
+        }
+
+        private static RColor GetRColor(string str)
+        {
+            string RGB = str.Substring(str.LastIndexOf('#') + 1).Substring(0, 12);
+            byte B = (byte)((int.Parse(RGB.Substring(8), System.Globalization.NumberStyles.HexNumber) / 257) & 0xFF);
+            byte G = (byte)((int.Parse(RGB.Substring(4, 4), System.Globalization.NumberStyles.HexNumber) / 257) & 0xFF);
+            byte R = (byte)((int.Parse(RGB.Substring(0, 4), System.Globalization.NumberStyles.HexNumber) / 257) & 0xFF);
+            RColor sonPalette = new RColor(R, G, B);
+            return sonPalette;
+        }
+    }
+
+    // XPM
+    internal class XpmWriter
+    {
+        internal const string XpmArrayHeader = "static char* CaldeLin[] = {\n";
+        internal const string XpmArrayFooter = "};";
+        internal const char XpmCharBase = 'a';
+
+        internal XpmWriter()
+        {
+        }
+
+        // the function is used to save image as XPM
+        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        {
+            byte[] temp;
+            temp = Encoding.Default.GetBytes(XpmArrayHeader);
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+
+            // got the width,height
+            int width = cvtBmp.GetWidth(), height = cvtBmp.GetHeight();
+            RColor[] pColors = (cvtBmp as REImage).GetColorPalette();
+            int a = 0;
+            List<char> ch = new List<char>();
+            for (int i = 0; i < pColors.Length; i++)
+            {
+                if (pColors[i].R == i && pColors[i].G == i && pColors[i].B == i)
+                {
+                    break;
+                }
+                a++;
+                ch.Add((char)(XpmCharBase + i));
+            }
+
+            // write the color palette
+            int charsPerPixel = 1;
+
+            temp = Encoding.Default.GetBytes("\"" + width.ToString() + " " + height.ToString() + " " + a.ToString() + " " + charsPerPixel.ToString() + " 0 0\"\n");
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+
+            string srinf = "";
+            for (int i = 0; i < ch.Count; i++)
+            {
+                srinf += "\"" + ch[i] + " c #" + ConvertRColor2String(pColors[i]) + "\",\n";
+            }
+            temp = Encoding.Default.GetBytes(srinf);
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+
+            int widPad = (width % 4) == 0 ? width : (width / 4) * 4 + 4;
+
+            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            for (int i = 0; i < height; i++)
+            {
+                fileIoMgr.WriteByte(0x22);          // \"
+                for (int j = 0; j < width; j++)
+                {
+                    fileIoMgr.WriteByte((byte)ch[imgBuffer[(height - i - 1) * widPad + j]]);
+                }
+                fileIoMgr.WriteByte(0x22);          // \"
+                fileIoMgr.WriteByte(0x2c);          // ,
+                fileIoMgr.WriteByte((byte)0x0A);
+            }
+            fileIoMgr.SeekCurrent(-2);
+            temp = Encoding.Default.GetBytes(XpmArrayFooter);
+            fileIoMgr.WriteBytes(temp, 0, temp.Length);
+        }
+
+        private static string ConvertRColor2String(RColor o)
+        {
+            return Convert.ToString((o.R * 257), 16).PadLeft(4, '0')
+                + Convert.ToString(o.G * 257, 16).PadLeft(4, '0')
+                + Convert.ToString(o.B * 257, 16).PadLeft(4, '0');
+        }
+    }
+}

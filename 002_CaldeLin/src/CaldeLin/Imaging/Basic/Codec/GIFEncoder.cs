@@ -1,0 +1,85 @@
+using System;
+using CaldeLin.Imaging.Basic.Codec.Inner.Core;
+using CaldeLin.Imaging.Basic.Codec.Inner.Basic;
+using CaldeLin.Imaging.Raster.Core;
+using CaldeLin.Imaging.Basic.IO;
+using CaldeLin.Imaging.Basic;
+
+namespace CaldeLin.Imaging.Basic.Codec
+{
+	/// <summary>
+	/// GIF Encoder
+	/// </summary>
+	public class GIFEncoder : ImageEncoder
+	{
+        internal const string CodecName = "GIFEncoder";
+        /// <summary>
+        /// GIF Encoder
+        /// </summary>
+        public GIFEncoder() : base("GIFEncoder") { }
+		/// <summary>
+		/// Encode Image
+		/// </summary>
+		/// <param name="image">Base Image</param>
+		/// <param name="fileIOMgr">IO File</param>
+		public override void EncodeImage(BaseImage image, FileIOMgr fileIOMgr)
+		{
+			try
+			{
+				ImageMode format = ((REImage)image).GetImageMode();
+				// Only these four modes are accepted. Others throw, and the throw is swallowed by
+				// the empty catch below.
+				if (format != ImageMode.Grayscale &&
+					format != ImageMode.Indexed &&
+					format != ImageMode.Palette8 &&
+					format != ImageMode.Bitmap)
+				{
+					throw new Exception("Unsupported Image Mode");
+				}
+				ae.PixelImage bitmap = ConvertToRawBitmap((REImage)image);
+				if (bitmap == null) { throw new Exception("Unsupported Image Mode"); }
+				GifCodec.GifEncoder.WriteImage(bitmap, fileIOMgr);
+			}
+			catch (Exception ex) { }
+		}
+		private static ae.PixelImage ConvertToRawBitmap(REImage image)
+		{
+			ae.PixelImage bitmap = null;
+			if (image.GetImageMode() == ImageMode.Bitmap)
+			{
+				bitmap = ConvertBitmapToRawBitmap(image);
+			}
+			else
+			{
+				bitmap = ImageConversion.ImageConverter.FromRasterImage(image);
+			}
+			return bitmap;
+		}
+		private static ae.PixelImage ConvertBitmapToRawBitmap(REImage image)
+		{
+			if (image.GetImageMode() != ImageMode.Bitmap)
+			{
+				throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
+			}
+			// Bitmap input is written as 8-bit palette data with a grey ramp, not as 1-bit data.
+			ImageMode mode = ImageMode.Palette8;
+			int width = image.GetWidth();
+			int height = image.GetHeight();
+			byte[] data = image.GetImageDataBytes();
+			ae.PixelFormat format = ae.ImageFactory.tz(mode, ByteOrder.LittleEndian);
+			ae.ColorMap palette = new ae.ColorMap(ImageMode.Rgb, 256);
+			for (int i = 0; i < 256; i++)
+			{
+				palette.sv(i, 0, i);
+				palette.sv(i, 1, i);
+				palette.sv(i, 2, i);
+			}
+			ae.Resolution resolution = new ae.Resolution(image.GetResolutionHori(), image.GetResolutionVert());
+			ae.PixelBuffer pixelData = ae.ImageFactory.tz((uint)width, (uint)height, format, true);
+			// Copies as many bytes as the new buffer holds. Source data shorter than width times
+			// height throws, and the encode silently fails.
+			Array.Copy(data, 0, pixelData.Values, 0, pixelData.Values.Length);
+			return new ae.PixelImage((uint)width, (uint)height, format, resolution, true, false, palette, pixelData);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace GifCodec
+{
+	internal class LzwEntry
+	{
+		internal byte Suffix;
+		
+		
+		internal int Prefix;
+		
+		
+		internal int Length;
+	}
+}
