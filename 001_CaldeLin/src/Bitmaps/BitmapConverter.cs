@@ -590,8 +590,8 @@ namespace Bitmaps
             // DPI.
             if (loadedImage != null && aouObj.Resolution != null)
             {
-                float horizontalRes = aouObj.Resolution.ajk(CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Inch);
-                float verticalRes = aouObj.Resolution.ajl(CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Inch);
+                float horizontalRes = aouObj.Resolution.GetX(CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Inch);
+                float verticalRes = aouObj.Resolution.GetY(CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Inch);
                 loadedImage.SetResolution(horizontalRes, verticalRes);
             }
 

@@ -217,8 +217,8 @@ namespace Bitmaps
                 DIB.ColorTable[1].Green = 255;
                 DIB.ColorTable[1].Red = 255;
 
-                DIB.ColorTable[0].Reserved = 0;
-                DIB.ColorTable[1].Reserved = 0;
+                DIB.ColorTable[0].Alpha = 0;
+                DIB.ColorTable[1].Alpha = 0;
             }
             else
             {
@@ -228,7 +228,7 @@ namespace Bitmaps
                 // after the loop, so entry i has gray level i across all 256 entries.
                 for (int i = 0; i < 255; i++)
                 {
-                    DIB.ColorTable[i].Reserved = 0;
+                    DIB.ColorTable[i].Alpha = 0;
                     DIB.ColorTable[i].Red = (byte)LuminanceValue;
                     DIB.ColorTable[i].Green = (byte)LuminanceValue;
                     DIB.ColorTable[i].Blue = (byte)LuminanceValue;
@@ -236,7 +236,7 @@ namespace Bitmaps
                     LuminanceValue += 1;
                 }
 
-                DIB.ColorTable[255].Reserved = 0;
+                DIB.ColorTable[255].Alpha = 0;
                 DIB.ColorTable[255].Red = 255;
                 DIB.ColorTable[255].Green = 255;
                 DIB.ColorTable[255].Blue = 255;
@@ -265,8 +265,8 @@ namespace Bitmaps
                 DIB.ColorTable[1].Green = 255;
                 DIB.ColorTable[1].Red = 255;
 
-                DIB.ColorTable[0].Reserved = 0;
-                DIB.ColorTable[1].Reserved = 0;
+                DIB.ColorTable[0].Alpha = 0;
+                DIB.ColorTable[1].Alpha = 0;
             }
             else
             {
@@ -293,7 +293,7 @@ namespace Bitmaps
                         DIB.ColorTable[i].Red = (byte)p3;
                     else
                         DIB.ColorTable[i].Red = 0;
-                    DIB.ColorTable[i].Reserved = 0;
+                    DIB.ColorTable[i].Alpha = 0;
                 }
 
                 // Bit 3 of the index is never tested; it only picks the full-intensity half, so
@@ -312,7 +312,7 @@ namespace Bitmaps
                         DIB.ColorTable[i].Red = 255;
                     else
                         DIB.ColorTable[i].Red = 0;
-                    DIB.ColorTable[i].Reserved = 0;
+                    DIB.ColorTable[i].Alpha = 0;
                 }
             }
         }

@@ -103,12 +103,12 @@ namespace Bitmaps
 				{
 					image.PixelStyle = BitmapConversion.BitmapConverter.CreateDescriptor(CaldeLin.Imaging.Raster.Core.ImageMode.Indexed1bpp, CaldeLin.Imaging.Raster.Inner.Core.ByteOrder.LittleEndian);
 					image.Palette = BitmapConversion.BitmapConverter.CreatePalette(CaldeLin.Imaging.Raster.Core.ImageMode.RGB888, 2);
-					image.Palette.aam(0, 0, (int)bitmap.ColorTable[0].Green);
-					image.Palette.aam(0, 1, (int)bitmap.ColorTable[0].Red);
-					image.Palette.aam(0, 2, (int)bitmap.ColorTable[0].Alpha);
-					image.Palette.aam(1, 0, (int)bitmap.ColorTable[1].Green);
-					image.Palette.aam(1, 1, (int)bitmap.ColorTable[1].Red);
-					image.Palette.aam(1, 2, (int)bitmap.ColorTable[1].Alpha);
+					image.Palette.SetComponent(0, 0, (int)bitmap.ColorTable[0].Green);
+					image.Palette.SetComponent(0, 1, (int)bitmap.ColorTable[0].Red);
+					image.Palette.SetComponent(0, 2, (int)bitmap.ColorTable[0].Alpha);
+					image.Palette.SetComponent(1, 0, (int)bitmap.ColorTable[1].Green);
+					image.Palette.SetComponent(1, 1, (int)bitmap.ColorTable[1].Red);
+					image.Palette.SetComponent(1, 2, (int)bitmap.ColorTable[1].Alpha);
 				}
 				else if (bitmap.Header.BitCount == 4)
 				{
@@ -116,9 +116,9 @@ namespace Bitmaps
 					image.Palette = BitmapConversion.BitmapConverter.CreatePalette(CaldeLin.Imaging.Raster.Core.ImageMode.RGB888, 16);
 					for (int m = 0; m < 16; m++)
 					{
-						image.Palette.aam(m, 0, (int)bitmap.ColorTable[m].Green);
-						image.Palette.aam(m, 1, (int)bitmap.ColorTable[m].Red);
-						image.Palette.aam(m, 2, (int)bitmap.ColorTable[m].Alpha);
+						image.Palette.SetComponent(m, 0, (int)bitmap.ColorTable[m].Green);
+						image.Palette.SetComponent(m, 1, (int)bitmap.ColorTable[m].Red);
+						image.Palette.SetComponent(m, 2, (int)bitmap.ColorTable[m].Alpha);
 					}
 				}
 				else if (bitmap.Header.BitCount == 8)
@@ -127,9 +127,9 @@ namespace Bitmaps
 					image.Palette = BitmapConversion.BitmapConverter.CreatePalette(CaldeLin.Imaging.Raster.Core.ImageMode.RGB888, 256);
 					for (int n = 0; n < 256; n++)
 					{
-						image.Palette.aam(n, 0, (int)bitmap.ColorTable[n].Green);
-						image.Palette.aam(n, 1, (int)bitmap.ColorTable[n].Red);
-						image.Palette.aam(n, 2, (int)bitmap.ColorTable[n].Alpha);
+						image.Palette.SetComponent(n, 0, (int)bitmap.ColorTable[n].Green);
+						image.Palette.SetComponent(n, 1, (int)bitmap.ColorTable[n].Red);
+						image.Palette.SetComponent(n, 2, (int)bitmap.ColorTable[n].Alpha);
 					}
 				}
 				else

@@ -363,7 +363,7 @@ namespace Codecs
                         tmpBuffer[(height - i - 1) * b2 + j] = oneBMPline[i * b2 + j];
                     }
                 }
-                REImage RGBBMP = new REImage(width, height, ImageMode.RGB888, tmpBuffer);
+                REImage RGBBMP = new REImage(width, height, ImageMode.BGR888, tmpBuffer);
                 return RGBBMP;
             }
             else
@@ -427,7 +427,7 @@ namespace Codecs
         {
         }
 
-        private static int ReadHeader(FileIOMgr ioMgr, ImageHeader header)
+        private static int ReadHeader(FileIOMgr ioMgr, ImageBuffers.BufferSet header)
         {
             int fileLength = ioMgr.GetFileLength();
             byte[] fileBuffer = new byte[fileLength];
@@ -481,7 +481,7 @@ namespace Codecs
         {
             int iRow, iCol;
             int tmp;
-            ImageHeader header = new ImageHeader();
+            ImageBuffers.BufferSet header = new ImageBuffers.BufferSet();
             if (ReadHeader(ioMgr, header) != 0)
             {
                 return null;
@@ -782,10 +782,12 @@ namespace Codecs
 
         private static RColor GetRColor(string str)
         {
-            string RGB = str.Substring(str.LastIndexOf('#') + 1).Substring(0, 12);
-            byte B = (byte)((int.Parse(RGB.Substring(8), System.Globalization.NumberStyles.HexNumber) / 257) & 0xFF);
-            byte G = (byte)((int.Parse(RGB.Substring(4, 4), System.Globalization.NumberStyles.HexNumber) / 257) & 0xFF);
-            byte R = (byte)((int.Parse(RGB.Substring(0, 4), System.Globalization.NumberStyles.HexNumber) / 257) & 0xFF);
+            // #RGB, #RRGGBB or #RRRRGGGGBBBB: each channel has a third of the digits
+            string RGB = str.Substring(str.LastIndexOf('#') + 1).Trim();
+            int digits = RGB.Length / 3, max = (1 << (4 * digits)) - 1;
+            byte B = (byte)(int.Parse(RGB.Substring(2 * digits, digits), System.Globalization.NumberStyles.HexNumber) * 255 / max);
+            byte G = (byte)(int.Parse(RGB.Substring(digits, digits), System.Globalization.NumberStyles.HexNumber) * 255 / max);
+            byte R = (byte)(int.Parse(RGB.Substring(0, digits), System.Globalization.NumberStyles.HexNumber) * 255 / max);
             RColor sonPalette = new RColor(R, G, B);
             return sonPalette;
         }
@@ -812,16 +814,18 @@ namespace Codecs
             // got the width,height
             int width = cvtBmp.GetWidth(), height = cvtBmp.GetHeight();
             RColor[] pColors = (cvtBmp as REImage).GetColorPalette();
+            int widPad = (width % 4) == 0 ? width : (width / 4) * 4 + 4;
+            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            // each palette colour that a pixel uses gets the next character
             int a = 0;
-            List<char> ch = new List<char>();
-            for (int i = 0; i < pColors.Length; i++)
+            char[] ch = new char[pColors.Length];
+            for (int i = 0; i < height * width; i++)
             {
-                if (pColors[i].R == i && pColors[i].G == i && pColors[i].B == i)
+                int index = imgBuffer[(i / width) * widPad + i % width];
+                if (ch[index] == 0)
                 {
-                    break;
+                    ch[index] = (char)(XpmCharBase + a++);
                 }
-                a++;
-                ch.Add((char)(XpmCharBase + i));
             }
 
             // write the color palette
@@ -831,16 +835,14 @@ namespace Codecs
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
 
             string srinf = "";
-            for (int i = 0; i < ch.Count; i++)
+            for (int i = 0; i < ch.Length; i++)
             {
-                srinf += "\"" + ch[i] + " c #" + ConvertRColor2String(pColors[i]) + "\",\n";
+                if (ch[i] != 0)
+                    srinf += "\"" + ch[i] + " c #" + ConvertRColor2String(pColors[i]) + "\",\n";
             }
             temp = Encoding.Default.GetBytes(srinf);
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
 
-            int widPad = (width % 4) == 0 ? width : (width / 4) * 4 + 4;
-
-            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
             for (int i = 0; i < height; i++)
             {
                 fileIoMgr.WriteByte(0x22);          // \"

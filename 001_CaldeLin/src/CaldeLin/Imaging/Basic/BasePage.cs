@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Drawing;
+using CaldeLin.Imaging.Basic.Core;
 
 namespace CaldeLin.Imaging.Basic
 {

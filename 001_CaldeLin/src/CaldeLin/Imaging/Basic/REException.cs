@@ -31,5 +31,6 @@ namespace CaldeLin.Imaging.Basic
 		internal static string InvalidParameterMessage = "Parameter is invalid.";
 		internal static string UnknownExceptionMessage = "Unknown exception message.";
         internal static string PixelFormatNotSupportedMessage = "Not support this PixelFormat"; 
+        internal static string UnvalidateData = "The data is not valid.";
         }
 }

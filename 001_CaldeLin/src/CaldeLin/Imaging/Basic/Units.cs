@@ -1,4 +1,3 @@
-using CaldeLin.Imaging.Basic.Data;
 
 namespace CaldeLin.Imaging.Basic
 {
@@ -66,6 +65,16 @@ namespace CaldeLin.Imaging.Basic
         /// angle
         /// </summary>
         Ang,
+
+        /// <summary>
+        /// Pixel, as PX
+        /// </summary>
+        PIXEL = PX,
+
+        /// <summary>
+        /// Pixel, as PX
+        /// </summary>
+        Pixels = PX,
     }
 
 }

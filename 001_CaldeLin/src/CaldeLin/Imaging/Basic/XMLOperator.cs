@@ -6,7 +6,6 @@ namespace CaldeLin.Imaging.Basic
     using System.Drawing;
     using CaldeLin.Imaging.Basic.Drawing;
     using CaldeLin.Imaging.Basic.Core;
-    using CaldeLin.Imaging.Basic.Win;
 
     /// <summary>
     /// XMLOperator Class

@@ -1,6 +1,5 @@
 using System;
 using CaldeLin.Imaging.Basic.Core;
-using CaldeLin.Imaging.Basic.Data;
 
 namespace CaldeLin.Imaging.Basic.Drawing
 {

@@ -1,6 +1,4 @@
-using CaldeLin.Imaging.Basic.Actions;
 using CaldeLin.Imaging.Basic.Types;
-using CaldeLin.Imaging.Basic.PlugIn;
 
 namespace CaldeLin.Imaging.Basic.Fonts
 {

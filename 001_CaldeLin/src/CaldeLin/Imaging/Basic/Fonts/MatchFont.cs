@@ -3,9 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Drawing;
 using FontParsing;
-using CaldeLin.Imaging.Basic.Actions;
 using CaldeLin.Imaging.Basic.Types;
-using CaldeLin.Imaging.Basic.PlugIn;
 
 namespace CaldeLin.Imaging.Basic.Fonts
 {

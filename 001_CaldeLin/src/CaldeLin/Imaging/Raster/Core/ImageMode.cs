@@ -36,6 +36,30 @@ namespace CaldeLin.Imaging.Raster.Core
         ARGB2101010 = 30,
         ABGR2101010 = 31,
         ABGR8888 = 43,
-        GrayScale8bpp = 44
+        GrayScale8bpp = 44,
+
+        // Names used by the codecs and the drawing part for the modes above.
+        Unknown = UNDEF, Undefined = UNDEF,
+        BLACK_WHITE = Indexed1bpp, BlackAndWhite = Indexed1bpp, Monochrome = Indexed1bpp,
+        Gray16 = Indexed4bpp, Palette = Indexed4bpp, Indexed = Indexed4bpp,
+        Indexed8 = Indexed8bpp, Gray256 = Indexed8bpp, Palette8 = Indexed8bpp, Index8 = Indexed8bpp,
+        Gray = GrayScale8bpp, Gray8 = GrayScale8bpp, Bitmap = GrayScale8bpp, Grayscale = GrayScale8bpp,
+        Indexed4 = GrayScale16bpp,
+        Rgb555 = RGB555, Rgb565 = RGB565,
+        Rgb16 = BGR565, Bgr565 = BGR565,
+        Rgb555X = ARGB1555, Argb1555 = ARGB1555,
+        Rgb4444 = ARGB4444, Rgb332 = RGB332, Rgb48 = RGB48bpp,
+        Rgb = RGB888, RGB = RGB888, Color256 = RGB888,
+        Rgb24 = BGR888, Bgr24 = BGR888, BGR = BGR888,
+        Argb = ARGB8888, Argb32 = ARGB8888, ARGB = ARGB8888,
+        Bgra = BGRA8888, Bgra32 = BGRA8888, BGRA = BGRA8888, COLOR24 = BGRA8888,
+        Abgr = ABGR8888, Abgr32 = ABGR8888, ABGR = ABGR8888,
+        Rgba32 = RGBA8888, RGBA = RGBA8888,
+        Xrgb = XRGB8888, Xrgb32 = XRGB8888, Y10 = XRGB8888,
+        Xbgr32 = XBGR8888, Bgrx32 = XBGR8888, Y11 = XBGR8888,
+        Rgb32 = RGB0888, YC10 = RGB0888, Rgba = RGB0888,
+        Bggr = PARGB8888,
+        Rgba64 = ARGB64bpp, Argb64 = PARGB64bpp,
+        Argb2101010 = ARGB2101010, Xrgb2101010 = ABGR2101010
     };
 }
