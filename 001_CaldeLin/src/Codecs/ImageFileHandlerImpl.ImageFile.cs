@@ -109,7 +109,7 @@ namespace Codecs
             byte[] b1Buffer = Encoding.Default.GetBytes(str);
             fileIoMgr.WriteBytes(b1Buffer, 0, b1Buffer.Length);
 
-            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
             for (int i = 0; i < imgBuffer.Length; i++)
             {
                 imgBuffer[i] = (byte)~imgBuffer[i];
@@ -258,14 +258,16 @@ namespace Codecs
             fileIoMgr.WriteBytes(comment, 0, comment.Length);
             int width = cvtBmp.GetWidth();
             int height = cvtBmp.GetHeight();
-            int b1 = width;
+            // a 16-bit image keeps its two bytes a sample
+            bool deep = (cvtBmp as REImage).GetImageMode() == ImageMode.GrayScale16bpp;
+            int b1 = deep ? width * 2 : width;
             int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
 
-            string str = width.ToString() + " " + height.ToString() + "\n" + 255.ToString() + "\n";
+            string str = width.ToString() + " " + height.ToString() + "\n" + (deep ? 65535 : 255).ToString() + "\n";
             byte[] widAndHeiBuffer = Encoding.Default.GetBytes(str);
             fileIoMgr.WriteBytes(widAndHeiBuffer, 0, widAndHeiBuffer.Length);
 
-            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
             byte[] tempBuffer = new byte[imgBuffer.Length];
             for (int iRow = 0; iRow < height; iRow++)
             {
@@ -397,7 +399,7 @@ namespace Codecs
             byte[] b1Buffer = Encoding.Default.GetBytes(str);
             fileIoMgr.WriteBytes(b1Buffer, 0, b1Buffer.Length);
 
-            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
             byte[] tempBuffer = new byte[imgBuffer.Length];
             for (int iRow = 0; iRow < height; iRow++)
             {
@@ -655,11 +657,11 @@ namespace Codecs
     // XBM
     internal class XbmWriter
     {
-        internal const string XbmWidthPrefix = "#define CaldeLin.xbm_width ";
-        internal const string XbmHeightPrefix = "#define CaldeLin.xbm_height ";
-        internal const string XbmXHotLine = "#define CaldeLin.xbm_x_hot " + "0";
-        internal const string XbmYHotLine = "#define CaldeLin.xbm_y_hot " + "0";
-        internal const string XbmArrayHeader = "static unsigned char gs.t.bm_bits[] = {";
+        internal const string XbmWidthPrefix = "#define CaldeLin_xbm_width ";
+        internal const string XbmHeightPrefix = "#define CaldeLin_xbm_height ";
+        internal const string XbmXHotLine = "#define CaldeLin_xbm_x_hot " + "0";
+        internal const string XbmYHotLine = "#define CaldeLin_xbm_y_hot " + "0";
+        internal const string XbmArrayHeader = "static unsigned char gs_t_bm_bits[] = {";
         internal const string XbmArrayFooter = " };";
 
         internal XbmWriter()
@@ -685,7 +687,7 @@ namespace Codecs
             int wid = (width + 7) / 8;
             int widPad = (wid % 4) == 0 ? wid : (wid / 4) * 4 + 4;
 
-            byte[] imageBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] imageBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
             byte[] buf = new byte[imageBuffer.Length];
             for (int iRow = 0; iRow < height; iRow++)
             {
@@ -815,7 +817,7 @@ namespace Codecs
             int width = cvtBmp.GetWidth(), height = cvtBmp.GetHeight();
             RColor[] pColors = (cvtBmp as REImage).GetColorPalette();
             int widPad = (width % 4) == 0 ? width : (width / 4) * 4 + 4;
-            byte[] imgBuffer = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
             // each palette colour that a pixel uses gets the next character
             int a = 0;
             char[] ch = new char[pColors.Length];

@@ -26,10 +26,10 @@ namespace CaldeLin.Imaging.Raster
         /// <returns>The decoded image</returns>
         public static REImage GetImageFromURL(string url, BaseDecoder dec)
         {
-            // The cast throws InvalidCastException for non-HTTP schemes. GetResponse throws
-            // WebException on HTTP failure, and both sit outside any try block, so network errors
-            // reach the caller while decode errors become null.
-            HttpWebRequest WebR = (HttpWebRequest)WebRequest.Create(url);
+            // Any scheme that WebRequest serves works, file:// included. GetResponse throws
+            // WebException on failure outside any try block, so network errors reach the caller
+            // while decode errors become null.
+            WebRequest WebR = WebRequest.Create(url);
             WebResponse WebRep = WebR.GetResponse();
             // The response body is copied fully into memory before decoding, so the decoder never
             // reads from the network directly.

@@ -166,6 +166,25 @@ namespace CaldeLin.Imaging.Raster.Core
         }
 
         /// <summary>
+        /// Gets a copy of the pixels laid out as the file writers read them: rows bottom-up, each
+        /// padded to 4 bytes, whatever the storage order and padding.
+        /// </summary>
+        internal byte[] GetBottomUpPaddedBytes()
+        {
+            if (UpsideDown && RowPadding)
+                return GetImageDataBytes();
+            int stride = (GetBitsPerPixel() * Width + 31) / 32 * 4;
+            byte[] bytes = new byte[stride * Height];
+            byte[] row = new byte[RowStride];
+            for (int y = 0; y < Height; y++)
+            {
+                GetImageData(row, y, row.Length);
+                Array.Copy(row, 0, bytes, (Height - 1 - y) * stride, row.Length);
+            }
+            return bytes;
+        }
+
+        /// <summary>
         /// Copies one row out; row 0 is the top row whatever the storage order.
         /// </summary>
         public int GetImageData(byte[] data, int row, int length)
