@@ -7,7 +7,7 @@ namespace CaldeLin
 {
     /// <summary>
     /// Writes log items to the file prefix.log in the output directory. When the file would pass
-    /// the maximum size it is renamed with a time stamp and a new one begins.
+    /// the maximum size it is renamed prefix.1.log (or the next free number) and a new one begins.
     /// </summary>
     internal class LogMgr
     {
@@ -36,7 +36,10 @@ namespace CaldeLin
             if (m_writer.BaseStream.Length > 0 && m_writer.BaseStream.Length + Encoding.UTF8.GetByteCount(line) + 2 > m_maxFileSize)
             {
                 m_writer.Close();
-                File.Move(m_filePath, Path.ChangeExtension(m_filePath, DateTime.Now.ToString("yyyyMMdd-HHmmss-fff", CultureInfo.InvariantCulture) + ".log"));
+                int n = 1;
+                while (File.Exists(Path.ChangeExtension(m_filePath, n + ".log")))
+                    n++;
+                File.Move(m_filePath, Path.ChangeExtension(m_filePath, n + ".log"));
                 m_writer = new StreamWriter(m_filePath, false, new UTF8Encoding(false));
             }
             m_writer.WriteLine(line);

@@ -382,7 +382,7 @@ namespace CaldeLin.Imaging.Basic
                     PackagePartCollection parts = package.GetParts();
                     foreach (PackagePart part in parts)
                     {
-                        if (part.Uri.Equals(@"/word/document.xml"))
+                        if (part.Uri.Equals(new Uri(@"/word/document.xml", UriKind.Relative)))
                         {
                             check = true;
                             break;
@@ -406,13 +406,11 @@ namespace CaldeLin.Imaging.Basic
             {
                 if (IsOfficeDocument(stream))
                 {
-                    // This variant asks for read-write access, so a read-only stream throws and is
-                    // reported as not XLSX.
-                    ZipPackage package = (ZipPackage)Package.Open(stream, FileMode.Open, FileAccess.ReadWrite);
+                    ZipPackage package = (ZipPackage)Package.Open(stream);
                     PackagePartCollection parts = package.GetParts();
                     foreach (PackagePart part in parts)
                     {
-                        if (part.Uri.Equals(@"/xl/workbook.xml"))
+                        if (part.Uri.Equals(new Uri(@"/xl/workbook.xml", UriKind.Relative)))
                         {
                             check = true;
                             break;
@@ -440,7 +438,7 @@ namespace CaldeLin.Imaging.Basic
                     PackagePartCollection parts = package.GetParts();
                     foreach (PackagePart part in parts)
                     {
-                        if (part.Uri.Equals(@"/ppt/presentation.xml"))
+                        if (part.Uri.Equals(new Uri(@"/ppt/presentation.xml", UriKind.Relative)))
                         {
                             check = true;
                             break;

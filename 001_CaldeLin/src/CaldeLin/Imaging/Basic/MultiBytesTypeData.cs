@@ -47,9 +47,9 @@ namespace CaldeLin.Imaging.Basic
         /// <param name="aa">整型数据－Input int value</param>
         public MultiBytesTypeData(int aa)
         {
-            // Only values up to 0x4000 are accepted. 0x7F or less takes one byte, and anything
-            // larger takes two.
-            if (aa > 0x4000)
+            // Only values up to 0x3FFF, which two 7-bit groups hold, are accepted. 0x7F or less
+            // takes one byte, and anything larger takes two.
+            if (aa > 0x3FFF)
             {
                 throw new Exception("the Int is out of boundry ,is not supported now");
             }

@@ -36,16 +36,17 @@ namespace CaldeLin.Imaging.Basic.Core
         /// <param name="b"></param>
         public CMYKColor(byte r, byte g, byte b)
         {
-            // The RGB channels are scaled to the range 0 to 1, and the smallest one becomes black.
-            float c = r / 255f;
-            float m = g / 255f;
-            float y = b / 255f;
+            // Each channel's lack of light, from 0 to 1; the smallest lack becomes black, and
+            // C, M and Y are what is left of the others. Example: pure red (255,0,0) gives
+            // C=0, M=255, Y=255, K=0; black gives K=255 alone. The byte casts truncate.
+            float c = 1 - r / 255f;
+            float m = 1 - g / 255f;
+            float y = 1 - b / 255f;
             float fmin = c < m ? (c < y ? c : y) : (m < y ? m : y);
-            // Example: pure red (255,0,0) gives fmin 0, which yields C=0, M=255, Y=255, K=0. The
-            // byte casts truncate.
-            this.Cyan = (byte)(((1 - c - fmin) / (1 - fmin)) * 255);
-            this.Magenta = (byte)(((1 - m - fmin) / (1 - fmin)) * 255);
-            this.Yellow = (byte)(((1 - y - fmin) / (1 - fmin)) * 255);
+            float scale = fmin < 1 ? 255 / (1 - fmin) : 0;
+            this.Cyan = (byte)((c - fmin) * scale);
+            this.Magenta = (byte)((m - fmin) * scale);
+            this.Yellow = (byte)((y - fmin) * scale);
             this.Black = (byte)(255 * fmin);
         }
 

@@ -24,17 +24,17 @@ namespace CaldeLin.Imaging.Basic.Core
         public static RColor BLACK = new RColor(255, 0, 0, 0);
 
         /// <summary>
-        /// Gets the R component value of rColors.
+        /// Gets the R component value of rColors, as Red.
         /// </summary>
-        public byte R;
+        public byte R { get { return r; } set { r = value; } }
         /// <summary>
-        /// Gets the G component value of rColors.
+        /// Gets the G component value of rColors, as Green.
         /// </summary>
-        public byte G;
+        public byte G { get { return g; } set { g = value; } }
         /// <summary>
-        /// Gets the B component value of rColors.
+        /// Gets the B component value of rColors, as Blue.
         /// </summary>
-        public byte B;
+        public byte B { get { return b; } set { b = value; } }
         /**
          * Red has RGB of (255,0,0)
          */
@@ -77,6 +77,7 @@ namespace CaldeLin.Imaging.Basic.Core
         /// <param name="b">The blue component value.</param>
         public RColor(byte r, byte g, byte b)
         {
+            this.a = 255;
             this.R = r;
             this.G = g;
             this.B = b;
@@ -118,6 +119,7 @@ namespace CaldeLin.Imaging.Basic.Core
         /// <param name="b">The blue component value.</param>
         public RColor(float r, float g, float b)
         {
+            this.a = 255;
             this.r = (byte)r;
             this.g = (byte)g;
             this.b = (byte)b;

@@ -86,14 +86,11 @@ namespace CaldeLin.Imaging.Basic.Core
             {
                 new LicenseManager(1);
             }
-            if (item.loc.X.Value == item.loc.Y.Value && item.loc.X.Value == 0)
-            {
-                this.loc = new REPoint(item.loc.X, item.loc.Y);
-            }
-            else
-            {
-                this.loc = new REPoint();
-            }
+            this.loc = new REPoint(item.loc.X.Clone(), item.loc.Y.Clone());
+            this.width = item.width;
+            this.height = item.height;
+            this.transparency = item.transparency;
+            this.strItemName = item.strItemName;
             this.operators = new List<BaseOperator>();
         }
         /// <summary>

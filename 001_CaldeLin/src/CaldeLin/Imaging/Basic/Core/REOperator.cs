@@ -179,6 +179,7 @@ namespace CaldeLin.Imaging.Basic.Core
                 {
                     points.Add(point.ConvertToSpecifiedUnits(unit, resolution));
                 }
+                op.Points = points;
             }
             return op;
         }

@@ -70,10 +70,10 @@ namespace CaldeLin.Imaging.Basic.Drawing
         /// <returns>The new matrix.</returns>
         public static REMatrix Multiply(REMatrix m1, REMatrix m2)
         {
-            // m1 is changed in place by this call; the value returned is a separate copy of the
-            // product.
-            m1.Multiply(m2);
-            return m1.Clone();
+            // m1 is left as it is; the product is a new matrix.
+            REMatrix m = m1.Clone();
+            m.Multiply(m2);
+            return m;
         }
 
         /// <summary>
@@ -139,9 +139,7 @@ namespace CaldeLin.Imaging.Basic.Drawing
         /// <returns>The result matrix.</returns>
         public static REMatrix  operator *(REMatrix m1, REMatrix m2)
         {
-            // m1 is changed in place and returned itself, not a new matrix.
-            m1.Multiply(m2);
-            return m1;
+            return Multiply(m1, m2);
         }
 
         /// <summary>
@@ -172,9 +170,9 @@ namespace CaldeLin.Imaging.Basic.Drawing
         /// <param name="y">Y-axis value.</param>
         public void Translate(float x, float y)
         {
-            // Offsets are added directly, so the translation happens after the existing transform.
-            this.tE += x;
-            this.tF += y;
+            Matrix m = new Matrix(this.tA, this.tB, this.tC, this.tD, this.tE, this.tF);
+            m.Translate(x, y);
+            this.SetMatrixByNetMatrix(m);
         }
 
         /// <summary>
@@ -185,8 +183,7 @@ namespace CaldeLin.Imaging.Basic.Drawing
         public void Scale(float scaleX, float scaleY)
         {
             // GDI+ Matrix defaults to MatrixOrder.Prepend, so the scale applies before the
-            // existing transform, unlike Translate. Rotate, RotateAt and Shear behave the same
-            // way.
+            // existing transform. Translate, Rotate, RotateAt and Shear behave the same way.
             Matrix m = new Matrix(this.tA, this.tB, this.tC, this.tD, this.tE, this.tF);
             m.Scale(scaleX, scaleY);
             this.SetMatrixByNetMatrix(m);

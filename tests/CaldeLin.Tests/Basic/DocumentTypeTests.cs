@@ -1,0 +1,50 @@
+using System.IO;
+using System.IO.Packaging;
+using System.Text;
+using CaldeLin.Imaging.Basic;
+using Xunit;
+
+namespace CaldeLin.Tests.Basic
+{
+    public class DocumentTypeTests
+    {
+        // a zip package with one part, as Office writes them
+        private static byte[] Package(string partName)
+        {
+            MemoryStream stream = new MemoryStream();
+            using (Package package = System.IO.Packaging.Package.Open(stream, FileMode.Create))
+            {
+                PackagePart part = package.CreatePart(new System.Uri(partName, System.UriKind.Relative), "application/xml", CompressionOption.NotCompressed);
+                using (Stream partStream = part.GetStream())
+                    partStream.Write(Encoding.ASCII.GetBytes("<x/>"), 0, 4);
+            }
+            return stream.ToArray();
+        }
+
+        [Fact]
+        public void DetermineDocumentTypeBySignature()
+        {
+            Assert.Equal(DocumentType.PDF, BaseDocument.DetermineDocumentType(Encoding.ASCII.GetBytes("%PDF-1.4\n%%EOF\n")));
+            Assert.Equal(DocumentType.TIFF, BaseDocument.DetermineDocumentType(new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 }));
+            Assert.Equal(DocumentType.RTF, BaseDocument.DetermineDocumentType(Encoding.ASCII.GetBytes("{\\rtf1\\adeflang1025\\ansi\\ansicpg1252 hello}")));
+            Assert.Equal(DocumentType.DOCX, BaseDocument.DetermineDocumentType(new MemoryStream(Package("/word/document.xml"))));
+            Assert.Equal(DocumentType.PPTX, BaseDocument.DetermineDocumentType(Package("/ppt/presentation.xml")));
+            Assert.Equal(DocumentType.INVALID, BaseDocument.DetermineDocumentType(Encoding.ASCII.GetBytes("plain text, no document")));
+            Assert.Equal(DocumentType.INVALID, BaseDocument.DetermineDocumentType(new byte[0]));
+        }
+
+        [Fact]
+        public void ProbesReadOnlyStreamsAndKeepThePosition()
+        {
+            MemoryStream xlsx = new MemoryStream(Package("/xl/workbook.xml"), false);
+            xlsx.Position = 5;
+            Assert.True(BaseDocument.IsOfficeDocument(xlsx));
+            Assert.False(BaseDocument.IsDOCXDocument(xlsx));
+            Assert.True(BaseDocument.IsXLSXDocument(xlsx));
+            Assert.Equal(5, xlsx.Position);
+            Assert.Equal(DocumentType.XLSX, BaseDocument.DetermineDocumentType(xlsx));
+            Assert.False(BaseDocument.IsPDFDocument(xlsx));
+            Assert.False(BaseDocument.IsOfficeDocument(new MemoryStream(Encoding.ASCII.GetBytes("PK"))));
+        }
+    }
+}
