@@ -297,6 +297,11 @@ namespace FontParsing
 
         internal static OS2_PANOSE ReadPanose(FontReader B)
         {
+            // A collection's table directory is found at its first font.
+            if (B.IsTtcFile)
+            {
+                B.SeekToTtcFont(1);
+            }
             tRecordEntry OSLRecord = GetTable(B, "OS/2");
             B.SeekTo((int)OSLRecord.offset);
             int pos = B.DataReader.Curr;

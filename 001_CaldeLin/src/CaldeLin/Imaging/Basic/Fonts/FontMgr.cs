@@ -187,7 +187,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
                     return;
                 }
 
-                string[] allFilesInFontRoot = System.IO.Directory.GetFiles(rootDir);
+                string[] allFilesInFontRoot = System.IO.Directory.GetFiles(rootDir, "*", SearchOption.AllDirectories);
                 foreach (string file in allFilesInFontRoot)
                 {
                     this.FindFontFiles(file);
@@ -324,8 +324,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
 
             if (cttf.IsTtcFile)//是Collection字体
             {
-                // For a collection, each face is read at its own offset. The descent, however, is
-                // taken from the reader as a whole.
+                // For a collection, each face is read at its own offset.
                 Dictionary<string, int> calculatedOffsetImplSupportCollection = FontTableReader.GetFontNameIndex(cttf);
 
                 foreach (string fontName in calculatedOffsetImplSupportCollection.Keys)
@@ -350,6 +349,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
                         charCache[fontName][fontStyle] = FontTableReader.GetGlyphMetricsAt(cttf, calculatedOffsetImplSupportCollection[fontName]);
                     }
 
+                    cttf.SeekToTtcFont(calculatedOffsetImplSupportCollection[fontName]);
                     if (DescentCache.ContainsKey(fontName))
                     {
                         DescentCache[fontName][fontStyle] = FontTableReader.GetDescender(cttf);
@@ -604,10 +604,17 @@ namespace CaldeLin.Imaging.Basic.Fonts
 
         /// <summary>
         /// The Fonts folder is taken to be next to the System folder, under the Windows directory.
+        /// Mono has no System folder; there the fonts are in the "fonts" folder of the shared data
+        /// folder (/usr/share/fonts).
         /// </summary>
         public static string GetFontFolder()
         {
-            DirectoryInfo parent = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.System));
+            string system = Environment.GetFolderPath(Environment.SpecialFolder.System);
+            if (system.Length == 0)
+            {
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "fonts");
+            }
+            DirectoryInfo parent = Directory.GetParent(system);
             return Path.Combine(parent.FullName, "Fonts");
         }
 
@@ -616,11 +623,11 @@ namespace CaldeLin.Imaging.Basic.Fonts
             string path = null;
             if (fontFolder != null && fontFolder.Length != 0)
             {
-                path = fontFolder + "\\" + fontFileName;
+                path = Path.Combine(fontFolder, fontFileName);
             }
             else
             {
-                path = GetFontFolder() + "\\" + fontFileName;
+                path = Path.Combine(GetFontFolder(), fontFileName);
             }
             return File.Exists(path);
         }
@@ -750,7 +757,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
             string fontStyle = REGULAR;
 
             // Style names must match the subfamily strings read from the fonts exactly. Otherwise
-            // the lookup below falls to "Condensed" or 0.
+            // the lookup below falls to "Condensed", then to the first style cached, as for widths.
             if (isBold && isItalic)
             {
                 fontStyle = BOLD_ITALIC;
@@ -781,6 +788,10 @@ namespace CaldeLin.Imaging.Basic.Fonts
                 else if (DescentCache[fontName].ContainsKey("Condensed"))
                 {
                     return DescentCache[fontName]["Condensed"];
+                }
+                foreach (int descent in DescentCache[fontName].Values)
+                {
+                    return descent;
                 }
             }
 
@@ -995,7 +1006,8 @@ namespace CaldeLin.Imaging.Basic.Fonts
 
         /// <summary>
         /// The FontTableReader calls below only touch the tables and ignore the results. A file
-        /// that cannot be parsed throws.
+        /// that cannot be parsed throws. They read one font from its start, so a collection, whose
+        /// fonts checkTTF has read at their own offsets, skips them.
         /// </summary>
         public void LoadFont(string fontFileName)
         {
@@ -1006,6 +1018,10 @@ namespace CaldeLin.Imaging.Basic.Fonts
             if (cttf == null)
             {
                 throw new Exception("No font file found: " + fontFileName);
+            }
+            if (cttf.IsTtcFile)
+            {
+                return;
             }
             FontTableReader.GetFamilyName(cttf);
             FontTableReader.GetSubfamilyName(cttf);
@@ -1021,7 +1037,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
 
         /// <summary>
         /// Removes every cached name the file was registered under. Names are lower case from GDI+,
-        /// so charCache entries under their original case may remain.
+        /// so charCache entries are matched without case.
         /// </summary>
         public void UnloadFont(string fontFileName)
         {
@@ -1043,9 +1059,12 @@ namespace CaldeLin.Imaging.Basic.Fonts
                     fFileNames.Remove(fontName);
                 }
 
-                if (charCache.ContainsKey(fontName))
+                foreach (string cached in new List<string>(charCache.Keys))
                 {
-                    charCache.Remove(fontName);
+                    if (cached.ToLower().Equals(fontName))
+                    {
+                        charCache.Remove(cached);
+                    }
                 }
             }
         }
@@ -1174,9 +1193,8 @@ namespace CaldeLin.Imaging.Basic.Fonts
 
         public static float GetCharWidthInEM(char aChar, string fontFamily, bool isBold, bool isItalic)
         {
-            // Surrogate halves have no width of their own. Note that the upper bound is exclusive,
-            // so 0xDFFF itself falls through to the lookup.
-            if (0xDFFF > aChar && aChar >= 0xD800)
+            // Surrogate halves have no width of their own.
+            if (0xDFFF >= aChar && aChar >= 0xD800)
             {
                 return 0;
             }
@@ -1476,14 +1494,12 @@ namespace CaldeLin.Imaging.Basic.Fonts
                 }
                 else
                 {
-                    // With no Regular entry, the first style holding the character is used. Its
-                    // left side bearing is added to the advance.
+                    // With no Regular entry, the first style holding the character is used.
                     foreach (string key in styledList.Keys)//if 'REGULAR' is not in this 'style list' cache
                     {
                         if (styledList[key].ContainsKey(charCode))//Check every font style in the style list to find if this char available
                         {
-                            float advanceWithSideBearing = styledList[key][charCode].AdvanceWidth + styledList[key][charCode].Lsb;
-                            return advanceWithSideBearing;
+                            return styledList[key][charCode].AdvanceWidth;
                         }
                     }
                 }

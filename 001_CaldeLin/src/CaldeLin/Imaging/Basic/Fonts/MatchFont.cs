@@ -9,11 +9,11 @@ namespace CaldeLin.Imaging.Basic.Fonts
 {
     public class MatchFont
     {
-        private const string kFontPath = @"C:\Windows\Fonts\";
+        private static readonly string kFontPath = FontMgr.GetFontFolder();
 
         /// <summary>
-        /// Keyed by bare file name, such as "arial.ttf", not by family name. The key is joined back
-        /// onto kFontPath when the file is reopened.
+        /// Keyed by bare file name, such as "arial.ttf", not by family name. The file is looked up
+        /// again under kFontPath when it is reopened.
         /// </summary>
         private static Dictionary<string, OS2_PANOSE> map_fontname_panose;
 
@@ -62,10 +62,10 @@ namespace CaldeLin.Imaging.Basic.Fonts
         /// <returns></returns>
         public static FontFamily MatchingFont(OS2_PANOSE panose, int dummy)
         {
-            // The result is a file name, not a family name, so it must be joined with kFontPath
+            // The result is a file name, not a family name, so it must be found under kFontPath
             // before it can be opened.
             string fontname = MatchingFont(panose);
-            FileStream fs = new FileStream(kFontPath + fontname, FileMode.Open, FileAccess.Read);
+            FileStream fs = new FileStream(Directory.GetFiles(kFontPath, fontname, SearchOption.AllDirectories)[0], FileMode.Open, FileAccess.Read);
             byte[] buff = new byte[fs.Length];
             fs.Read(buff, 0, buff.Length);
             MemoryStream memoryStream = new MemoryStream(buff);
@@ -133,7 +133,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
             if (map_fontname_panose == null)
             {
                 map_fontname_panose = new Dictionary<string, OS2_PANOSE>();
-                string[] fileNames = System.IO.Directory.GetFiles(kFontPath);
+                string[] fileNames = System.IO.Directory.GetFiles(kFontPath, "*", SearchOption.AllDirectories);
                 foreach (var file in fileNames)
                 {
                     string extension = System.IO.Path.GetExtension(file);
@@ -148,8 +148,8 @@ namespace CaldeLin.Imaging.Basic.Fonts
                         BinaryStream binaryReader = new BinaryStream(memoryStream);
                         FontReader reader = new FontReader(binaryReader, data);
                         OS2_PANOSE panose = FontTableReader.ReadPanose(reader);
-                        // A collection file contributes one style entry, taken from wherever the
-                        // reader stands when ReadPanose is called.
+                        // A collection file contributes one style entry, taken from its first
+                        // font.
                         map_fontname_panose.Add(Path.GetFileName(file), panose);
                     }
                     
