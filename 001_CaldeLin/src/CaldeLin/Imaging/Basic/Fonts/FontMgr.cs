@@ -1076,6 +1076,10 @@ namespace CaldeLin.Imaging.Basic.Fonts
         /// </summary>
         public static void AddEmbedFont(Dictionary<string, byte[]> fontInformation, ArrayList Fonts, short fontId, bool isBold, bool isItalic)
         {
+            if (thisFont == null)
+            {
+                thisFont = new FontMgr();
+            }
             DocFont AFont = (DocFont)Fonts[fontId];
             string fontName = ((DocFont)Fonts[fontId]).Name.Value;
 
