@@ -55,13 +55,30 @@ namespace CaldeLin.Tests.Fonts
         }
 
         /// <summary>
-        /// Each run writes its own folder: the font engine may still map the files of an earlier run.
+        /// Each run writes its own folder, deleted when the run ends: the font engine may still
+        /// map the files of another run.
         /// </summary>
-        internal static string Write(string fileName, byte[] data)
+        private static readonly string Folder = MakeFolder();
+
+        private static string MakeFolder()
         {
             string dir = Path.Combine(Path.GetTempPath(), "caldelin-fonts-" + Process.GetCurrentProcess().Id);
             Directory.CreateDirectory(dir);
-            string path = Path.Combine(dir, fileName);
+            EventHandler delete = (sender, e) =>
+            {
+                if (Directory.Exists(dir))
+                {
+                    Directory.Delete(dir, true);
+                }
+            };
+            AppDomain.CurrentDomain.DomainUnload += delete;
+            AppDomain.CurrentDomain.ProcessExit += delete;
+            return dir;
+        }
+
+        internal static string Write(string fileName, byte[] data)
+        {
+            string path = Path.Combine(Folder, fileName);
             File.WriteAllBytes(path, data);
             return path;
         }
