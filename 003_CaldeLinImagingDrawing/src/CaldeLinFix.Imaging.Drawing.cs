@@ -239,7 +239,7 @@ namespace CaldeLin.Imaging.Drawing
                                          new float[] {0, 1, 0, 0, 0},
                                          new float[] {0, 0, 1, 0, 0},
                                          new float[] {0, 0, 0, -1, 0},
-                                         new float[] {0, 0, 0, 0, 1}
+                                         new float[] {0, 0, 0, 1, 1}
                                         };
                 ColorMatrix colorMatrix = new ColorMatrix(matrixItems);
                 imageAttributes.SetColorMatrix(colorMatrix);//图片调色板的矩阵值
@@ -426,7 +426,7 @@ namespace CaldeLin.Imaging.Drawing
                         // 11.
                         int redValue = (int)(((color.R - 127.5) * pixel + color.R > 255.0 ? 255.0 : (color.R - 127.5) * pixel + color.R) < 0.0 ? 0.0 : ((color.R - 127.5) * pixel + color.R > 255.0 ? 255.0 : (color.R - 127.5) * pixel + color.R));
                         int greenValue = (int)(((color.G - 127.5) * pixel + color.G > 255.0 ? 255.0 : (color.G - 127.5) * pixel + color.G) < 0.0 ? 0.0 : ((color.G - 127.5) * pixel + color.G > 255.0 ? 255.0 : (color.G - 127.5) * pixel + color.G));
-                        int blueValue = (int)(((color.B - 127.5) * pixel + color.B > 255.0 ? 255.0 : (color.B - 127.5) * pixel + color.R) < 0.0 ? 0.0 : ((color.B - 127.5) * pixel + color.B > 255.0 ? 255.0 : (color.B - 127.5) * pixel + color.B));
+                        int blueValue = (int)(((color.B - 127.5) * pixel + color.B > 255.0 ? 255.0 : (color.B - 127.5) * pixel + color.B) < 0.0 ? 0.0 : ((color.B - 127.5) * pixel + color.B > 255.0 ? 255.0 : (color.B - 127.5) * pixel + color.B));
                         if (redValue > 255) redValue = 255;
                         if (redValue < 0) redValue = 0;
                         if (greenValue > 255) greenValue = 255;
@@ -589,8 +589,8 @@ namespace CaldeLin.Imaging.Drawing
                         orgColor.Hue *= h;
                         orgColor.Saturation *= s;
                         orgColor.Lightness *= l;
-                        color = orgColor.ToRGB();
-                        bm.SetPixel(x, y, Color.FromArgb(color.A, color.R, color.G, color.B));
+                        Color rgb = orgColor.ToRGB();
+                        bm.SetPixel(x, y, Color.FromArgb(color.A, rgb.R, rgb.G, rgb.B));
                     }
                 }
             }
@@ -793,7 +793,7 @@ namespace CaldeLin.Imaging.Drawing
             HSL hsl = new HSL();
             // Lightness is kept on the 0..255 scale until the end, because the hue test below
             // divides by it.
-            hsl.Lightness = (orgColor.R + orgColor.G + orgColor.B) / 3f;
+            float lightness = (orgColor.R + orgColor.G + orgColor.B) / 3f;
             float minRGB = CountMin(new float[] { (float)(orgColor.R), (float)(orgColor.G), (float)(orgColor.B) });
             // Saturation is 1 - 3*min/sum. For example, (255,0,0) gives 1, and any pixel with R =
             // G = B gives 0.
@@ -808,13 +808,13 @@ namespace CaldeLin.Imaging.Drawing
                 // - hue below when blue exceeds green, so the full range is 0..2π.
                 hsl.Hue = (float)Math.Acos((0.5 * ((orgColor.R - orgColor.G) + (orgColor.R - orgColor.B)) / Math.Pow((Math.Pow((orgColor.R - orgColor.G), 2) + (orgColor.R - orgColor.B) * (orgColor.G - orgColor.B)), 0.5)));
             }
-            if (orgColor.B / hsl.Lightness > orgColor.G / hsl.Lightness)
+            if (orgColor.B / lightness > orgColor.G / lightness)
             {
                 hsl.Hue = 2 * (float)Math.PI - hsl.Hue;
             }
             // The lightness is scaled to 0..1 here, which matches the thresholds that
             // BlackWhiteEffect compares it against.
-            hsl.Lightness = (hsl.Lightness / 255);
+            hsl.Lightness = (lightness / 255);
             return hsl;
         }
         /// <summary>

@@ -108,7 +108,7 @@ namespace CaldeLin.Imaging.Drawing
         public void Draw3DAxis(BaseContext g, REMatrix transform, float rotX, float rotY, float perspectiveAngle)
         {
             #region                   //get the 2D of each vertex and draw lines   
-            REPoint3[] axis = Points;
+            REPoint3[] axis = Array.ConvertAll(Points, p => new REPoint3(p.X, p.Y, p.Z, p.W));
             REMatrix3 m11 = REMatrix3.Rotate3X(rotX);
             REMatrix3 m22 = REMatrix3.Rotate3Y(rotY);
             //calculate the distance between eye and the point 
@@ -122,9 +122,8 @@ namespace CaldeLin.Imaging.Drawing
 
             for (int i = 0; i < axis.Length; i++)
             {
-                // Each call multiplies the stored Points in place, so the rotation and the scale
-                // below apply to whatever Points already holds, not to the coordinates built in
-                // CreateAxis.
+                // The rotation and the scale below work on a copy, so every call starts from the
+                // coordinates built in CreateAxis.
                 axis[i].Transform(m11 * m22);
             }
             //generate the new result according to the translation 

@@ -137,6 +137,8 @@ namespace CaldeLin.Imaging.Drawing
             // other count, or null, draws nothing.
             if (pts == null || pts.Length != 8)
                 return;
+            // The corners are turned on a copy, so the caller's points stay as they are.
+            pts = Array.ConvertAll(pts, p => new REPoint3(p.X, p.Y, p.Z, p.W));
             REMatrix3 matrix = REMatrix3.Rotate3X(rotX);
             REMatrix3 matrixY = REMatrix3.Rotate3Y(rotY);
             REMatrix3 scaleX = REMatrix3.Scale3(scale, scale, scale);
@@ -1020,6 +1022,8 @@ namespace CaldeLin.Imaging.Drawing
             // index 4. Any other count, or null, draws nothing.
             if (pts == null || pts.Length != 5)
                 return;
+            // The corners are turned on a copy, so the caller's points stay as they are.
+            pts = Array.ConvertAll(pts, p => new REPoint3(p.X, p.Y, p.Z, p.W));
             REMatrix3 matrix = REMatrix3.Rotate3X(rotX);
             REMatrix3 matrixY = REMatrix3.Rotate3Y(rotY);
             REMatrix3 scaleX = REMatrix3.Scale3(scale, scale, scale);

@@ -393,8 +393,8 @@ namespace CaldeLin.Imaging.Drawing
         public override BaseBrush Clone()
         {
             RELinearGradientBrush clonebrush = null;
-            // The start point is checked before the rectangle, matching ToNetBrush. The else
-            // branch is reached only when _rectangle is null, so calling Clone there throws.
+            // The start point is checked before the rectangle, matching ToNetBrush. A brush with
+            // neither clones without a rectangle too.
             if (this._linearGradientStartPoint != null)
             {
                 clonebrush = new RELinearGradientBrush(this._linearGradientStartPoint.Clone(), this._linearGradientEndPoint.Clone(), this._linearGradientStartColor.Clone(), this._linearGradientEndColor.Clone());
@@ -405,7 +405,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             else
             {
-                clonebrush = new RELinearGradientBrush(this._rectangle.Clone(), this._linearGradientStartColor.Clone(), this._linearGradientEndColor.Clone(), this._linearGradientMode);
+                clonebrush = new RELinearGradientBrush(null, this._linearGradientStartColor.Clone(), this._linearGradientEndColor.Clone(), this._linearGradientMode);
             }
             if (_transform != null)
                 clonebrush._transform = _transform.Clone();
@@ -600,18 +600,14 @@ namespace CaldeLin.Imaging.Drawing
                     else
                     {
                         // With a transform, the start and end are the mapped left and right ends
-                        // of the rectangle's top edge, and the angle is ignored. The translation E
-                        // and F is added after Transfer.
+                        // of the rectangle's top edge, and the angle is ignored. Transfer applies
+                        // the translation E and F too.
                         var newPoint = linearGradientBrush.Transform.Transfer(result.X, result.Y);
                         x = newPoint[0];
                         y = newPoint[1];
-                        x += linearGradientBrush.Transform.E;
-                        y += linearGradientBrush.Transform.F;
                         newPoint = linearGradientBrush.Transform.Transfer(result.X + width, result.Y);
                         ex = newPoint[0];
                         ey = newPoint[1];
-                        ex += linearGradientBrush.Transform.E;
-                        ey += linearGradientBrush.Transform.F;
                     }
                 }
             }

@@ -150,9 +150,8 @@ namespace CaldeLin.Imaging.Drawing
         /// </summary>
         public override BaseBrush Clone()
         {
-            // Without a path cloneBrush stays null, so the next assignments throw a
-            // NullReferenceException.
-            REPathGradientBrush cloneBrush = null;
+            // A brush without a path clones without one.
+            REPathGradientBrush cloneBrush = new REPathGradientBrush(null);
             if (_path != null)
             {
                 cloneBrush = new REPathGradientBrush(_path.Clone());

@@ -42,6 +42,14 @@ namespace CaldeLin.Imaging.Basic.Drawing
             this.tBlue = CheckColorRangeValue(B);
         }
 
+        /// <summary>
+        /// Copies the channels of another colour.
+        /// </summary>
+        public REColor(REColor color)
+            : this(color.tAlpha, color.tRed, color.tGreen, color.tBlue)
+        {
+        }
+
         public REColor(int R, int G, int B)
         {
             this.tAlpha = 255;
@@ -232,6 +240,33 @@ namespace CaldeLin.Imaging.Basic.Drawing
             get { return this.tBlue; }
             set { this.tBlue = CheckColorRangeValue(value); }
         }        
+
+        /// <summary>
+        /// A, R, G and B are the short names of Alpha, Red, Green and Blue.
+        /// </summary>
+        public int A
+        {
+            get { return Alpha; }
+            set { Alpha = value; }
+        }
+
+        public int R
+        {
+            get { return Red; }
+            set { Red = value; }
+        }
+
+        public int G
+        {
+            get { return Green; }
+            set { Green = value; }
+        }
+
+        public int B
+        {
+            get { return Blue; }
+            set { Blue = value; }
+        }
 
 
     }

@@ -1,0 +1,54 @@
+namespace CaldeLin.Imaging.Drawing
+{
+    /// <summary>
+    /// A point in 3-D space in homogeneous coordinates (X, Y, Z, W), used by the 3-D figures.
+    /// </summary>
+    public class REPoint3
+    {
+        public float X { get; set; }
+        public float Y { get; set; }
+        public float Z { get; set; }
+        public float W { get; set; }
+
+        /// <summary>
+        /// The origin, with W = 1.
+        /// </summary>
+        public REPoint3()
+            : this(0, 0, 0, 1)
+        {
+        }
+
+        public REPoint3(float x, float y, float z)
+            : this(x, y, z, 1)
+        {
+        }
+
+        public REPoint3(float x, float y, float z, float w)
+        {
+            X = x;
+            Y = y;
+            Z = z;
+            W = w;
+        }
+
+        /// <summary>
+        /// Replaces this point by the row vector (X, Y, Z, W) times the matrix.
+        /// </summary>
+        public void Transform(REMatrix3 m)
+        {
+            float[] v = { X, Y, Z, W };
+            float[] r = new float[4];
+            for (int j = 0; j < 4; j++)
+            {
+                for (int i = 0; i < 4; i++)
+                {
+                    r[j] += v[i] * m.M[i, j];
+                }
+            }
+            X = r[0];
+            Y = r[1];
+            Z = r[2];
+            W = r[3];
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.IO;
+using CaldeLin.Imaging.Basic;
+using CaldeLin.Imaging.Basic.Core;
+using CaldeLin.Imaging.Basic.Drawing;
+using CaldeLin.Imaging.Drawing;
+using Xunit;
+
+namespace CaldeLin.Tests.Drawing
+{
+    // WorkRegistry's context cache has no lock, so the tests that fill it run one at a time.
+    [Collection("WorkRegistry")]
+    public class ContextTests
+    {
+        internal static BaseContext NewContext(int width, int height)
+        {
+            BaseContext context = WorkRegistry.GetContext(ContextType.BMP);
+            context.SetWidth(new RELength(width));
+            context.SetHeight(new RELength(height));
+            return context;
+        }
+
+        internal static REPath Square(float x, float y, float size)
+        {
+            GraphicsPath square = new GraphicsPath();
+            square.AddRectangle(new RectangleF(x, y, size, size));
+            REPath path = new REPath();
+            path.AddPath(square, false);
+            return path;
+        }
+
+        [Fact]
+        public void DrawsFillsClipsAndWritesThePage()
+        {
+            BaseContext context = NewContext(60, 40);
+            Assert.IsType<DrawingREContext>(context);
+            context.FillPath(new RESolidBrush(Color.Red), Square(0, 0, 10));
+            context.DrawPath(new REPen(Color.Blue, 1), Square(12, 2, 6));
+            context.FillRectangle(new RESolidBrush(Color.Lime), 20, 0, 10, 10);
+            context.DrawRectangle(new REPen(Color.Black, 1), 32, 2, 6, 6);
+            context.FillEllipse(new RESolidBrush(Color.Yellow), 45, 5, 10, 10);
+            context.DrawLine(new REPen(Color.Magenta, 1), 0, 15, 59, 15);
+            Bitmap stamp = new Bitmap(4, 4);
+            using (Graphics g = Graphics.FromImage(stamp))
+                g.Clear(Color.Cyan);
+            context.DrawImage(0, 20, stamp);
+            context.SetClip(Square(20, 20, 10));
+            context.FillRectangle(new RESolidBrush(Color.Navy), 10, 20, 30, 10);
+
+            Bitmap page = context.GetBitmap();
+            Assert.Equal(new Size(60, 40), page.Size);
+            Assert.Equal(Color.Red.ToArgb(), page.GetPixel(5, 5).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), page.GetPixel(12, 5).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), page.GetPixel(15, 5).ToArgb());
+            Assert.Equal(Color.Lime.ToArgb(), page.GetPixel(25, 5).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), page.GetPixel(32, 5).ToArgb());
+            Assert.Equal(Color.Yellow.ToArgb(), page.GetPixel(45, 5).ToArgb());
+            Assert.Equal(Color.Magenta.ToArgb(), page.GetPixel(30, 15).ToArgb());
+            Assert.Equal(Color.Cyan.ToArgb(), page.GetPixel(2, 22).ToArgb());
+            Assert.Equal(Color.Navy.ToArgb(), page.GetPixel(25, 25).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), page.GetPixel(15, 25).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), page.GetPixel(35, 25).ToArgb());
+
+            MemoryStream stream = new MemoryStream();
+            Assert.Equal(0, context.RenderToStream(stream));
+            stream.Position = 0;
+            Assert.Equal(Color.Navy.ToArgb(), new Bitmap(stream).GetPixel(25, 25).ToArgb());
+            string file = Path.Combine(Path.GetTempPath(), "caldelin-context.bmp");
+            Assert.Equal(0, context.SaveToFile(file));
+            using (Bitmap saved = new Bitmap(file))
+                Assert.Equal(Color.Red.ToArgb(), saved.GetPixel(5, 5).ToArgb());
+        }
+    }
+}
