@@ -122,6 +122,7 @@ namespace CaldeLin.Imaging.Drawing
             validRegion = new RectangleF(x * sx, y * sy, width * sx, height * sy);
             if (graphics != null)
             {
+                graphics.ResetTransform();
                 graphics.IntersectClip(validRegion.Value);
             }
         }
@@ -193,13 +194,17 @@ namespace CaldeLin.Imaging.Drawing
         }
 
         /// <summary>
-        /// Draws the character with its top left at (x, y) and keeps it as text: its box is (x, y)
-        /// and the character's width and height, taken to pixels.
+        /// Draws the character with its top left at (x, y), in its font or else in a sans-serif font
+        /// of its size, and keeps it as text: its box is (x, y) and the character's width and
+        /// height, taken to pixels.
         /// </summary>
         public override void DrawChar(BaseBrush brush, REMatrix matrix, Units unit, float x, float y, BaseChar baseChar, bool startString)
         {
-            Font font = baseChar.GetFont() ?? new Font(FontFamily.GenericSansSerif, baseChar.GetCharSize(), GraphicsUnit.Pixel);
-            Fill(brush, matrix, unit, (g, b) => g.DrawString(((char)baseChar.GetCharVal()).ToString(), font, b, x, y));
+            Font font = baseChar.GetFont();
+            using (Font fallback = font == null ? new Font(FontFamily.GenericSansSerif, baseChar.GetCharSize(), GraphicsUnit.Pixel) : null)
+            {
+                Fill(brush, matrix, unit, (g, b) => g.DrawString(((char)baseChar.GetCharVal()).ToString(), font ?? fallback, b, x, y));
+            }
             PointF[] box = { new PointF(x, y), new PointF(x + baseChar.GetWidth(), y + baseChar.GetHeight()) };
             graphics.Transform.TransformPoints(box);
             RERectangle rectangle = new RERectangle(Units.PX, Math.Min(box[0].X, box[1].X), Math.Min(box[0].Y, box[1].Y),
@@ -328,10 +333,12 @@ namespace CaldeLin.Imaging.Drawing
         public override void ResetClip()
         {
             clipPaths.Clear();
-            Canvas().ResetClip();
+            Graphics g = Canvas();
+            g.ResetTransform();
+            g.ResetClip();
             if (validRegion.HasValue)
             {
-                graphics.SetClip(validRegion.Value);
+                g.SetClip(validRegion.Value);
             }
         }
 

@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.IO;
 using CaldeLin.Imaging.Basic.TextSearch;
 using System.Text;
+using System.Globalization;
 namespace TextSearchCache
 {
     class CacheTextSearcher
@@ -61,7 +62,7 @@ namespace TextSearchCache
             }
 
             Regex rex;
-            string matchStr = query.MatchString;
+            string matchStr = Regex.Escape(query.MatchString);
             if (query.IgnoreCase)
             {
                 rex = new Regex(matchStr, RegexOptions.IgnoreCase);
@@ -127,7 +128,7 @@ namespace TextSearchCache
                     {
                         contextStart = i - 1;
                     }
-                    char cha = wholeDocumentText[contextStart];
+                    char cha = i > 0 ? wholeDocumentText[contextStart] : ' ';
                     char chb;
                     if (contextEnd >= wholeDocumentText.Length)
                     {
@@ -144,11 +145,11 @@ namespace TextSearchCache
                             string testwhole = " "+query.MatchString+ chb;
                             if (query.IgnoreCase)
                             {
-                                rex = new Regex("\\b" + query.MatchString + "\\b", RegexOptions.IgnoreCase);
+                                rex = new Regex("\\b" + matchStr + "\\b", RegexOptions.IgnoreCase);
                             }
                             else
                             {
-                                rex = new Regex("\\b" + query.MatchString + "\\b");
+                                rex = new Regex("\\b" + matchStr + "\\b");
                             }
                             MatchCollection test = rex.Matches(testwhole);
                             if (test.Count == 0)
@@ -161,11 +162,11 @@ namespace TextSearchCache
                             string testwhole = cha + query.MatchString +" ";
                             if (query.IgnoreCase)
                             {
-                                rex = new Regex("\\b" + query.MatchString + "\\b", RegexOptions.IgnoreCase);
+                                rex = new Regex("\\b" + matchStr + "\\b", RegexOptions.IgnoreCase);
                             }
                             else
                             {
-                                rex = new Regex("\\b" + query.MatchString + "\\b");
+                                rex = new Regex("\\b" + matchStr + "\\b");
                             }
                             MatchCollection test = rex.Matches(testwhole);
                             if (test.Count == 0)
@@ -179,11 +180,11 @@ namespace TextSearchCache
                             string testwhole = cha + query.MatchString +chb;
                             if (query.IgnoreCase)
                             {
-                                rex = new Regex("\\b" + query.MatchString + "\\b", RegexOptions.IgnoreCase);
+                                rex = new Regex("\\b" + matchStr + "\\b", RegexOptions.IgnoreCase);
                             }
                             else
                             {
-                                rex = new Regex("\\b" + query.MatchString + "\\b");
+                                rex = new Regex("\\b" + matchStr + "\\b");
                             }
                             MatchCollection test = rex.Matches(testwhole);
                             if (test.Count == 0)
@@ -273,7 +274,7 @@ namespace TextSearchCache
                     }
                     break;
                 }
-                wholeDocumentText = wholeDocumentText + "\n" + line;
+                wholeDocumentText = wholeDocumentText + line + "\n";
             }
             string[] mixString = null;
             line = read.ReadLine();
@@ -299,12 +300,12 @@ namespace TextSearchCache
                 string[] Mix = line.Split(',');
                 if (Mix.Length == 5)
                 {
-                    CachedCharOperator oper = new CachedCharOperator(int.Parse(Mix[0]), new RERectangle(Units.PX, float.Parse(Mix[1]), float.Parse(Mix[2]), float.Parse(Mix[3]), float.Parse(Mix[4])));
+                    CachedCharOperator oper = new CachedCharOperator(int.Parse(Mix[0]), new RERectangle(Units.PX, float.Parse(Mix[1], CultureInfo.InvariantCulture), float.Parse(Mix[2], CultureInfo.InvariantCulture), float.Parse(Mix[3], CultureInfo.InvariantCulture), float.Parse(Mix[4], CultureInfo.InvariantCulture)));
                     charOperaterList.Add(oper);
                 }
                 else if (Mix.Length == 6)
                 {
-                    CachedCharOperator oper = new CachedCharOperator(int.Parse(Mix[0]), new RERectangle(Units.PX, float.Parse(Mix[1]), float.Parse(Mix[2]), float.Parse(Mix[3]), float.Parse(Mix[4])), Mix[5]);
+                    CachedCharOperator oper = new CachedCharOperator(int.Parse(Mix[0]), new RERectangle(Units.PX, float.Parse(Mix[1], CultureInfo.InvariantCulture), float.Parse(Mix[2], CultureInfo.InvariantCulture), float.Parse(Mix[3], CultureInfo.InvariantCulture), float.Parse(Mix[4], CultureInfo.InvariantCulture)), Mix[5]);
                     charOperaterList.Add(oper);
                 }
                 else { continue; }
@@ -335,11 +336,11 @@ namespace TextSearchCache
                 string combinestring;
                 if (baseChar.GetFont() != null)
                 {
-                    combinestring = ""+charValue+","+ charRectangle.X.Value +","+ charRectangle.Y.Value  +","+ charRectangle.Width.Value  +","+ charRectangle.Height.Value +","+1;
+                    combinestring = ""+charValue+","+ charRectangle.X.Value.ToString(CultureInfo.InvariantCulture) +","+ charRectangle.Y.Value.ToString(CultureInfo.InvariantCulture)  +","+ charRectangle.Width.Value.ToString(CultureInfo.InvariantCulture)  +","+ charRectangle.Height.Value.ToString(CultureInfo.InvariantCulture) +","+1;
                 }
                 else
                 {
-                    combinestring = ""+charValue+","+ charRectangle.X.Value +","+ charRectangle.Y.Value +","+ charRectangle.Width.Value +","+ charRectangle.Height.Value +","+0;
+                    combinestring = ""+charValue+","+ charRectangle.X.Value.ToString(CultureInfo.InvariantCulture) +","+ charRectangle.Y.Value.ToString(CultureInfo.InvariantCulture) +","+ charRectangle.Width.Value.ToString(CultureInfo.InvariantCulture) +","+ charRectangle.Height.Value.ToString(CultureInfo.InvariantCulture) +","+0;
                 }
                 write.WriteLine(combinestring);
             }

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
+using System.Linq;
 using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Core;
 using CaldeLin.Imaging.Basic.Drawing;
@@ -71,6 +72,65 @@ namespace CaldeLin.Tests.Drawing
             Assert.Equal(0, context.SaveToFile(file));
             using (Bitmap saved = new Bitmap(file))
                 Assert.Equal(Color.Red.ToArgb(), saved.GetPixel(5, 5).ToArgb());
+        }
+
+        [Fact]
+        public void SizeInUnitsAtResolutionWithBackgroundValidRegionAndRotation()
+        {
+            BaseContext context = WorkRegistry.GetContext(ContextType.BMP);
+            context.SetResolution(200, 200);
+            context.SetWidth(new RELength(1, Units.IN));
+            context.SetHeight(new RELength(0.5f, Units.IN));
+            context.SetBackGroundColor(Color.Gray);
+            context.FillRectangle(new RESolidBrush(Color.Red), new REMatrix(1, 0, 0, 1, 0.25f, 0), Units.IN, 0, 0, 0.25f, 0.25f);
+            context.SetValidRegion(0, 0, 0.75f, 0.5f, Units.IN);
+            context.FillRectangle(new RESolidBrush(Color.Blue), 0, 60, 200, 40);
+            context.ResetClip();
+            context.FillRectangle(new RESolidBrush(Color.Lime), 0, 90, 200, 10);
+
+            Bitmap page = context.GetBitmap();
+            Assert.Equal(new Size(200, 100), page.Size);
+            Assert.Equal(Color.Gray.ToArgb(), page.GetPixel(45, 25).ToArgb());
+            Assert.Equal(Color.Red.ToArgb(), page.GetPixel(55, 25).ToArgb());
+            Assert.Equal(Color.Gray.ToArgb(), page.GetPixel(105, 25).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), page.GetPixel(145, 70).ToArgb());
+            Assert.Equal(Color.Gray.ToArgb(), page.GetPixel(155, 70).ToArgb());
+            Assert.Equal(Color.Gray.ToArgb(), page.GetPixel(155, 95).ToArgb());
+
+            context.SetContextRotate(90);
+            Bitmap turned = context.GetBitmap();
+            Assert.Equal(new Size(100, 200), turned.Size);
+            Assert.Equal(Color.Red.ToArgb(), turned.GetPixel(100 - 1 - 25, 55).ToArgb());
+        }
+
+        [Fact]
+        public void ClipsItemsAndDocuments()
+        {
+            BaseContext context = NewContext(40, 40);
+            context.SetClip(Square(0, 0, 10), new REMatrix(1, 0, 0, 1, 20, 0));
+            Assert.Equal(DrawType.SetClip, context.GetClip().GetDrawType());
+            context.FillClip(new RESolidBrush(Color.Red));
+            context.ResetClip();
+            Assert.Null(context.GetClip());
+            REItem item = new REItem(10, 10, Units.PX);
+            item.ListOperator.Add(new REOperator(DrawType.FillRectangle, new REMatrix(), new List<RELength> { new RELength(0), new RELength(0), new RELength(5), new RELength(5) }, null, new RESolidBrush(Color.Blue)));
+            context.DrawItem(0, 30, item);
+            Bitmap page = context.GetBitmap();
+            Assert.Equal(Color.Red.ToArgb(), page.GetPixel(25, 5).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), page.GetPixel(15, 5).ToArgb());
+            Assert.Equal(Color.Blue.ToArgb(), page.GetPixel(2, 32).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), page.GetPixel(7, 32).ToArgb());
+
+            BaseContext fresh = context.CreateContext();
+            MemoryStream stream = new MemoryStream();
+            Assert.Equal(1, fresh.RenderToStream(null, stream));
+            Assert.Equal(0, fresh.RenderToStream(new TextDocument("WWW"), 192, stream));
+            Assert.Equal("WWW", fresh.GetContextText());
+            stream.Position = 0;
+            Bitmap rendered = new Bitmap(stream);
+            Assert.Equal(new Size(100, 50), rendered.Size);
+            Assert.Equal(192, fresh.GetHorizontalResolution());
+            Assert.Contains(Enumerable.Range(0, 40).SelectMany(x => Enumerable.Range(0, 30).Select(y => rendered.GetPixel(x, y).R)), r => r < 128);
         }
     }
 }

@@ -1017,6 +1017,7 @@ namespace CaldeLin.Imaging.Basic
                 if (pageOperators != null && pageOperators.Count > 0)
                 {
                     charsOperator.Add(pageOperators[pageOperators.Count - 1]);
+                    operatorCount++;
                 }
 
                 // Storage the search information in file.
@@ -1095,6 +1096,7 @@ namespace CaldeLin.Imaging.Basic
                 if (pageOperators != null && pageOperators.Count > 0)
                 {
                     charsOperator.Add(pageOperators[pageOperators.Count - 1]);
+                    operatorCount++;
                 }
 
                 // Storage the search information in file.

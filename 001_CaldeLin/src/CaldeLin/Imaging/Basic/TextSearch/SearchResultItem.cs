@@ -66,7 +66,7 @@ namespace CaldeLin.Imaging.Basic.TextSearch
                     prevPg = temp.PageIndex;
 
                 if (null == prevChr)
-                    prevChr = temp.Rec;
+                    prevChr = temp.Rec.Clone();
                 else
                 {
                     if (prevPg != temp.PageIndex)
@@ -76,17 +76,17 @@ namespace CaldeLin.Imaging.Basic.TextSearch
                         rectangles = new List<RERectangle>();
 
                         prevPg = temp.PageIndex;
-                        prevChr = temp.Rec;
+                        prevChr = temp.Rec.Clone();
                     }
                     else if (prevChr.X.Value > temp.Rec.X.Value)
                     {
                         rectangles.Add(ModifyRectangle(prevChr.Clone()));
-                        prevChr = temp.Rec;
+                        prevChr = temp.Rec.Clone();
                     }
                     else if (prevChr.Y.Value + prevChr.Height.Value < temp.Rec.Y.Value)
                     {
                         rectangles.Add(ModifyRectangle(prevChr.Clone()));
-                        prevChr = temp.Rec;
+                        prevChr = temp.Rec.Clone();
                     }
                     else
                     {

@@ -1,0 +1,82 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using CaldeLin.Imaging.Basic;
+using CaldeLin.Imaging.Basic.Core;
+using CaldeLin.Imaging.Basic.TextSearch;
+using Xunit;
+
+namespace CaldeLin.Tests.Drawing
+{
+    [Collection("WorkRegistry")]
+    public class TextSearchTests
+    {
+        private static string CacheFile()
+        {
+            return Path.Combine(Path.GetTempPath(), "caldelin-search-" + Guid.NewGuid() + ".txt");
+        }
+
+        private static SearchResult Search(string cache, string word, bool ignoreCase = false, bool wholeWord = false)
+        {
+            RESearchOption option = new RESearchOption { MatchString = word, IgnoreCase = ignoreCase, WholeWord = wholeWord };
+            SearchResult result = new SearchResult();
+            BaseDocument.Search(cache, option, result);
+            return result;
+        }
+
+        private static void AssertArea(SearchResultItem item, int page, float x, float y, float width)
+        {
+            Assert.Single(item.CombinedResultArea);
+            Assert.Equal(page, item.CombinedResultArea[0].PageIndex);
+            RERectangle area = item.CombinedResultArea[0].Area;
+            Assert.Equal(new[] { x, y, width, TextChar.Height }, new[] { area.X.Value, area.Y.Value, area.Width.Value, area.Height.Value });
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CachedDocumentFindsWordsWithTheirPagesAndAreas(bool byRange)
+        {
+            TextDocument document = new TextDocument("Hello world", "a hello\n1+1=2");
+            string cache = CacheFile();
+            if (byRange)
+                document.CacheSearchInfo(cache, 0, 2);
+            else
+                document.CacheSearchInfo(cache);
+
+            SearchResult hello = Search(cache, "hello", ignoreCase: true);
+            Assert.Equal(2, hello.Result.Count);
+            AssertArea(hello.Result[0], 0, 0, 0, 5 * TextChar.Width);
+            AssertArea(hello.Result[1], 1, 2 * TextChar.Width, 0, 5 * TextChar.Width);
+            CharSearchResult h = hello.Result[1].CharResults[0];
+            Assert.Equal('h', h.CharValue);
+            Assert.Equal(1, h.PageIndex);
+            Assert.Equal(2, h.IndexAtPage);
+            Assert.Equal(TextChar.Width, h.Rec.Width.Value);
+
+            Assert.Single(Search(cache, "hello").Result);
+            Assert.Equal(2, Search(cache, "HELLO", ignoreCase: true, wholeWord: true).Result.Count);
+            Assert.False(Search(cache, "hell", ignoreCase: true, wholeWord: true).HaveMatched);
+            Assert.False(Search(cache, "absent").HaveMatched);
+            AssertArea(Search(cache, "1+1", wholeWord: true).Result[0], 1, 0, 20, 3 * TextChar.Width);
+        }
+
+        [Fact]
+        public void CacheReadsBackUnderACommaDecimalCulture()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                string cache = CacheFile();
+                new TextDocument("Hello world").CacheSearchInfo(cache);
+                AssertArea(Search(cache, "world").Result[0], 0, 6 * TextChar.Width, 0, 5 * TextChar.Width);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+    }
+}
