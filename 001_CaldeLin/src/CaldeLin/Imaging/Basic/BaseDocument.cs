@@ -1015,6 +1015,7 @@ namespace CaldeLin.Imaging.Basic
                 if (pageOperators != null && pageOperators.Count > 0)
                 {
                     charsOperator.Add(pageOperators[pageOperators.Count - 1]);
+                    operatorCount++;
                 }
 
                 // Storage the search information in file.
@@ -1093,6 +1094,7 @@ namespace CaldeLin.Imaging.Basic
                 if (pageOperators != null && pageOperators.Count > 0)
                 {
                     charsOperator.Add(pageOperators[pageOperators.Count - 1]);
+                    operatorCount++;
                 }
 
                 // Storage the search information in file.
