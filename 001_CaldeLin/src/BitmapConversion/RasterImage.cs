@@ -56,8 +56,6 @@ namespace BitmapConversion
             else
                 this.palette = new PaletteData();
             this.data = Data;
-            // The image mode is taken from the pixel style only here, at construction, and
-            // replacing PixelStyle later does not update it.
             this.imageMode = this.pixelStyle.ColorMode;
         }
 
@@ -371,7 +369,7 @@ namespace BitmapConversion
         internal PixelDescriptor PixelStyle
         {
             get { return pixelStyle; }
-            set { pixelStyle = value; }
+            set { pixelStyle = value; imageMode = pixelStyle.ColorMode; }
         }
 
 

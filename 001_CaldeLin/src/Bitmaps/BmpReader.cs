@@ -153,7 +153,7 @@ namespace Bitmaps
 			}
 			else if (bitmap.Header.BitCount == 24)
 			{
-				image.PixelStyle = BitmapConversion.BitmapConverter.CreateDescriptor(CaldeLin.Imaging.Raster.Core.ImageMode.RGB888, CaldeLin.Imaging.Raster.Inner.Core.ByteOrder.LittleEndian);
+				image.PixelStyle = BitmapConversion.BitmapConverter.CreateDescriptor(CaldeLin.Imaging.Raster.Core.ImageMode.BGR888, CaldeLin.Imaging.Raster.Inner.Core.ByteOrder.LittleEndian);
 			}
 			else
 			{
@@ -161,7 +161,7 @@ namespace Bitmaps
 				{
 					throw new System.Exception("Feature Unsupported: Bits per Pixel = " + bitmap.Header.BitCount);
 				}
-				image.PixelStyle = BitmapConversion.BitmapConverter.CreateDescriptor(CaldeLin.Imaging.Raster.Core.ImageMode.ARGB8888, CaldeLin.Imaging.Raster.Inner.Core.ByteOrder.LittleEndian);
+				image.PixelStyle = BitmapConversion.BitmapConverter.CreateDescriptor(CaldeLin.Imaging.Raster.Core.ImageMode.BGRA8888, CaldeLin.Imaging.Raster.Inner.Core.ByteOrder.LittleEndian);
 			}
 			image.Resolution = new BitmapConversion.Resolution();
 			image.Resolution.Unit = CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Meter;

@@ -21,7 +21,7 @@ namespace GifCodec
 		
 		
 		
-		internal static ae.PixelImage ReadImage(FileIOMgr file)
+		internal static ImageModel.PixelImage ReadImage(FileIOMgr file)
 		{
 			file.SeekBegin(0L);
 			
@@ -86,7 +86,7 @@ namespace GifCodec
 			{
 				for (; b1 != 44; b1 = file.ReadByte())
 				{
-					if (file.ResultState < 0)
+					if (file.ResultState < 0 || file.Offset >= file.Length)
 						return null;
 				}
 			}
@@ -100,7 +100,7 @@ namespace GifCodec
 			if (file.ResultState < 0)
 				return null;
 			
-			ae.PixelImage image = new ae.PixelImage();
+			ImageModel.PixelImage image = new ImageModel.PixelImage();
 			
 			if ((descriptor.PackedFlags & 0x80) != 0)
 			{
@@ -114,18 +114,18 @@ namespace GifCodec
 			SetupImage(descriptor, image);
 			
 			int num = 1 << (int) image.PixelStyle.BitsPerPixel;
-			image.Palette = ae.ImageFactory.tz(ImageMode.Color256, num);
+			image.Palette = ImageModel.ImageFactory.CreatePalette(ImageMode.Color256, num);
 			
 			i = 0;
 			int j;
 			for (j = 0; j != num; j++)
 			{
-				image.Palette.sv(j, 0, colorTable[i++]);
-				image.Palette.sv(j, 1, colorTable[i++]);
-				image.Palette.sv(j, 2, colorTable[i++]);
+				image.Palette.SetComponent(j, 0, colorTable[i++]);
+				image.Palette.SetComponent(j, 1, colorTable[i++]);
+				image.Palette.SetComponent(j, 2, colorTable[i++]);
 			}
 			
-			image.F();
+			image.AllocateData();
 			byte[] codeBuffer = new byte[30300];
 			DecodeImageData(file, codeBuffer, (int) descriptor.PackedFlags, image);
 			return image;
@@ -140,7 +140,7 @@ namespace GifCodec
 			return 0;
 		}
 		
-		private static void SetupImage(ImageDescriptor descriptor, ae.PixelImage image)
+		private static void SetupImage(ImageDescriptor descriptor, ImageModel.PixelImage image)
 		{
 			int num = 1 << (descriptor.PackedFlags & 7) + 1;
 			byte b;
@@ -157,7 +157,7 @@ namespace GifCodec
 				b = (byte) 4;
 			}
 			
-			image.bwb();
+			image.GetStride();
 			
 			image.Width = (uint) descriptor.ImageWidth;
 			image.Height = (uint) descriptor.ImageHeight;
@@ -165,17 +165,17 @@ namespace GifCodec
 			switch (b)
 			{
 				
-				case 1:  image.PixelStyle = ae.ImageFactory.tz(ImageMode.BlackAndWhite, ByteOrder.LittleEndian); break;
+				case 1:  image.PixelStyle = ImageModel.ImageFactory.CreatePixelFormat(ImageMode.BlackAndWhite, ByteOrder.LittleEndian); break;
 				
-				case 4:  image.PixelStyle = ae.ImageFactory.tz(ImageMode.Gray16, ByteOrder.LittleEndian); break;
+				case 4:  image.PixelStyle = ImageModel.ImageFactory.CreatePixelFormat(ImageMode.Gray16, ByteOrder.LittleEndian); break;
 				
-				case 8:  image.PixelStyle = ae.ImageFactory.tz(ImageMode.Gray256, ByteOrder.LittleEndian); break;
+				case 8:  image.PixelStyle = ImageModel.ImageFactory.CreatePixelFormat(ImageMode.Gray256, ByteOrder.LittleEndian); break;
 				
 				default: throw new Exception("Bits per Pixel Unsupported: " + b);
 				}
 		}
 		
-		private static int DecodeImageData(FileIOMgr file, byte[] buffer, int flags, ae.PixelImage image)
+		private static int DecodeImageData(FileIOMgr file, byte[] buffer, int flags, ImageModel.PixelImage image)
 		{
 			byte[] line = null;
 			LzwEntry[] table = new LzwEntry[4097];
@@ -212,7 +212,7 @@ namespace GifCodec
 			}
 			line = new byte[image.Width * 10u + 500u + (uint)table.Length];
 			
-			int stride = (int) image.bwb();
+			int stride = (int) image.GetStride();
 			int row = 0;
 			int pass = 0;
 			long rowsDone = 0L;
@@ -352,11 +352,11 @@ namespace GifCodec
                             PackPixels(line, (int)image.Width, (int)image.PixelStyle.BitsPerPixel);
 						}
 						
-						if (!interlaced || image.Height < 8u)
+						if (!interlaced)
 						{
 							row = (int) rowsDone;
 						}
-						int result = image.to(line, row, stride);
+						int result = image.WriteRawData(line, row, stride);
 						if (result < 0)
 						{
 							return result;
@@ -401,6 +401,17 @@ namespace GifCodec
 							else if (pass == 3)
 							{
 								row += 2;
+							}
+							// A pass that starts past the last row holds no rows.
+							if (pass == 1 && row >= image.Height)
+							{
+								row = 2;
+								pass++;
+							}
+							if (pass == 2 && row >= image.Height)
+							{
+								row = 1;
+								pass++;
 							}
 						}
 					}

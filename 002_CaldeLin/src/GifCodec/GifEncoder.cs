@@ -10,7 +10,7 @@ namespace GifCodec
 	/// </summary>
 	internal class GifEncoder
 	{
-		internal static int WriteImage(ae.PixelImage image, FileIOMgr file)
+		internal static int WriteImage(ImageModel.PixelImage image, FileIOMgr file)
 		{
 			if (image.PixelStyle.BitsPerPixel > 8)
 			{
@@ -66,9 +66,9 @@ namespace GifCodec
 				int i = 0;
 				for (int j = 0; j != colorCount; j++)
 				{
-					palette[i++] = image.Palette.su(j, 0);
-					palette[i++] = image.Palette.su(j, 1);
-					palette[i++] = image.Palette.su(j, 2);
+					palette[i++] = image.Palette.GetComponent(j, 0);
+					palette[i++] = image.Palette.GetComponent(j, 1);
+					palette[i++] = image.Palette.GetComponent(j, 2);
 				}
 			}
 			
@@ -129,7 +129,7 @@ namespace GifCodec
 			return 0;
 		}
 
-        private static int EncodeImageData(ae.PixelImage image, FileIOMgr file, int width, int height, int flags)
+        private static int EncodeImageData(ImageModel.PixelImage image, FileIOMgr file, int width, int height, int flags)
         {
             short found = 0;
             LzwTrieNode[] nodes = new LzwTrieNode[4096];
@@ -153,7 +153,7 @@ namespace GifCodec
             int endCode = clearCode + 1;
             int minCodeSize = (flags & 7) + 1;
             int x = width;
-            int stride = (int)image.bwb();
+            int stride = (int)image.GetStride();
             int lineWidth = (int)image.Width;
             int rows = (int)height;
             int nextCode = clearCode + 2;
@@ -171,7 +171,7 @@ namespace GifCodec
             }
             int row = 0;
             int index = 0;
-            int result = image.tp(raw, row, stride);
+            int result = image.ReadRawData(raw, row, stride);
             if (result < 0)
             {
                 return result;
@@ -229,12 +229,11 @@ namespace GifCodec
             short prefix = (short)(pixels[index++] & 255);
             while (row < rows)
             {
-                short current = (short)(pixels[index++] & 255);
                 if (index == lineWidth)
                 {
                     if (++row < rows)
                     {
-                        result = image.tp(raw, row, stride);
+                        result = image.ReadRawData(raw, row, stride);
                         if (result < 0)
                         {
                             return result;
@@ -242,7 +241,7 @@ namespace GifCodec
                     }
                     else
                     {
-                        row++;
+                        break;
                     }
                     if (image.PixelStyle.BitsPerPixel == 4)
                     {
@@ -291,6 +290,7 @@ namespace GifCodec
                     }
                     index = 0;
                 }
+                short current = (short)(pixels[index++] & 255);
                 found = FindTableEntry(prefix, current, nodes);
                 if (found >= 0)
                 {
@@ -337,13 +337,10 @@ namespace GifCodec
                     prefix = current;
                 }
             }
-            if (prefix == found)
+            result = WriteCode(output, prefix, bits, file, reversed);
+            if (result < 0)
             {
-                result = WriteCode(output, prefix, bits, file, reversed);
-                if (result < 0)
-                {
-                    return -9;
-                }
+                return -9;
             }
             result = WriteCode(output, endCode, bits, file, reversed);
             if (result < 0)

@@ -166,6 +166,8 @@ namespace GifCodec
                     header.FirstFlag = this.stream.ReadByte();
                     while (header.FirstFlag != 33)
                     {
+                        if (this.stream.Offset >= this.stream.Length)
+                            throw new Exception("no Application Extension has been found");
                         header.FirstFlag = this.stream.ReadByte();
                     }
                     header.SecondFlag = this.stream.ReadByte();
@@ -192,11 +194,6 @@ namespace GifCodec
                 {
                     this.stream.SeekCurrent(b2);
                     b2 = this.stream.ReadByte();
-                }
-                b2 = this.stream.ReadByte();
-                if (b2 != 0)
-                {
-                    throw new Exception("missing block terminator");
                 }
                 header.RowCount = (int)this.stream.Offset - 1 - header.StripCount;
             }

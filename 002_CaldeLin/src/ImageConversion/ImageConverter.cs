@@ -1,4 +1,4 @@
-using ae;
+using ImageModel;
 using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Codec.Inner.Core;
 using CaldeLin.Imaging.Basic.Core;
@@ -33,8 +33,8 @@ namespace ImageConversion
 			}
 			else
 			{
-				byte[] bytes = image.tq();
-				result = new REImage(width, height, imageMode, bytes, image.bwc(), false, image.RowPadding, image.UpsideDown);
+				byte[] bytes = image.GetDataBytes();
+				result = new REImage(width, height, imageMode, bytes, image.GetPaletteColors(), false, image.RowPadding, image.UpsideDown);
 			}
 			return result;
 		}
@@ -49,7 +49,7 @@ namespace ImageConversion
 			RColor[] colorPalette = image.GetColorPalette();
 			byte[] imageDataBytes = image.GetImageDataBytes();
 			// The pixel format is always derived as little-endian, whatever the source byte order.
-			PixelFormat format = ImageFactory.tz(imageMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(imageMode, ByteOrder.LittleEndian);
 			ColorMap colorMap = null;
 			// A null or empty palette gives an empty ColorMap rather than null. Otherwise each
 			// entry keeps only R, G and B in components 0 to 2.
@@ -57,12 +57,12 @@ namespace ImageConversion
 			{
 				if (colorPalette.Length > 0)
 				{
-					colorMap = new ColorMap(ImageMode.Palette, colorPalette.Length);
+					colorMap = new ColorMap(ImageMode.Rgb, colorPalette.Length);
 					for (int i = 0; i < colorPalette.Length; i++)
 					{
-						colorMap.sv(i, 0, colorPalette[i].R);
-						colorMap.sv(i, 1, colorPalette[i].G);
-						colorMap.sv(i, 2, colorPalette[i].B);
+						colorMap.SetComponent(i, 0, colorPalette[i].R);
+						colorMap.SetComponent(i, 1, colorPalette[i].G);
+						colorMap.SetComponent(i, 2, colorPalette[i].B);
 					}
 				}
 				else
@@ -80,7 +80,7 @@ namespace ImageConversion
 			// raster's byte array is placed in the buffer as it is.
 			if (imageDataBytes == null)
 			{
-				buffer = ImageFactory.tz((uint)width, (uint)height, format, true);
+				buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			}
 			else
 			{
@@ -104,8 +104,8 @@ namespace ImageConversion
 				{
 					// tm is called once before the written call, and only the second result is
 					// written.
-					image.tm(true);
-					streamWriter.WriteLine(image.tm(true));
+					image.DescribeImage(true);
+					streamWriter.WriteLine(image.DescribeImage(true));
 				}
 				catch (Exception)
 				{

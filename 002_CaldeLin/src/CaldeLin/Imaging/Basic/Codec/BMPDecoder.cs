@@ -1,7 +1,6 @@
 using System;
 using CaldeLin.Imaging.Basic.Codec.Inner.Core;
 using CaldeLin.Imaging.Basic.IO;
-using CaldeLin.Imaging.Basic.Codec.Inner.Basic;
 using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Raster.Core;
 
@@ -30,10 +29,10 @@ namespace CaldeLin.Imaging.Basic.Codec
 			// message kept. The original exception type and stack trace are lost.
 			try
 			{
-				ae.PixelImage bitmap = Wire.Layout.BmpReader.ari(fileIOMgr);
+				BitmapConversion.RasterImage bitmap = Bitmaps.BmpReader.ReadImage(fileIOMgr);
 				// Returns null, not an exception, when the reader produces no image.
 				if (bitmap == null) { return null; }
-				return ImageConversion.ImageConverter.ToRasterImage(bitmap);
+				return new REImage(bitmap);
 			}
 			catch (Exception ex) { throw new RECodecException("Fail to decode the image: " + ex.Message); }
 		}

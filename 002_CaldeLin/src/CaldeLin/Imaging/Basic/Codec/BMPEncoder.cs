@@ -2,7 +2,6 @@ using System;
 using CaldeLin.Imaging.Raster.Core;
 using CaldeLin.Imaging.Basic.Codec.Inner.Core;
 using CaldeLin.Imaging.Basic.IO;
-using CaldeLin.Imaging.Basic.Codec.Inner.Basic;
 using CaldeLin.Imaging.Basic;
 
 namespace CaldeLin.Imaging.Basic.Codec
@@ -27,7 +26,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 		{
 			try
 			{
-                ae.PixelImage bitmap = null;
+                ImageModel.PixelImage bitmap = null;
                 // Bitmap mode goes through a local conversion, and every other mode goes through
                 // the shared raster converter.
                 if (((REImage)image).GetImageMode() == ImageMode.Bitmap)
@@ -43,7 +42,7 @@ namespace CaldeLin.Imaging.Basic.Codec
                 // Anything thrown here, this included, is swallowed by the empty catch below. A
                 // failed encode gives no signal and may leave the output partly written.
                 if (bitmap == null) { throw new Exception("Unsupported Image Mode"); }
-				Wire.Layout.BmpWriter.arm(bitmap, fileIOMgr);
+				Wire.Layout.BmpWriter.Write(bitmap, fileIOMgr);
 			}
 			catch (Exception ex) { }
 		}
@@ -51,7 +50,7 @@ namespace CaldeLin.Imaging.Basic.Codec
         /// Builds a raw image from a Bitmap-mode REImage, with a 256-entry grey palette and the
         /// image's own row padding and orientation.
         /// </summary>
-        private static ae.PixelImage ConvertBitmapToRawBitmap(REImage image)
+        private static ImageModel.PixelImage ConvertBitmapToRawBitmap(REImage image)
         {
             if (image.GetImageMode() != ImageMode.Bitmap)
             {
@@ -62,29 +61,29 @@ namespace CaldeLin.Imaging.Basic.Codec
             int width = bitmap.GetWidth();
             int height = bitmap.GetHeight();
             byte[] data = bitmap.GetImageDataBytes();
-            ae.PixelFormat format = ae.ImageFactory.tz(mode, ByteOrder.LittleEndian);
-            ae.ColorMap palette = new ae.ColorMap(ImageMode.Rgb, 256);
+            ImageModel.PixelFormat format = ImageModel.ImageFactory.CreatePixelFormat(mode, ByteOrder.LittleEndian);
+            ImageModel.ColorMap palette = new ImageModel.ColorMap(ImageMode.Rgb, 256);
             // Entry i is (i, i, i), so index 0 is black and index 255 is white.
             for (int i = 0; i < 256; i++)
             {
-                palette.sv(i, 0, i);
-                palette.sv(i, 1, i);
-                palette.sv(i, 2, i);
+                palette.SetComponent(i, 0, i);
+                palette.SetComponent(i, 1, i);
+                palette.SetComponent(i, 2, i);
             }
-            ae.Resolution resolution = new ae.Resolution(bitmap.GetResolutionHori(), bitmap.GetResolutionVert());
-            ae.PixelBuffer pixelData = null;
+            ImageModel.Resolution resolution = new ImageModel.Resolution(bitmap.GetResolutionHori(), bitmap.GetResolutionVert());
+            ImageModel.PixelBuffer pixelData = null;
             // With no pixel data, a fresh buffer sized for width by height is allocated. Otherwise
             // the image's byte array is used as the pixel values.
             if (data == null)
             {
-                pixelData = ae.ImageFactory.tz((uint)width, (uint)height, format, true);
+                pixelData = ImageModel.ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
             }
             else
             {
-                pixelData = new ae.PixelBuffer();
+                pixelData = new ImageModel.PixelBuffer();
                 pixelData.Values = data;
             }
-            return new ae.PixelImage((uint)width, (uint)height, format, resolution, bitmap.RowPadding, bitmap.UpsideDown, palette, pixelData);
+            return new ImageModel.PixelImage((uint)width, (uint)height, format, resolution, bitmap.RowPadding, bitmap.UpsideDown, palette, pixelData);
         }
     }
 }

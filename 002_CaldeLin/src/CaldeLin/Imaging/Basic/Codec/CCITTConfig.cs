@@ -1,6 +1,5 @@
 using System;
 using CaldeLin.Imaging.Basic.Codec.Inner.Core;
-using CaldeLin.Imaging.Basic.Codec.Inner.Basic;
 
 namespace CaldeLin.Imaging.Basic.Codec
 {

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using ICSharpCode.SharpZipLib.Zip.Compression;
 
 namespace CaldeLin.Imaging.Basic.Codec
 {
@@ -80,12 +81,12 @@ namespace CaldeLin.Imaging.Basic.Codec
 			if (outBuf == null || outBuf.Length != maxSize) { throw new OutOfMemoryException("Cannot allocate an array with size " + maxSize); }
 			try
 			{
-				ac.Inflater inflater = new ac.Inflater();
-				inflater.pv();
-				inflater.qb(buf, 0, buf.Length);
+				Inflater inflater = new Inflater();
+				inflater.Reset();
+				inflater.SetInput(buf, 0, buf.Length);
 				// Output beyond maxSize is dropped. The caller sees a full buffer as a possible
 				// cut-off.
-				int len = inflater.qb(outBuf);
+				int len = inflater.Inflate(outBuf);
 				byte[] t = new byte[len];
 				Array.Copy(outBuf, 0, t, 0, len);
 				return new DecodedData(t, t.Length);

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using ICSharpCode.SharpZipLib.Zip.Compression;
 
 namespace CaldeLin.Imaging.Basic.Codec
 {
@@ -23,19 +24,19 @@ namespace CaldeLin.Imaging.Basic.Codec
 			if (buf == null || buf.Length <= 0) return null;
 			try
 			{
-				ac.Deflater deflater = new ac.Deflater(9);
-				deflater.kx();
-				deflater.la(buf);
-				deflater.bvo();
-				deflater.lb(9);
+				Deflater deflater = new Deflater(9);
+				deflater.Reset();
+				deflater.SetInput(buf);
+				deflater.Finish();
+				deflater.SetLevel(9);
 				// Output space is the input size plus 1000. Written in pieces of up to 5000 bytes,
 				// and the loop ends when a call writes nothing.
 				byte[] t = new byte[buf.Length + 1000]; int counter = 0, len = 0;
 				do
 				{
-					counter = deflater.kx(t, len, 5000);
+					counter = deflater.Deflate(t, len, 5000);
 					len += counter;
-					deflater.bvn();
+					deflater.Flush();
 				}
 				while (counter > 0);
 				byte[] t1 = new byte[len];

@@ -1,6 +1,5 @@
 using System;
 using CaldeLin.Imaging.Basic.Codec.Inner.Core;
-using CaldeLin.Imaging.Basic.Codec.Inner.Basic;
 using CaldeLin.Imaging.Raster.Core;
 using CaldeLin.Imaging.Basic.IO;
 using CaldeLin.Imaging.Basic;
@@ -27,7 +26,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			try
 			{
 				// Like BMP, failures come back as RECodecException carrying only the message.
-				ae.PixelImage bitmap = GifCodec.GifDecoder.ReadImage(fileIOMgr);
+				ImageModel.PixelImage bitmap = GifCodec.GifDecoder.ReadImage(fileIOMgr);
 				if (bitmap == null) { return null; }
 				return ImageConversion.ImageConverter.ToRasterImage(bitmap);
 			}

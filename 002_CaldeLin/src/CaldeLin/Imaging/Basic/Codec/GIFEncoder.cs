@@ -1,6 +1,5 @@
 using System;
 using CaldeLin.Imaging.Basic.Codec.Inner.Core;
-using CaldeLin.Imaging.Basic.Codec.Inner.Basic;
 using CaldeLin.Imaging.Raster.Core;
 using CaldeLin.Imaging.Basic.IO;
 using CaldeLin.Imaging.Basic;
@@ -36,15 +35,15 @@ namespace CaldeLin.Imaging.Basic.Codec
 				{
 					throw new Exception("Unsupported Image Mode");
 				}
-				ae.PixelImage bitmap = ConvertToRawBitmap((REImage)image);
+				ImageModel.PixelImage bitmap = ConvertToRawBitmap((REImage)image);
 				if (bitmap == null) { throw new Exception("Unsupported Image Mode"); }
 				GifCodec.GifEncoder.WriteImage(bitmap, fileIOMgr);
 			}
 			catch (Exception ex) { }
 		}
-		private static ae.PixelImage ConvertToRawBitmap(REImage image)
+		private static ImageModel.PixelImage ConvertToRawBitmap(REImage image)
 		{
-			ae.PixelImage bitmap = null;
+			ImageModel.PixelImage bitmap = null;
 			if (image.GetImageMode() == ImageMode.Bitmap)
 			{
 				bitmap = ConvertBitmapToRawBitmap(image);
@@ -55,7 +54,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			}
 			return bitmap;
 		}
-		private static ae.PixelImage ConvertBitmapToRawBitmap(REImage image)
+		private static ImageModel.PixelImage ConvertBitmapToRawBitmap(REImage image)
 		{
 			if (image.GetImageMode() != ImageMode.Bitmap)
 			{
@@ -66,20 +65,20 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] data = image.GetImageDataBytes();
-			ae.PixelFormat format = ae.ImageFactory.tz(mode, ByteOrder.LittleEndian);
-			ae.ColorMap palette = new ae.ColorMap(ImageMode.Rgb, 256);
+			ImageModel.PixelFormat format = ImageModel.ImageFactory.CreatePixelFormat(mode, ByteOrder.LittleEndian);
+			ImageModel.ColorMap palette = new ImageModel.ColorMap(ImageMode.Rgb, 256);
 			for (int i = 0; i < 256; i++)
 			{
-				palette.sv(i, 0, i);
-				palette.sv(i, 1, i);
-				palette.sv(i, 2, i);
+				palette.SetComponent(i, 0, i);
+				palette.SetComponent(i, 1, i);
+				palette.SetComponent(i, 2, i);
 			}
-			ae.Resolution resolution = new ae.Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			ae.PixelBuffer pixelData = ae.ImageFactory.tz((uint)width, (uint)height, format, true);
+			ImageModel.Resolution resolution = new ImageModel.Resolution(image.GetResolutionHori(), image.GetResolutionVert());
+			ImageModel.PixelBuffer pixelData = ImageModel.ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			// Copies as many bytes as the new buffer holds. Source data shorter than width times
 			// height throws, and the encode silently fails.
 			Array.Copy(data, 0, pixelData.Values, 0, pixelData.Values.Length);
-			return new ae.PixelImage((uint)width, (uint)height, format, resolution, true, false, palette, pixelData);
+			return new ImageModel.PixelImage((uint)width, (uint)height, format, resolution, true, image.UpsideDown, palette, pixelData);
 		}
 	}
 }

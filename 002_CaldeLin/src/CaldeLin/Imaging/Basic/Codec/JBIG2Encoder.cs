@@ -27,7 +27,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			{
 				int outLen = 0;
 				// inPDF is inverted into the call. The 96 by 96 is fixed at every call.
-				byte[] t = ImageConversion.Jbig2Compressor.aii(buf, width, height, !inPDF, 96, 96, false, out outLen);
+				byte[] t = ImageConversion.Jbig2Compressor.EncodeBitmapData(buf, width, height, !inPDF, 96, 96, false, out outLen);
 				// An empty or short result returns null, and so does any exception.
 				if (t == null || outLen == 0 || t.Length < outLen) { return null; }
 				// Trims to outLen, since the returned array may be longer.

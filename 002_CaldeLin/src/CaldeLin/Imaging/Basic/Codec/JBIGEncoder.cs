@@ -2,6 +2,7 @@ using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Core;
 using CaldeLin.Imaging.Raster.Core;
 using CaldeLin.Imaging.Basic.IO;
+using CaldeLin.Imaging.Basic.PlugIn;
 
 
 namespace CaldeLin.Imaging.Basic.Codec
@@ -18,7 +19,7 @@ namespace CaldeLin.Imaging.Basic.Codec
         }
 
         /// <summary>
-        /// Checks that the source image can be encoded in JBIG format.
+        /// Encodes a 1bpp image as a JBIG1 stream.
         /// </summary>
         /// <param name="image">The source image to be encoded.</param>
         /// <param name="fileIOMgr">The I/O manager to output the encoded data.</param>
@@ -33,11 +34,24 @@ namespace CaldeLin.Imaging.Basic.Codec
             uint height = (uint)((REImage)image).GetHeight();
             byte[] data = ((REImage)image).GetImageDataBytes();
             // The data length has to divide evenly by the height, so every row has the same byte
-            // count. No encoded output is written here.
+            // count.
             if(data.Length % height != 0)
             {
                 throw new RECodecException("Invalid Image Data");
             }
+
+            // The decoder's layout undone: top row first, no padding, and 1 = black again.
+            int srcRowStride = ((REImage)image).GetBytesPerRow();
+            int dstRowStride = (width + 7) / 8;
+            byte[] row = new byte[srcRowStride];
+            byte[] plane = new byte[dstRowStride * height];
+            for (int iRow = 0; iRow < height; iRow++)
+            {
+                ((REImage)image).GetImageData(row, iRow, srcRowStride);
+                for (int i = 0; i < dstRowStride; i++)
+                    plane[dstRowStride * iRow + i] = (byte)(row[i] ^ 0xFF);
+            }
+            JbigInterop.encode_jbg(plane, width, (int)height, fileIOMgr);
         }
     }
 }

@@ -1,0 +1,69 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using CaldeLin.Imaging.Basic.Codec;
+using CaldeLin.Imaging.Raster;
+using CaldeLin.Imaging.Raster.Core;
+using Xunit;
+
+namespace CaldeLin.Tests.Codec
+{
+    public class BmpTests
+    {
+        public static TheoryData<int> Depths = new TheoryData<int> { 1, 4, 8, 24, 32 };
+
+        private static REImage Source(int bits)
+        {
+            switch (bits)
+            {
+                case 1: return CodecImages.Indexed(ImageMode.Indexed1bpp, 1, 37, 9, (x, y) => (x + y) % 3 == 0 ? 1 : 0);
+                case 4: return CodecImages.Indexed(ImageMode.Indexed4bpp, 4, 13, 9, (x, y) => (x + 2 * y) % 16);
+                case 8: return CodecImages.Indexed(ImageMode.Indexed8bpp, 8, 13, 9, (x, y) => (x * 19 + y * 7) % 256);
+                case 24: return new REImage(CodecImages.Draw(13, 9, PixelFormat.Format24bppRgb));
+                default: return new REImage(CodecImages.Draw(13, 9, PixelFormat.Format32bppArgb));
+            }
+        }
+
+        [Theory, MemberData(nameof(Depths))]
+        public void EncodeThenDecodeThroughREFileKeepsPixels(int bits)
+        {
+            REImage image = Source(bits);
+            byte[] bmp = CodecImages.Encode(new BMPEncoder(), image);
+
+            Assert.Equal((byte)'B', bmp[0]);
+            Assert.Equal((byte)'M', bmp[1]);
+            Assert.Equal(bits, bmp[28]);
+            using (Bitmap expected = image.ToBitmap())
+            {
+                // System.Drawing reads what the encoder wrote...
+                using (Bitmap read = new Bitmap(new MemoryStream(bmp)))
+                    CodecImages.AssertSamePixels(expected, read);
+
+                // ...and the decoder reads it back through REFile, by file and by stream.
+                string path = CodecImages.TempFile("bmp" + bits + ".bmp");
+                REFile.SaveImageFile(image, path, new BMPEncoder());
+                Assert.Equal(bmp, File.ReadAllBytes(path));
+                REImage fromFile = REFile.OpenImageFile(path, new BMPDecoder());
+                REImage fromStream = REFile.GetImageFromStream(new MemoryStream(bmp), new BMPDecoder());
+                Assert.Equal(bits, fromFile.GetBitsPerPixel());
+                Assert.Equal(96f, fromFile.GetResolutionHori(), 1);
+                using (Bitmap decoded = fromFile.ToBitmap())
+                    CodecImages.AssertSamePixels(expected, decoded);
+                using (Bitmap decoded = fromStream.ToBitmap())
+                    CodecImages.AssertSamePixels(expected, decoded);
+            }
+        }
+    
+        [Fact]
+        public void RejectsAFileThatIsNoBitmap()
+        {
+            byte[] text = System.Text.Encoding.ASCII.GetBytes("not a bitmap, just text");
+            RECodecException error = Assert.Throws<RECodecException>(() => CodecImages.Decode(new BMPDecoder(), text));
+            Assert.StartsWith("Fail to decode the image: ", error.Message);
+
+            string path = CodecImages.TempFile("text.bmp");
+            File.WriteAllBytes(path, text);
+            Assert.Null(REFile.OpenImageFile(path, new BMPDecoder()));
+        }
+    }
+}
