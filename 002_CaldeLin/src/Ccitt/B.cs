@@ -150,7 +150,7 @@ namespace Ccitt
 			int[] currentChanges = new int[info.Width * 5 + 400];
 			for (int i = 0; i < info.BytesPerRow + 1; i++)
 			{
-				whiteLine[i] = byte.MaxValue;
+				whiteLine[i] = info.BlackIsZero ? byte.MaxValue : (byte)0;
 			}
 			int changeBytes = 0;
 			int result = CcittEncoder.FindChangingElements(currentChanges, whiteLine, 0, info.BytesPerRow, info.Width, !info.BlackIsZero);

@@ -317,7 +317,7 @@ namespace Compression2
 			short last;
 			do
 			{
-				if (stringTable[current].Suffix == follower)
+				if ((byte)stringTable[current].Suffix == follower)
 				{
 					return current;
 				}

@@ -46,7 +46,7 @@ namespace GifRunLength
                     }
                     else
                     {
-                        if (n != 0xFF)
+                        if (n != 0x80)
                         {
                             value = (sbyte)buffer[j++];
                             n = n ^ 0xFF;

@@ -19,13 +19,7 @@ namespace CaldeLin.Tests.Codec
             {
                 case "palette16": return CodecImages.Indexed(ImageMode.Indexed4bpp, 4, width, height, (x, y) => (x + 3 * y) % 16);
                 case "palette256": return CodecImages.Indexed(ImageMode.Indexed8bpp, 8, width, height, (x, y) => (x * 37 + y * 11) % 256);
-                default:
-                    int stride = (width + 3) / 4 * 4;
-                    byte[] grey = new byte[stride * height];
-                    for (int y = 0; y < height; y++)
-                        for (int x = 0; x < width; x++)
-                            grey[y * stride + x] = (byte)(x * 255 / Math.Max(1, width - 1) ^ y * 16);
-                    return new REImage(width, height, ImageMode.GrayScale8bpp, grey);
+                default: return CodecImages.Grey(width, height);
             }
         }
 

@@ -58,7 +58,27 @@ namespace CaldeLin.Imaging.Raster.Codec
 
         public override void EncodeImage(BaseImage image, FileIOMgr fileIOMgr)
         {
-            write(image, fileIOMgr);
+            write(BottomUp(image), fileIOMgr);
+        }
+
+        /// <summary>
+        /// The writers take rows bottom-up and padded to 4 bytes, as images hold them by default;
+        /// an image stored otherwise, such as a decoded GIF, is copied into that layout first.
+        /// </summary>
+        private static BaseImage BottomUp(BaseImage image)
+        {
+            REImage raster = image as REImage;
+            if (raster == null || (raster.UpsideDown && raster.RowPadding))
+                return image;
+            REImage copy = new REImage(raster.Width, raster.Height, raster.GetImageMode(), null, raster.GetColorPalette());
+            copy.UpdateResolution(raster.GetResolutionHori(), raster.GetResolutionVert());
+            byte[] row = new byte[Math.Max(raster.RowStride, copy.RowStride)];
+            for (int r = 0; r < raster.Height; r++)
+            {
+                raster.GetImageData(row, r, raster.RowStride);
+                copy.SetImageData(row, r, copy.RowStride);
+            }
+            return copy;
         }
     }
 

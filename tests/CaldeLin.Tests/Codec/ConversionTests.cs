@@ -1,0 +1,39 @@
+using System.Drawing;
+using CaldeLin.Imaging.Basic;
+using CaldeLin.Imaging.Raster;
+using CaldeLin.Imaging.Raster.Core;
+using Xunit;
+
+namespace CaldeLin.Tests.Codec
+{
+    /// <summary>
+    /// Conversions as the example program makes them: decoder and encoder from the registry,
+    /// files through REFile, across the formats of both parts.
+    /// </summary>
+    public class ConversionTests
+    {
+        private static REImage Convert(REImage image, ImageType via, ImageType to)
+        {
+            string first = CodecImages.TempFile("convert." + via), second = CodecImages.TempFile("convert." + to);
+            REFile.SaveImageFile(image, first, WorkRegistry.GetImageEncoder(via));
+            REImage middle = REFile.OpenImageFile(first, WorkRegistry.GetImageDecoder(via));
+            REFile.SaveImageFile(middle, second, WorkRegistry.GetImageEncoder(to));
+            return REFile.OpenImageFile(second, WorkRegistry.GetImageDecoder(to));
+        }
+
+        [Theory]
+        [InlineData(ImageType.GIF, ImageType.PGM)]
+        [InlineData(ImageType.BMP, ImageType.PGM)]
+        [InlineData(ImageType.JBIG, ImageType.PBM)]
+        [InlineData(ImageType.BMP, ImageType.XBM)]
+        public void KeepsThePicture(ImageType via, ImageType to)
+        {
+            REImage image = to == ImageType.PGM
+                ? CodecImages.Grey(20, 12)
+                : CodecImages.Indexed(ImageMode.Indexed1bpp, 1, 20, 12, (x, y) => x == y || y == 0 ? 0 : 1);
+            using (Bitmap expected = image.ToBitmap())
+            using (Bitmap actual = Convert(image, via, to).ToBitmap())
+                CodecImages.AssertSamePixels(expected, actual);
+        }
+    }
+}
