@@ -4,6 +4,8 @@ using Xunit;
 
 namespace CaldeLin.Tests.Codec
 {
+    // WorkRegistry caches its codecs in plain dictionaries, so its callers do not run in parallel.
+    [Collection("WorkRegistry")]
     public class CodecRegistryTests
     {
         [Theory]

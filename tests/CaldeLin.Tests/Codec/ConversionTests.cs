@@ -10,6 +10,8 @@ namespace CaldeLin.Tests.Codec
     /// Conversions as the example program makes them: decoder and encoder from the registry,
     /// files through REFile, across the formats of both parts.
     /// </summary>
+    // WorkRegistry caches its codecs in plain dictionaries, so its callers do not run in parallel.
+    [Collection("WorkRegistry")]
     public class ConversionTests
     {
         private static REImage Convert(REImage image, ImageType via, ImageType to)

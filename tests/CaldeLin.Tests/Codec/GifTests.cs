@@ -124,7 +124,7 @@ namespace CaldeLin.Tests.Codec
 
             // GIF takes palette and grey images; a colour image is left unwritten.
             REImage colour = new REImage(CodecImages.Draw(8, 8, System.Drawing.Imaging.PixelFormat.Format24bppRgb));
-            Assert.Empty(CodecImages.Encode(new GIFEncoder(), colour));
+            Assert.Empty(REFile.GetByteArrayFromImage(colour, new GIFEncoder()));
             Assert.Throws<RECodecException>(() => new GIFDecoder().GetMetadata(new FileIOMgr(new MemoryStream(Gif89a(null)))));
         }
     }
