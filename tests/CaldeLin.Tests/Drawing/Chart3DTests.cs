@@ -6,7 +6,6 @@ using Xunit;
 
 namespace CaldeLin.Tests.Drawing
 {
-    [Collection("WorkRegistry")]
     public class Chart3DTests
     {
         private static readonly REPoint3 Origin = new REPoint3(50, 50, 0);

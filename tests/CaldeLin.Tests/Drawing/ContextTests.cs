@@ -12,7 +12,6 @@ using Xunit;
 namespace CaldeLin.Tests.Drawing
 {
     // WorkRegistry's context cache has no lock, so the tests that fill it run one at a time.
-    [Collection("WorkRegistry")]
     public class ContextTests
     {
         internal static BaseContext NewContext(int width, int height)

@@ -9,7 +9,6 @@ using Xunit;
 
 namespace CaldeLin.Tests.Drawing
 {
-    [Collection("WorkRegistry")]
     public class TextSearchTests
     {
         private static string CacheFile()

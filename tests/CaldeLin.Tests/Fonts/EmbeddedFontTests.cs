@@ -7,7 +7,6 @@ using Xunit;
 
 namespace CaldeLin.Tests.Fonts
 {
-    [Collection("Fonts")]
     public class EmbeddedFontTests
     {
         private const string Key = "{6C3A1F20-94B7-4E5D-8A2C-13F0B9D7E4A6}";

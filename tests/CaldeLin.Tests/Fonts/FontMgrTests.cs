@@ -10,7 +10,6 @@ namespace CaldeLin.Tests.Fonts
     /// <summary>
     /// FontMgr is one manager per process; each test starts a new one, as a new program would.
     /// </summary>
-    [Collection("Fonts")]
     public class FontMgrTests
     {
         [Fact]
