@@ -32,17 +32,17 @@ namespace Compression
         /// </summary>
         /// <param name="o">The given r/w stream</param>
         /// <returns>!0 - No data, 0 - Fine</returns>
-        internal override int __n5feceb66ffc86f38d952786c(Stream o)
+        internal override int Read(Stream o)
         {
             // Only two 16-bit values are read, the length and a single parameter, so this segment
             // is expected to be exactly four bytes long.
             try
             {
                 // Read the length of comment
-                CommentLength = bye(o);
+                CommentLength = ReadUInt16Checked(o);
 
                 // Read the comment value
-                CommentParam = bye(o);
+                CommentParam = ReadUInt16Checked(o);
 
                 // Assign to Lst the length of the Segment, plus two bytes holding the marker id
                 Length = CommentLength + 2;

@@ -30,8 +30,8 @@ namespace Compression {
             for (; i < 990; i++) {
                 LengthPattern[i] = 255;
             }
-            Model = new FrameHeaderReader();
-            Reader = new BitReader();
+            Model = new FrameHeader2();
+            Reader = new FrameLayout();
             LengthCodes = new short[72];
             LengthBases = new int[72];
             BlockCount = 0;
@@ -97,9 +97,9 @@ namespace Compression {
         internal short[] SymbolLimits;
         internal short[] LengthCodes;
         internal int[] LengthBases;
-        internal BitReader Reader;
-        internal FrameHeaderReader Model;
-        internal Context Context;
+        internal FrameLayout Reader;
+        internal FrameHeader2 Model;
+        internal ScanHeader2 Context;
         internal int RemainingCount;
         internal int CurrentOffset;
         internal int BitOffset;

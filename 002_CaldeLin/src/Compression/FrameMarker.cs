@@ -27,7 +27,7 @@ namespace Compression
         /// <returns>
         /// !0 - No data, 0 - Fine
         /// </returns>
-        internal override int __n5feceb66ffc86f38d952786c(Stream o)
+        internal override int Read(Stream o)
         {
             // Failures are caught and reported as -1 rather than thrown, so the caller checks the
             // return code.
@@ -60,19 +60,19 @@ namespace Compression
             FrameHeader result = new FrameHeader();
 
             // Read the length of the Frame Header
-            result.Length = bye(o);
+            result.Length = ReadUInt16Checked(o);
 
             // Read the image precision
-            result.Precision = byd(o);
+            result.Precision = ReadByteChecked(o);
 
             // Read the image height
-            result.ImageHeight = bye(o);
+            result.ImageHeight = ReadUInt16Checked(o);
 
             // Read the image width
-            result.ImageWidth = bye(o);
+            result.ImageWidth = ReadUInt16Checked(o);
 
             // Read the number of components
-            result.ComponentCount = byd(o);
+            result.ComponentCount = ReadByteChecked(o);
 
             // Check for overflow
             if ((result.ComponentCount * 3) + 8 != result.Length)
@@ -91,10 +91,10 @@ namespace Compression
                 result.Components[i] = new FrameHeader.FrameComponent();
 
                 // Read the component identifier
-                result.Components[i].ComponentId = byd(o);
+                result.Components[i].ComponentId = ReadByteChecked(o);
 
                 // Read horizontal sampling factor
-                byte nBuf = byd(o);
+                byte nBuf = ReadByteChecked(o);
                 // The high nibble holds the horizontal sampling factor and the low nibble holds
                 // the vertical one, so each is in the range 0 to 15.
                 result.Components[i].HorizontalSampling = (byte)(nBuf >> 4);
@@ -103,7 +103,7 @@ namespace Compression
                 result.Components[i].VerticalSampling = (byte)(nBuf & 0x0f);
 
                 // Read quantization table destination selector
-                result.Components[i].QuantizerId = byd(o);
+                result.Components[i].QuantizerId = ReadByteChecked(o);
             }
 
             // Return the Frame Header

@@ -42,11 +42,11 @@ namespace Compression
 			}
 			if (frame.Unsigned == 65474 || frame.Unsigned == 65482)
 			{
-				status = JpegDecoder2.DecodeProgressive(input, decoder.Reader.bii, (int)frame.Signed, components, image.Data, decoder);
+				status = JpegDecoder2.DecodeProgressive(input, decoder.Reader.Height, (int)frame.Signed, components, image.Data, decoder);
 			}
 			else
 			{
-				status = JpegDecoder2.DecodeBaseline(input, decoder.Reader.bii, (int)frame.Signed, image.Data, decoder);
+				status = JpegDecoder2.DecodeBaseline(input, decoder.Reader.Height, (int)frame.Signed, image.Data, decoder);
 			}
 			decoder.Release();
 			return image;
@@ -55,8 +55,8 @@ namespace Compression
 		private static Chunk CreateImage(Decoder decoder, JfifHeader jfif, AdobeSegment adobe)
 		{
 			Chunk image = new Chunk();
-			image.Offset = decoder.Reader.bii;
-			image.Length = decoder.Reader.bij;
+			image.Offset = decoder.Reader.Height;
+			image.Length = decoder.Reader.Width;
 			if (decoder.Model.Precision == 3)
 			{
 				image.Index = 3;
@@ -112,7 +112,7 @@ namespace Compression
 				ushort marker = input.ReadUInt16();
 				int attempts = 0;
 				int offset = 0;
-				while (marker != MarkerCodes.bdc)
+				while (marker != MarkerCodes.SOI)
 				{
 					offset++;
 					input.SeekBegin((long)offset);
@@ -179,11 +179,11 @@ namespace Compression
 					frame.Unsigned = marker;
 					input.ReadByte();
 					FrameHeader2.ReadFrameHeader(input, decoder.Model, marker);
-					decoder.Reader.bis(decoder.Model);
+					decoder.Reader.LoadFrom(decoder.Model);
 					if (decoder.Model.Precision == 1)
 					{
-						decoder.Reader.bik = 1;
-						decoder.Reader.bil = 1;
+						decoder.Reader.ComponentOneHorizontal = 1;
+						decoder.Reader.ComponentOneVertical = 1;
 					}
 					if (marker == 65481)
 					{
@@ -195,7 +195,7 @@ namespace Compression
 					frame.Unsigned = marker;
 					input.ReadByte();
 					FrameHeader2.ReadFrameHeader(input, decoder.Model, marker);
-					decoder.Reader.bis(decoder.Model);
+					decoder.Reader.LoadFrom(decoder.Model);
 					if (marker == 65482)
 					{
 						decoder.BitOffset = 1;
@@ -206,7 +206,7 @@ namespace Compression
 					frame.Unsigned = marker;
 					input.ReadByte();
 					FrameHeader2.ReadFrameHeader(input, decoder.Model, marker);
-					decoder.Reader.bis(decoder.Model);
+					decoder.Reader.LoadFrom(decoder.Model);
 					if (marker == 65483)
 					{
 						decoder.BitOffset = 1;
@@ -507,28 +507,28 @@ namespace Compression
 		private static int DecodeProgressive(FileIOMgr input, int width, int length, int componentCount, byte[] output, Decoder decoder)
 		{
 			int status = 0;
-			int paddedWidth = decoder.Reader.bii;
+			int paddedWidth = decoder.Reader.Height;
 			while (paddedWidth % 64 != 0)
 			{
 				paddedWidth++;
 			}
-			while (width % (8 * decoder.Reader.bik) != 0)
+			while (width % (8 * decoder.Reader.ComponentOneHorizontal) != 0)
 			{
 				width++;
 			}
-			int planeHeight = decoder.Reader.bij;
-			while (planeHeight % (8 * decoder.Reader.bil) != 0)
+			int planeHeight = decoder.Reader.Width;
+			while (planeHeight % (8 * decoder.Reader.ComponentOneVertical) != 0)
 			{
 				planeHeight++;
 			}
-			int bufferSize = width * 8 * decoder.Reader.bil + 200;
+			int bufferSize = width * 8 * decoder.Reader.ComponentOneVertical + 200;
 			decoder.InputBuffer = new byte[bufferSize];
 			decoder.OutputBuffer = new byte[bufferSize];
 			decoder.WindowBuffer = new byte[bufferSize];
 			decoder.SpareBuffer = new byte[bufferSize];
-			int rowBytes = decoder.Reader.bii * decoder.Model.Precision;
+			int rowBytes = decoder.Reader.Height * decoder.Model.Precision;
 			short[] coefficients = new short[paddedWidth * (planeHeight + 7) * decoder.Model.Precision];
-			byte[] row = new byte[rowBytes * decoder.Reader.bil * decoder.Model.Precision + 2000];
+			byte[] row = new byte[rowBytes * decoder.Reader.ComponentOneVertical * decoder.Model.Precision + 2000];
 			decoder.ScratchBuffer = new byte[10500];
 			int lastCoefficient = 0;
 			input.SeekCurrent(-4L);
@@ -679,12 +679,12 @@ namespace Compression
 				}
 				decoder.Position = 128;
 				decoder.Checksum = 0;
-				width = decoder.Reader.bii;
-				while (width % (8 * decoder.Reader.bik) != 0)
+				width = decoder.Reader.Height;
+				while (width % (8 * decoder.Reader.ComponentOneHorizontal) != 0)
 				{
 					width++;
 				}
-				int paddedHeight = decoder.Reader.bij;
+				int paddedHeight = decoder.Reader.Width;
 				while (paddedHeight % 8 != 0)
 				{
 					paddedHeight++;
@@ -693,19 +693,19 @@ namespace Compression
 				int verticalSampling;
 				if (decoder.Context.ScanComponentCount > 1)
 				{
-					horizontalSampling = decoder.Reader.bik;
-					verticalSampling = decoder.Reader.bil;
+					horizontalSampling = decoder.Reader.ComponentOneHorizontal;
+					verticalSampling = decoder.Reader.ComponentOneVertical;
 				}
 				else if (firstComponent == 0)
 				{
 					horizontalSampling = 1;
 					verticalSampling = 1;
-					width = decoder.Reader.bii;
+					width = decoder.Reader.Height;
 					while (width % 8 != 0)
 					{
 						width++;
 					}
-					paddedHeight = decoder.Reader.bij;
+					paddedHeight = decoder.Reader.Width;
 					while (paddedHeight % 8 != 0)
 					{
 						paddedHeight++;
@@ -713,8 +713,8 @@ namespace Compression
 				}
 				else
 				{
-					horizontalSampling = decoder.Reader.bik;
-					verticalSampling = decoder.Reader.bil;
+					horizontalSampling = decoder.Reader.ComponentOneHorizontal;
+					verticalSampling = decoder.Reader.ComponentOneVertical;
 				}
 				JpegDecoder2.SetupComponents(decoder.Context, decoder.BlockStarted, decoder.BlockEnded, decoder.ErrorOccurred, decoder.Completed, decoder);
 				int mcuCount = 0;
@@ -738,7 +738,7 @@ namespace Compression
 					}
 				}
 				decoder.BlockStarted.Width = 0;
-				decoder.BlockEnded.Width = decoder.Reader.bil * 8 * decoder.Reader.bik * 8;
+				decoder.BlockEnded.Width = decoder.Reader.ComponentOneVertical * 8 * decoder.Reader.ComponentOneHorizontal * 8;
 				decoder.ErrorOccurred.Width = decoder.BlockEnded.Width + 64;
 				decoder.Completed.Width = decoder.ErrorOccurred.Width + 64;
 				int rowStart = 0;
@@ -875,16 +875,16 @@ namespace Compression
 					input.SeekCurrent((long)(-(long)back));
 				}
 			}
-			width = decoder.Reader.bii;
-			while (width % (8 * decoder.Reader.bik) != 0)
+			width = decoder.Reader.Height;
+			while (width % (8 * decoder.Reader.ComponentOneHorizontal) != 0)
 			{
 				width++;
 			}
 			JpegDecoder2.SetupComponents(finalScan, decoder.BlockStarted, decoder.BlockEnded, decoder.ErrorOccurred, decoder.Completed, decoder);
-			decoder.BlockStarted.MinCode = (short)decoder.Reader.bik;
-			decoder.BlockStarted.MaxCode = (short)decoder.Reader.bil;
+			decoder.BlockStarted.MinCode = (short)decoder.Reader.ComponentOneHorizontal;
+			decoder.BlockStarted.MaxCode = (short)decoder.Reader.ComponentOneVertical;
 			int outputRow = 0;
-			while (outputRow < decoder.Reader.bij)
+			while (outputRow < decoder.Reader.Width)
 			{
 				decoder.BlockStarted.Width = 0;
 				decoder.BlockEnded.Width = 0;
@@ -930,63 +930,63 @@ namespace Compression
 								{
 									decoder.LengthCodes[(int)JpegDecoder2.ZigZagOrder[k]] = (short)(coefficients[index++] * quantization[k]);
 								}
-								JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + (int)blockRow * width * 8, width * (int)info.MinCode / decoder.Reader.bik, decoder);
+								JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + (int)blockRow * width * 8, width * (int)info.MinCode / decoder.Reader.ComponentOneHorizontal, decoder);
 								info.Width += 8;
 							}
 						}
 					}
-					columnStart += decoder.Reader.bik * 8;
+					columnStart += decoder.Reader.ComponentOneHorizontal * 8;
 				}
 				int lumaOffset = 0;
 				int secondOffset = 0;
 				int thirdOffset = 0;
 				int fourthOffset = 0;
-				for (int line = 0; line < decoder.Reader.bil * 8; line++)
+				for (int line = 0; line < decoder.Reader.ComponentOneVertical * 8; line++)
 				{
 					int target = 0;
-					if (decoder.Reader.bil == 2)
+					if (decoder.Reader.ComponentOneVertical == 2)
 					{
-						secondOffset = (line >> 1) * (width / decoder.Reader.bik);
-						thirdOffset = (line >> 1) * (width / decoder.Reader.bik);
+						secondOffset = (line >> 1) * (width / decoder.Reader.ComponentOneHorizontal);
+						thirdOffset = (line >> 1) * (width / decoder.Reader.ComponentOneHorizontal);
 					}
-					else if (decoder.Reader.bil == 4)
+					else if (decoder.Reader.ComponentOneVertical == 4)
 					{
-						secondOffset = (line >> 2) * (width / decoder.Reader.bik);
-						thirdOffset = (line >> 2) * (width / decoder.Reader.bik);
+						secondOffset = (line >> 2) * (width / decoder.Reader.ComponentOneHorizontal);
+						thirdOffset = (line >> 2) * (width / decoder.Reader.ComponentOneHorizontal);
 					}
 					if (decoder.Model.Precision == 3)
 					{
 						if (decoder.BitOffset != 0)
 						{
-							if (decoder.Reader.bik == 1)
+							if (decoder.Reader.ComponentOneHorizontal == 1)
 							{
 								JpegDecoder2.InterleaveRow(decoder.InputBuffer, decoder.OutputBuffer, decoder.WindowBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 							}
-							else if (decoder.Reader.bik == 2)
+							else if (decoder.Reader.ComponentOneHorizontal == 2)
 							{
 								JpegDecoder2.InterleaveRowDouble(decoder.InputBuffer, decoder.OutputBuffer, decoder.WindowBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 							}
-							else if (decoder.Reader.bik == 4)
+							else if (decoder.Reader.ComponentOneHorizontal == 4)
 							{
 								JpegDecoder2.InterleaveRowQuad(decoder.InputBuffer, decoder.OutputBuffer, decoder.WindowBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 							}
 						}
-						else if (decoder.Reader.bik == 1)
+						else if (decoder.Reader.ComponentOneHorizontal == 1)
 						{
 							JpegDecoder2.InterleaveRow(decoder.InputBuffer, decoder.WindowBuffer, decoder.OutputBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 						}
-						else if (decoder.Reader.bik == 2)
+						else if (decoder.Reader.ComponentOneHorizontal == 2)
 						{
 							JpegDecoder2.InterleaveRowDouble(decoder.InputBuffer, decoder.WindowBuffer, decoder.OutputBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 						}
-						else if (decoder.Reader.bik == 4)
+						else if (decoder.Reader.ComponentOneHorizontal == 4)
 						{
 							JpegDecoder2.InterleaveRowQuad(decoder.InputBuffer, decoder.WindowBuffer, decoder.OutputBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 						}
 						lumaOffset += width;
-						thirdOffset += width / decoder.Reader.bik;
-						secondOffset += width / decoder.Reader.bik;
-						if (outputRow < decoder.Reader.bij)
+						thirdOffset += width / decoder.Reader.ComponentOneHorizontal;
+						secondOffset += width / decoder.Reader.ComponentOneHorizontal;
+						if (outputRow < decoder.Reader.Width)
 						{
 							try
 							{
@@ -1008,7 +1008,7 @@ namespace Compression
 							byte second = decoder.OutputBuffer[secondOffset];
 							thirdOffset++;
 							secondOffset++;
-							for (int sample = 0; sample < decoder.Reader.bik; sample++)
+							for (int sample = 0; sample < decoder.Reader.ComponentOneHorizontal; sample++)
 							{
 								byte luma = decoder.InputBuffer[lumaOffset++];
 								byte black = decoder.SpareBuffer[fourthOffset++];
@@ -1019,7 +1019,7 @@ namespace Compression
 								pixel++;
 							}
 						}
-						if (outputRow < decoder.Reader.bij)
+						if (outputRow < decoder.Reader.Width)
 						{
 							try
 							{
@@ -1041,9 +1041,9 @@ namespace Compression
 						lumaOffset = line * width;
 						for (int k = 0; k < rowBytes; k++)
 						{
-							row[target++] = decoder.LengthPattern[decoder.InputBuffer[lumaOffset++] + 384];
+							row[target++] = decoder.LengthPattern[(sbyte)decoder.InputBuffer[lumaOffset++] + 384];
 						}
-						if (outputRow < decoder.Reader.bij)
+						if (outputRow < decoder.Reader.Width)
 						{
 							try
 							{
@@ -1064,17 +1064,17 @@ namespace Compression
 		private static int DecodeBaseline(FileIOMgr input, int width, int length, byte[] output, Decoder decoder)
 		{
 			int status = 0;
-			while (width % (8 * decoder.Reader.bik) != 0)
+			while (width % (8 * decoder.Reader.ComponentOneHorizontal) != 0)
 			{
 				width++;
 			}
-			int bufferSize = width * 8 * decoder.Reader.bil + 200;
+			int bufferSize = width * 8 * decoder.Reader.ComponentOneVertical + 200;
 			decoder.InputBuffer = new byte[bufferSize];
 			decoder.OutputBuffer = new byte[bufferSize];
 			decoder.WindowBuffer = new byte[bufferSize];
 			decoder.SpareBuffer = new byte[bufferSize];
-			int rowBytes = decoder.Reader.bii * decoder.Model.Precision;
-			byte[] row = new byte[rowBytes * decoder.Reader.bil * decoder.Model.Precision + 200];
+			int rowBytes = decoder.Reader.Height * decoder.Model.Precision;
+			byte[] row = new byte[rowBytes * decoder.Reader.ComponentOneVertical * decoder.Model.Precision + 200];
 			decoder.Context = new ScanHeader2();
 			decoder.Context.ScanComponentCount = input.ReadByte();
 			decoder.Context.ComponentOneId = input.ReadByte();
@@ -1101,7 +1101,7 @@ namespace Compression
 			if (decoder.Context.ScanComponentCount == 1 && decoder.Model.Precision >= 3)
 			{
 				input.SeekCurrent((long)(-(long)(length + 6)));
-				return JpegDecoder2.DecodeNonInterleaved(input, decoder.Reader.bii, decoder.Reader.bij, length, (int)decoder.Model.Precision, output, decoder);
+				return JpegDecoder2.DecodeNonInterleaved(input, decoder.Reader.Height, decoder.Reader.Width, length, (int)decoder.Model.Precision, output, decoder);
 			}
 			if (length > 0)
 			{
@@ -1155,7 +1155,7 @@ namespace Compression
 			JpegDecoder2.SetupComponents(decoder.Context, decoder.BlockStarted, decoder.BlockEnded, decoder.ErrorOccurred, decoder.Completed, decoder);
 			int mcuCount = 0;
 			short outputRow = 0;
-			while (outputRow < decoder.Reader.bij)
+			while (outputRow < decoder.Reader.Width)
 			{
 				decoder.BlockStarted.Width = 0;
 				decoder.BlockEnded.Width = 0;
@@ -1211,43 +1211,43 @@ namespace Compression
 						}
 						mcuCount = 0;
 					}
-					columnStart += (short)(decoder.Reader.bik * 8);
+					columnStart += (short)(decoder.Reader.ComponentOneHorizontal * 8);
 				}
 				int lumaOffset = 0;
 				int secondOffset = 0;
 				int thirdOffset = 0;
 				int fourthOffset = 0;
-				for (short line = 0; line < decoder.Reader.bil * 8; line++)
+				for (short line = 0; line < decoder.Reader.ComponentOneVertical * 8; line++)
 				{
 					int target = 0;
-					if (decoder.Reader.bil == 2)
+					if (decoder.Reader.ComponentOneVertical == 2)
 					{
-						secondOffset = (line >> 1) * (width / decoder.Reader.bik);
-						thirdOffset = (line >> 1) * (width / decoder.Reader.bik);
+						secondOffset = (line >> 1) * (width / decoder.Reader.ComponentOneHorizontal);
+						thirdOffset = (line >> 1) * (width / decoder.Reader.ComponentOneHorizontal);
 					}
-					else if (decoder.Reader.bil == 4)
+					else if (decoder.Reader.ComponentOneVertical == 4)
 					{
-						secondOffset = (line >> 2) * (width / decoder.Reader.bik);
-						thirdOffset = (line >> 2) * (width / decoder.Reader.bik);
+						secondOffset = (line >> 2) * (width / decoder.Reader.ComponentOneHorizontal);
+						thirdOffset = (line >> 2) * (width / decoder.Reader.ComponentOneHorizontal);
 					}
 					if (decoder.Model.Precision == 3)
 					{
-						if (decoder.Reader.bik == 1)
+						if (decoder.Reader.ComponentOneHorizontal == 1)
 						{
 							JpegDecoder2.InterleaveRow(decoder.InputBuffer, decoder.WindowBuffer, decoder.OutputBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 						}
-						else if (decoder.Reader.bik == 2)
+						else if (decoder.Reader.ComponentOneHorizontal == 2)
 						{
 							JpegDecoder2.InterleaveRowDouble(decoder.InputBuffer, decoder.WindowBuffer, decoder.OutputBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 						}
-						else if (decoder.Reader.bik == 4)
+						else if (decoder.Reader.ComponentOneHorizontal == 4)
 						{
 							JpegDecoder2.InterleaveRowQuad(decoder.InputBuffer, decoder.WindowBuffer, decoder.OutputBuffer, row, width, thirdOffset, secondOffset, lumaOffset, target, decoder);
 						}
 						lumaOffset += width;
-						thirdOffset += width / decoder.Reader.bik;
-						secondOffset += width / decoder.Reader.bik;
-						if (outputRow < decoder.Reader.bij)
+						thirdOffset += width / decoder.Reader.ComponentOneHorizontal;
+						secondOffset += width / decoder.Reader.ComponentOneHorizontal;
+						if (outputRow < decoder.Reader.Width)
 						{
 							try
 							{
@@ -1269,7 +1269,7 @@ namespace Compression
 							byte second = decoder.OutputBuffer[secondOffset];
 							thirdOffset++;
 							secondOffset++;
-							for (short sample = 0; sample < decoder.Reader.bik; sample++)
+							for (short sample = 0; sample < decoder.Reader.ComponentOneHorizontal; sample++)
 							{
 								byte luma = decoder.InputBuffer[lumaOffset++];
 								byte black = decoder.SpareBuffer[fourthOffset++];
@@ -1280,7 +1280,7 @@ namespace Compression
 								pixel++;
 							}
 						}
-						if (outputRow < decoder.Reader.bij)
+						if (outputRow < decoder.Reader.Width)
 						{
 							try
 							{
@@ -1309,14 +1309,14 @@ namespace Compression
 							}
 							else if (value > 128)
 							{
-								row[target++] = (byte)(value - 129);
+								row[target++] = (byte)(value - 128);
 							}
 							else
 							{
 								row[target++] = (byte)(128 ^ value);
 							}
 						}
-						if (outputRow < decoder.Reader.bij)
+						if (outputRow < decoder.Reader.Width)
 						{
 							try
 							{
@@ -1349,8 +1349,8 @@ namespace Compression
 			{
 				first.Sizes = decoder.SymbolOffsets;
 			}
-			first.MinCode = (short)decoder.Reader.bik;
-			first.MaxCode = (short)decoder.Reader.bil;
+			first.MinCode = (short)decoder.Reader.ComponentOneHorizontal;
+			first.MaxCode = (short)decoder.Reader.ComponentOneVertical;
 			if ((decoder.Context.ComponentOneTables >> 4 & 15) == 0)
 			{
 				first.DcTable = decoder.MainTable;
@@ -1365,19 +1365,19 @@ namespace Compression
 			}
 			if ((decoder.Context.ComponentOneTables & 15) == 0)
 			{
-				first.bar = decoder.LengthTable;
+				first.AcTable = decoder.LengthTable;
 			}
 			else if ((decoder.Context.ComponentOneTables & 15) == 1)
 			{
-				first.bar = decoder.RepeatTable;
+				first.AcTable = decoder.RepeatTable;
 			}
 			else if ((decoder.Context.ComponentOneTables & 15) == 2)
 			{
-				first.bar = decoder.AlignTable;
+				first.AcTable = decoder.AlignTable;
 			}
 			else
 			{
-				first.bar = decoder.TempTable;
+				first.AcTable = decoder.TempTable;
 			}
 			second.SampleCount = 0;
 			second.Index = 0;
@@ -1392,8 +1392,8 @@ namespace Compression
 			{
 				second.Sizes = decoder.SymbolOffsets;
 			}
-			second.MinCode = (short)decoder.Reader.bim;
-			second.MaxCode = (short)decoder.Reader.bin;
+			second.MinCode = (short)decoder.Reader.ComponentTwoHorizontal;
+			second.MaxCode = (short)decoder.Reader.ComponentTwoVertical;
 			if ((decoder.Context.ComponentTwoTables >> 4 & 15) == 0)
 			{
 				second.DcTable = decoder.MainTable;
@@ -1408,19 +1408,19 @@ namespace Compression
 			}
 			if ((decoder.Context.ComponentTwoTables & 15) == 0)
 			{
-				second.bar = decoder.LengthTable;
+				second.AcTable = decoder.LengthTable;
 			}
 			else if ((decoder.Context.ComponentTwoTables & 15) == 1)
 			{
-				second.bar = decoder.RepeatTable;
+				second.AcTable = decoder.RepeatTable;
 			}
 			else if ((decoder.Context.ComponentTwoTables & 15) == 2)
 			{
-				second.bar = decoder.AlignTable;
+				second.AcTable = decoder.AlignTable;
 			}
 			else
 			{
-				second.bar = decoder.TempTable;
+				second.AcTable = decoder.TempTable;
 			}
 			third.SampleCount = 0;
 			third.Index = 0;
@@ -1435,8 +1435,8 @@ namespace Compression
 			{
 				third.Sizes = decoder.SymbolOffsets;
 			}
-			third.MinCode = (short)decoder.Reader.bio;
-			third.MaxCode = (short)decoder.Reader.bip;
+			third.MinCode = (short)decoder.Reader.ComponentThreeHorizontal;
+			third.MaxCode = (short)decoder.Reader.ComponentThreeVertical;
 			if ((decoder.Context.ComponentThreeTables >> 4 & 15) == 0)
 			{
 				third.DcTable = decoder.MainTable;
@@ -1451,19 +1451,19 @@ namespace Compression
 			}
 			if ((decoder.Context.ComponentThreeTables & 15) == 0)
 			{
-				third.bar = decoder.LengthTable;
+				third.AcTable = decoder.LengthTable;
 			}
 			else if ((decoder.Context.ComponentThreeTables & 15) == 1)
 			{
-				third.bar = decoder.RepeatTable;
+				third.AcTable = decoder.RepeatTable;
 			}
 			else if ((decoder.Context.ComponentThreeTables & 15) == 2)
 			{
-				third.bar = decoder.AlignTable;
+				third.AcTable = decoder.AlignTable;
 			}
 			else
 			{
-				third.bar = decoder.TempTable;
+				third.AcTable = decoder.TempTable;
 			}
 			fourth.SampleCount = 0;
 			fourth.Index = 0;
@@ -1476,8 +1476,8 @@ namespace Compression
 			{
 				fourth.Sizes = decoder.SymbolOffsets;
 			}
-			fourth.MinCode = (short)decoder.Reader.biq;
-			fourth.MaxCode = (short)decoder.Reader.bir;
+			fourth.MinCode = (short)decoder.Reader.ComponentFourHorizontal;
+			fourth.MaxCode = (short)decoder.Reader.ComponentFourVertical;
 			if ((decoder.Context.SpectralEnd & 15) == 0)
 			{
 				fourth.DcTable = decoder.MainTable;
@@ -1492,15 +1492,15 @@ namespace Compression
 			}
 			if ((decoder.Context.SpectralEnd & 15) == 0)
 			{
-				fourth.bar = decoder.LengthTable;
+				fourth.AcTable = decoder.LengthTable;
 			}
 			else if ((decoder.Context.SpectralEnd & 15) == 1)
 			{
-				fourth.bar = decoder.RepeatTable;
+				fourth.AcTable = decoder.RepeatTable;
 			}
 			else if ((decoder.Context.SpectralEnd & 15) == 2)
 			{
-				fourth.bar = decoder.AlignTable;
+				fourth.AcTable = decoder.AlignTable;
 			}
 			return 0;
 		}
@@ -1547,8 +1547,8 @@ namespace Compression
 							}
 						}
 					}
-					while (code > info.bar.Offsets[length]);
-					int symbol = info.bar.Codes[(code + info.bar.Lengths[length]) & 255];
+					while (code > info.AcTable.Offsets[length]);
+					int symbol = info.AcTable.Codes[(code + info.AcTable.Lengths[length]) & 255];
 					int run = symbol >> 4 & 15;
 					symbol &= 15;
 					if (symbol != 0)
@@ -1678,12 +1678,12 @@ namespace Compression
 							}
 						}
 					}
-					while (code > info.bar.Offsets[(int)length]);
+					while (code > info.AcTable.Offsets[(int)length]);
 					if (length >= 16)
 					{
 						length = 16;
 					}
-					short symbol = (short)info.bar.Codes[(short)(code + info.bar.Lengths[(int)length]) & 65535];
+					short symbol = (short)info.AcTable.Codes[(short)(code + info.AcTable.Lengths[(int)length]) & 65535];
 					short run = (short)(symbol >> 4 & 255);
 					symbol &= 15;
 					if (symbol != 0)
@@ -1846,17 +1846,17 @@ namespace Compression
 
 		private static int DecodeNonInterleaved(FileIOMgr input, int width, int height, int length, int scanCount, byte[] output, Decoder decoder)
 		{
-			while (width % (8 * decoder.Reader.bik) != 0)
+			while (width % (8 * decoder.Reader.ComponentOneHorizontal) != 0)
 			{
 				width++;
 			}
-			int bufferSize = width * 8 * decoder.Reader.bil + 200;
+			int bufferSize = width * 8 * decoder.Reader.ComponentOneVertical + 200;
 			decoder.InputBuffer = new byte[bufferSize];
 			decoder.OutputBuffer = new byte[bufferSize];
 			decoder.WindowBuffer = new byte[bufferSize];
 			decoder.SpareBuffer = new byte[bufferSize];
 			int rowBytes = width * decoder.Model.Precision;
-			byte[] row = new byte[rowBytes * decoder.Reader.bil * decoder.Model.Precision + 2000];
+			byte[] row = new byte[rowBytes * decoder.Reader.ComponentOneVertical * decoder.Model.Precision + 2000];
 			decoder.ScratchBuffer = new byte[10500];
 			input.SeekCurrent(-4L);
 			decoder.BlockStarted = new FrameInfo();
@@ -1945,8 +1945,8 @@ namespace Compression
 				}
 				decoder.Position = 128;
 				decoder.Checksum = 0;
-				width = decoder.Reader.bii;
-				while (width % (8 * decoder.Reader.bik) != 0)
+				width = decoder.Reader.Height;
+				while (width % (8 * decoder.Reader.ComponentOneHorizontal) != 0)
 				{
 					width++;
 				}
@@ -1954,14 +1954,14 @@ namespace Compression
 				int verticalSampling;
 				if (decoder.Context.ScanComponentCount > 1)
 				{
-					horizontalSampling = decoder.Reader.bik;
-					verticalSampling = decoder.Reader.bil;
+					horizontalSampling = decoder.Reader.ComponentOneHorizontal;
+					verticalSampling = decoder.Reader.ComponentOneVertical;
 				}
 				else if (firstComponent == 0)
 				{
 					horizontalSampling = 1;
 					verticalSampling = 1;
-					width = decoder.Reader.bii;
+					width = decoder.Reader.Height;
 					while (width % 8 != 0)
 					{
 						width++;
@@ -1969,14 +1969,14 @@ namespace Compression
 				}
 				else
 				{
-					horizontalSampling = decoder.Reader.bik;
-					verticalSampling = decoder.Reader.bil;
+					horizontalSampling = decoder.Reader.ComponentOneHorizontal;
+					verticalSampling = decoder.Reader.ComponentOneVertical;
 				}
 				JpegDecoder2.SetupComponents(decoder.Context, decoder.BlockStarted, decoder.BlockEnded, decoder.ErrorOccurred, decoder.Completed, decoder);
 				int mcuCount = 0;
 				FrameInfo info = decoder.BlockStarted;
 				int outputRow = 0;
-				while (outputRow < decoder.Reader.bij)
+				while (outputRow < decoder.Reader.Width)
 				{
 					decoder.BlockStarted.Width = 0;
 					decoder.BlockEnded.Width = 0;
@@ -2088,10 +2088,10 @@ namespace Compression
 							}
 							else
 							{
-								if (width != decoder.Reader.bii)
+								if (width != decoder.Reader.Height)
 								{
-									int step = (width << 16) / decoder.Reader.bii;
-									int sourceRow = height * outputRow / decoder.Reader.bij;
+									int step = (width << 16) / decoder.Reader.Height;
+									int sourceRow = height * outputRow / decoder.Reader.Width;
 									Array.Copy(decoder.InputBuffer, 0, output, sourceRow * rowBytes, rowBytes);
 									int position = 0;
 									int target = 0;
@@ -2139,7 +2139,7 @@ namespace Compression
 							}
 							lumaOffset += width;
 							chromaOffset += width / horizontalSampling;
-							if (outputRow < decoder.Reader.bij)
+							if (outputRow < decoder.Reader.Width)
 							{
 								try
 								{
@@ -2218,7 +2218,7 @@ namespace Compression
 					{
 						return -13;
 					}
-					JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + blockRow * width * 8, width * (int)info.MinCode / decoder.Reader.bik, decoder);
+					JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + blockRow * width * 8, width * (int)info.MinCode / decoder.Reader.ComponentOneHorizontal, decoder);
 					info.Width += 8;
 					if (decoder.BitOffset != 0)
 					{
@@ -2620,12 +2620,12 @@ namespace Compression
 						}
 					}
 				}
-				while (code > info.bar.Offsets[length]);
+				while (code > info.AcTable.Offsets[length]);
 				if (length > 16)
 				{
 					return 0;
 				}
-				int symbol = info.bar.Codes[(int)((short)((short)code + info.bar.Lengths[length]))];
+				int symbol = info.AcTable.Codes[(int)((short)((short)code + info.AcTable.Lengths[length]))];
 				if (symbol == 0)
 				{
 					break;
@@ -2796,8 +2796,8 @@ namespace Compression
 			1508601840
 		};
 
-		private static int SavedPosition = 0;
+		internal static int SavedPosition = 0;
 
-		private static FileIOMgr TableSource = null;
+		internal static FileIOMgr TableSource = null;
 	}
 }

@@ -40,8 +40,8 @@ namespace Compression {
 			segmentMgr.OffsetSOI = offset;
 			// Step past the two-byte SOI marker to the first segment.
 			offset += 2;
-			AppData appData = new AppData();
-			ScanInfo scanInfo = new ScanInfo();
+			JfifHeader appData = new JfifHeader();
+			AdobeSegment scanInfo = new AdobeSegment();
 			Decoder decoder = new Decoder();
 			ValuePair header = new ValuePair();
 			int result = JpegParser.ReadSegments(file, decoder, header, appData, scanInfo, offset, segmentMgr);
@@ -70,7 +70,7 @@ namespace Compression {
 				ushort marker = file.ReadUInt16();
 				int attempts = 0;
 				int position = 0;
-				while (marker != MarkerCodes.bdc)
+				while (marker != MarkerCodes.SOI)
 				{
 					position++;
 					file.SeekBegin((long)position);
@@ -99,7 +99,7 @@ namespace Compression {
 				ushort marker = file.ReadUInt16();
 				int attempts = 0;
 				int position = (int)(file.Length - 2L);
-				while (marker != MarkerCodes.bdl)
+				while (marker != MarkerCodes.EOI)
 				{
 					position--;
 					file.SeekBegin((long)position);
@@ -147,7 +147,7 @@ namespace Compression {
 			return offset;
 		}
 
-		private static int ReadSegments(FileIOMgr file, Decoder decoder, ValuePair header, AppData appData, ScanInfo scanInfo, int offset, JPGSegmentMgr segmentMgr)
+		private static int ReadSegments(FileIOMgr file, Decoder decoder, ValuePair header, JfifHeader appData, AdobeSegment scanInfo, int offset, JPGSegmentMgr segmentMgr)
 		{
 			header.Unsigned = 0;
 			int result = 1;
@@ -155,7 +155,7 @@ namespace Compression {
 			ushort marker = 0;
 			// Loops until the end marker; every pass moves offset past one segment by its length
 			// field.
-			while (marker != Context.bhn)
+			while (marker != ScanHeader2.SosMarker)
 			{
 				offset = JpegParser.FindNextMarker(file, offset, header.Signed, out marker);
 				// 0xFFFF is fill padding with no length field, so it is stepped over one byte at a
@@ -175,12 +175,12 @@ namespace Compression {
 					segmentMgr.OffsetFrameHdr = (int)(file.Offset - 4L);
 					header.Unsigned = marker;
 					file.ReadByte();
-					FrameHeaderReader.bhm(file, decoder.Model, marker);
-					decoder.Reader.bis(decoder.Model);
-					if (decoder.Model.bhc == 1)
+					FrameHeader2.ReadFrameHeader(file, decoder.Model, marker);
+					decoder.Reader.LoadFrom(decoder.Model);
+					if (decoder.Model.Precision == 1)
 					{
-						decoder.Reader.bik = 1;
-						decoder.Reader.bil = 1;
+						decoder.Reader.ComponentOneHorizontal = 1;
+						decoder.Reader.ComponentOneVertical = 1;
 					}
 					if (marker == 65481)
 					{
@@ -192,8 +192,8 @@ namespace Compression {
 					segmentMgr.OffsetFrameHdr = (int)(file.Offset - 4L);
 					header.Unsigned = marker;
 					file.ReadByte();
-					FrameHeaderReader.bhm(file, decoder.Model, marker);
-					decoder.Reader.bis(decoder.Model);
+					FrameHeader2.ReadFrameHeader(file, decoder.Model, marker);
+					decoder.Reader.LoadFrom(decoder.Model);
 					if (marker == 65482)
 					{
 						decoder.BitOffset = 1;
@@ -204,8 +204,8 @@ namespace Compression {
 					segmentMgr.OffsetFrameHdr = (int)(file.Offset - 4L);
 					header.Unsigned = marker;
 					file.ReadByte();
-					FrameHeaderReader.bhm(file, decoder.Model, marker);
-					decoder.Reader.bis(decoder.Model);
+					FrameHeader2.ReadFrameHeader(file, decoder.Model, marker);
+					decoder.Reader.LoadFrom(decoder.Model);
 					if (marker == 65483)
 					{
 						decoder.BitOffset = 1;
@@ -250,22 +250,22 @@ namespace Compression {
 				else if (marker == 65504)
 				{
 					// 0xFFE1-0xFFED are skipped here; their length was already added to offset.
-					appData = SegmentReaders.bgo(file);
+					appData = HeaderReader.ReadJfif(file);
 				}
 				else if (marker != 65505 && marker != 65506 && marker != 65507 && marker != 65508 && marker != 65509 && marker != 65510 && marker != 65511 && marker != 65512 && marker != 65513 && marker != 65514 && marker != 65515 && marker != 65516 && marker != 65517)
 				{
 					if (marker == 65518)
 					{
-						scanInfo = SegmentReaders.byc(file);
+						scanInfo = HeaderReader.ReadAdobe(file);
 						decoder.RemainingCount = 0;
 						// Reacts only to an APP14 payload that starts with the bytes 65, 100.
-						if (scanInfo.bgi[0] == 65 && scanInfo.bgi[1] == 100)
+						if (scanInfo.Signature[0] == 65 && scanInfo.Signature[1] == 100)
 						{
-							if (scanInfo.bgm == 1)
+							if (scanInfo.Transform == 1)
 							{
 								decoder.RemainingCount = 0;
 							}
-							else if (scanInfo.bgm == 0)
+							else if (scanInfo.Transform == 0)
 							{
 								decoder.RemainingCount = 1;
 							}
@@ -301,8 +301,8 @@ namespace Compression {
 				if (precision == 1)
 				{
 					file.ReadBytes(table, 0, 128);
-					segmentMgr.AddQTable((int)tableId, (int)offset, 128);
-					segmentMgr.AddTableSegment((int)offset, 128);
+					segmentMgr.AddQTable((int)tableId, (int)offset + 1, 128);
+					segmentMgr.AddTableSegment((int)offset, 129);
 				}
 				else
 				{
@@ -311,8 +311,8 @@ namespace Compression {
 						return 0;
 					}
 					file.ReadBytes(table, 0, 64);
-					segmentMgr.AddQTable((int)tableId, (int)offset, 64);
-					segmentMgr.AddTableSegment((int)offset, 64);
+					segmentMgr.AddQTable((int)tableId, (int)offset + 1, 64);
+					segmentMgr.AddTableSegment((int)offset, 65);
 				}
 				if (precision == 1)
 				{
@@ -333,6 +333,7 @@ namespace Compression {
 		/// </summary>
 		private static int ReadHuffmanTables(FileIOMgr file, int length, Decoder decoder, JPGSegmentMgr segmentMgr)
 		{
+			segmentMgr.AddTableSegment((int)(file.Offset - 4L), 4);
 			length -= 2;
 			while (length > 0)
 			{
@@ -384,9 +385,9 @@ namespace Compression {
 
 		private static int ReadHuffmanTable(FileIOMgr file, int tableId, bool isDc, JPGSegmentMgr segmentMgr)
 		{
-			// Records the five bytes before the counts: the marker, the length and the class/Id
-			// byte, which matches only for the first table in a segment.
-			segmentMgr.AddTableSegment((int)(file.Offset - 5L), 5);
+			// Records the class/Id byte before the counts; ReadHuffmanTables has recorded the
+			// segment's marker and length.
+			segmentMgr.AddTableSegment((int)(file.Offset - 1L), 1);
 			long offset = file.Offset;
 			// Counts go to indices 1..16 so the loop below can read them by code length.
 			byte[] counts = new byte[18];

@@ -26,7 +26,7 @@ namespace Compression
         /// </summary>
         /// <param name="o">The file r/w stream</param>
         /// <returns>!0 - Error occurred, 0 - All fine</returns>
-        internal override int __n5feceb66ffc86f38d952786c(Stream o)
+        internal override int Read(Stream o)
         {
             // Any failure while reading, including a short stream or a bad precision nibble, is
             // caught here and turned into -1, so callers see a return code rather than an
@@ -37,10 +37,10 @@ namespace Compression
                 Quantization = ReadQuantization(o);
 
                 // Assign the value of the Code field to the DQT structure
-                Quantization.bhz = Code;
+                Quantization.Marker = Code;
 
                 // Assign to Lst the length of the Segment, plus two bytes holding the marker id
-                Length = Quantization.bia + 2;
+                Length = Quantization.Length + 2;
             }
             catch (Exception)
             {
@@ -64,7 +64,7 @@ namespace Compression
             QuantizationSegment result = new QuantizationSegment();
 
             // Read the length of the table
-            result.bia = bye(o);
+            result.Length = ReadUInt16Checked(o);
 
             // Remove two byte for reading
             int nLength = 2;
@@ -85,54 +85,54 @@ namespace Compression
                 tableElement = new QuantizationSegment.QuantizationTable();
 
                 // Read it
-                nBuf = byd(o);
+                nBuf = ReadByteChecked(o);
 
                 // The precision of the element is in the upper half of the byte
-                tableElement.bic = (byte)(nBuf >> 4);
+                tableElement.Precision = (byte)(nBuf >> 4);
 
                 // The id of the element is in the lower half of the byte
-                tableElement.bid = (byte)(nBuf & 0xf);
+                tableElement.TableId = (byte)(nBuf & 0xf);
 
                 // The precision of the element
-                if (tableElement.bic == 0)
+                if (tableElement.Precision == 0)
                 {
                     // 8-Bit precision
                     for (int i = 0; i < 64; ++i)
-                        tableElement.bie[i] = byd(o);
+                        tableElement.Coefficients[i] = ReadByteChecked(o);
                 }
-                else if (tableElement.bic == 1)
+                else if (tableElement.Precision == 1)
                 {
                     // 16-Bit precision
                     for (int j = 0; j < 64; ++j)
-                        tableElement.bie[j] = bye(o);
+                        tableElement.Coefficients[j] = ReadUInt16Checked(o);
                 }
                 else
                 {
                     // Invalid precision
                     throw new Exception("invalid  quantization table element precision " +
-                                          tableElement.bic);
+                                          tableElement.Precision);
                 }
 
                 // Add table element to List
                 lstTableElements.Add(tableElement);
 
                 // Keep track about the length
-                nLength += 65 + (tableElement.bic * 64);
-            } while (nLength < result.bia);
+                nLength += 65 + (tableElement.Precision * 64);
+            } while (nLength < result.Length);
 
             // Chek for over flow
-            if (nLength != result.bia)
+            if (nLength != result.Length)
             {
                 // Quantization table length different from the given read length
-                throw new Exception("invalid quantization length: " + result.bia + "; " + nLength);
+                throw new Exception("invalid quantization length: " + result.Length + "; " + nLength);
             }
 
             // Allocate the proper table element holder
-            result.bib = new QuantizationSegment.QuantizationTable[lstTableElements.Count];
+            result.Tables = new QuantizationSegment.QuantizationTable[lstTableElements.Count];
 
             // Convert the List to an Array
             for (int i = 0; i < lstTableElements.Count; ++i)
-                result.bib[i] = lstTableElements[i];
+                result.Tables[i] = lstTableElements[i];
 
             // Return the new Quantization table
             return result;
@@ -157,20 +157,20 @@ namespace Compression
                 sBuf.Append("\nQuantization Tables\n");
                 // This block runs only after a successful load; Describe may still be called when
                 // loading failed, and then only the base text is shown.
-                sBuf.Append("Marker:    " + Quantization.bhz.ToString() + "\n");
-                sBuf.Append("Ls:        " + Quantization.bia + "\n");
+                sBuf.Append("Marker:    " + Quantization.Marker.ToString() + "\n");
+                sBuf.Append("Ls:        " + Quantization.Length + "\n");
 
                 // Add values
-                for (int i = 0; i < Quantization.bib.Length; i++)
+                for (int i = 0; i < Quantization.Tables.Length; i++)
                 {
                     sBuf.Append("Table " + i + ":    ");
-                    sBuf.Append("Pq = " + Quantization.bib[i].bic + "\n");
-                    sBuf.Append("Tq = " + Quantization.bib[i].bid + "\n");
+                    sBuf.Append("Pq = " + Quantization.Tables[i].Precision + "\n");
+                    sBuf.Append("Tq = " + Quantization.Tables[i].TableId + "\n");
                     // Each table is printed as an 8 by 8 grid, with a line break after every
                     // eighth entry.
                     for (int k = 0; k < 64; ++k)
                     {
-                        sBuf.Append(String.Format("{0, 5} ", Quantization.bib[i].bie[k]));
+                        sBuf.Append(String.Format("{0, 5} ", Quantization.Tables[i].Coefficients[k]));
                         if ((k % 8) == 7)
                             sBuf.Append("\n");
                     }

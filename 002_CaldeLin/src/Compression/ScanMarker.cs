@@ -27,7 +27,7 @@ namespace Compression
         /// <returns>
         /// !0 - Error occurred, 0 - All fine
         /// </returns>
-        internal override int __n5feceb66ffc86f38d952786c(Stream o)
+        internal override int Read(Stream o)
         {
             // Any exception while reading is turned into -1, and ScanHeader may stay null when
             // that happens.
@@ -37,10 +37,10 @@ namespace Compression
                 ScanHeader = ReadScanHeader(o);
 
                 // Assign the value of the Code field to the SOS structure 
-                ScanHeader.bit = Code;
+                ScanHeader.Marker = Code;
 
                 // Assign to Lst the length of the Segment, plus the marker
-                Length = ScanHeader.biu + 2;
+                Length = ScanHeader.Length + 2;
             }
             catch (Exception)
             {
@@ -60,46 +60,46 @@ namespace Compression
             ScanSegment result = new ScanSegment();
 
             // Read the length
-            result.biu = bye(o);
+            result.Length = ReadUInt16Checked(o);
 
             // Read the number of components
-            result.biv = byd(o);
+            result.ComponentCount = ReadByteChecked(o);
 
             // Check for overflow
-            if ((result.biv * 2) + 6 != result.biu)
+            if ((result.ComponentCount * 2) + 6 != result.Length)
             {
                 throw new Exception("invalid frame header: " +
-                                      "Lf and Nf unmatched - " + "Ls=" + result.biu + "; " +
-                                      "Ns=" + result.biv);
+                                      "Lf and Nf unmatched - " + "Ls=" + result.Length + "; " +
+                                      "Ns=" + result.ComponentCount);
             }
 
             // Allocate scan components structure
-            result.biw = new ScanSegment.ScanComponent[result.biv];
-            for (int i = 0; i < result.biv; i++)
+            result.Components = new ScanSegment.ScanComponent[result.ComponentCount];
+            for (int i = 0; i < result.ComponentCount; i++)
             {
-                result.biw[i] = new ScanSegment.ScanComponent();
+                result.Components[i] = new ScanSegment.ScanComponent();
 
                 // Read the component identifier
-                result.biw[i].bjb = byd(o);
+                result.Components[i].ComponentId = ReadByteChecked(o);
 
                 // Read the Huffman table selector
-                byte nBuf = byd(o);
+                byte nBuf = ReadByteChecked(o);
                 // The high nibble holds the Td selector and the low nibble holds the Ta selector.
-                result.biw[i].bjc = (byte)(nBuf >> 4);
-                result.biw[i].bjd = (byte)(nBuf & 0x0f);
+                result.Components[i].DcTable = (byte)(nBuf >> 4);
+                result.Components[i].AcTable = (byte)(nBuf & 0x0f);
             }
 
             // Start spectral or predictor selection
-            result.bix = byd(o);
+            result.SpectralStart = ReadByteChecked(o);
 
             // End oif spectral or predictor selection
-            result.biy = byd(o);
+            result.SpectralEnd = ReadByteChecked(o);
 
             // Read approximation bit position
-            byte Buf = byd(o);
+            byte Buf = ReadByteChecked(o);
             // The high nibble is printed as Ah and the low nibble as Al.
-            result.biz = (byte)(Buf >> 4);
-            result.bja = (byte)(Buf & 0x0f);
+            result.ApproxHigh = (byte)(Buf >> 4);
+            result.ApproxLow = (byte)(Buf & 0x0f);
 
             // Return the scan header structure
             return result;
@@ -122,21 +122,21 @@ namespace Compression
             {
                 // Add header
                 sBuf.Append("\nScan Header\n");
-                sBuf.Append("Marker:    " + ScanHeader.bit.ToString() + "\n");
-                sBuf.Append("Ls:        " + ScanHeader.biu + "\n");
-                sBuf.Append("Ns:        " + ScanHeader.biv + "\n");
-                sBuf.Append("Ss:        " + ScanHeader.bix + "\n");
-                sBuf.Append("Se:        " + ScanHeader.biy + "\n");
-                sBuf.Append("Ah:        " + ScanHeader.biz + "\n");
-                sBuf.Append("Al:        " + ScanHeader.bja + "\n");
+                sBuf.Append("Marker:    " + ScanHeader.Marker.ToString() + "\n");
+                sBuf.Append("Ls:        " + ScanHeader.Length + "\n");
+                sBuf.Append("Ns:        " + ScanHeader.ComponentCount + "\n");
+                sBuf.Append("Ss:        " + ScanHeader.SpectralStart + "\n");
+                sBuf.Append("Se:        " + ScanHeader.SpectralEnd + "\n");
+                sBuf.Append("Ah:        " + ScanHeader.ApproxHigh + "\n");
+                sBuf.Append("Al:        " + ScanHeader.ApproxLow + "\n");
 
                 // Add values
-                for (int i = 0; i < ScanHeader.biv; i++)
+                for (int i = 0; i < ScanHeader.ComponentCount; i++)
                 {
                     sBuf.Append("Comp " + i + ":    ");
-                    sBuf.Append("Cs = " + ScanHeader.biw[i].bjb + "; ");
-                    sBuf.Append("Td = " + ScanHeader.biw[i].bjc + "; ");
-                    sBuf.Append("Ta = " + ScanHeader.biw[i].bjd + "\n");
+                    sBuf.Append("Cs = " + ScanHeader.Components[i].ComponentId + "; ");
+                    sBuf.Append("Td = " + ScanHeader.Components[i].DcTable + "; ");
+                    sBuf.Append("Ta = " + ScanHeader.Components[i].AcTable + "\n");
                 }
             }
 

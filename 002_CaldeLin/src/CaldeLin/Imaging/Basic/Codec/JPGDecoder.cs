@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using ae;
+using ImageModel;
 using Compression;
 using ImageConversion;
 using XmpExtraction;

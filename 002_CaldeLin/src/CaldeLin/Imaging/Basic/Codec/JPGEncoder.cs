@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using ae;
+using ImageModel;
 using Compression;
 using ImageConversion;
 using CaldeLin.Imaging.Basic;
@@ -142,9 +142,9 @@ namespace CaldeLin.Imaging.Basic.Codec
             int h = reImg.GetHeight();
             byte[] data = reImg.GetImageDataBytes();
 
-            PixelFormat rawMode = ImageFactory.GetModeHandler(lightMode, ByteOrder.LittleEndian);
+            PixelFormat rawMode = ImageFactory.CreatePixelFormat(lightMode, ByteOrder.LittleEndian);
             Resolution resVal = new Resolution(reImg.GetResolutionHori(), reImg.GetResolutionVert());
-            PixelBuffer rowData = ImageFactory.CreateRowImageData((uint)w, (uint)h, rawMode, true);
+            PixelBuffer rowData = ImageFactory.CreateImageData((uint)w, (uint)h, rawMode, true);
 
             int reRowStride = reImg.RowStride;
             // Destination rows are 3 bytes per pixel, rounded up to a multiple of 4. For example,
@@ -182,9 +182,9 @@ namespace CaldeLin.Imaging.Basic.Codec
             int h = reImg.GetHeight();
             byte[] data = reImg.GetImageDataBytes();
 
-            PixelFormat rawMode = ImageFactory.GetModeHandler(lightMode, ByteOrder.LittleEndian);
+            PixelFormat rawMode = ImageFactory.CreatePixelFormat(lightMode, ByteOrder.LittleEndian);
             Resolution resVal = new Resolution(reImg.GetResolutionHori(), reImg.GetResolutionVert());
-            PixelBuffer rowData = ImageFactory.CreateRowImageData((uint)w, (uint)h, rawMode, true);
+            PixelBuffer rowData = ImageFactory.CreateImageData((uint)w, (uint)h, rawMode, true);
 
             RColor[] palette = reImg.GetColorPalette();
             // A null or empty palette throws, because no index can be resolved without one.
@@ -239,9 +239,9 @@ namespace CaldeLin.Imaging.Basic.Codec
             int h = reImg.GetHeight();
             byte[] data = reImg.GetImageDataBytes();
 
-            PixelFormat rawMode = ImageFactory.GetModeHandler(lightMode, ByteOrder.LittleEndian);
+            PixelFormat rawMode = ImageFactory.CreatePixelFormat(lightMode, ByteOrder.LittleEndian);
             Resolution resVal = new Resolution(reImg.GetResolutionHori(), reImg.GetResolutionVert());
-            PixelBuffer rowData = ImageFactory.CreateRowImageData((uint)w, (uint)h, rawMode, true);
+            PixelBuffer rowData = ImageFactory.CreateImageData((uint)w, (uint)h, rawMode, true);
 
             RColor[] palette = reImg.GetColorPalette();
             if (palette == null || palette.Length == 0)
@@ -284,9 +284,9 @@ namespace CaldeLin.Imaging.Basic.Codec
             int h = reImg.GetHeight();
             byte[] reData = reImg.GetImageDataBytes();
 
-            PixelFormat rawMode = ImageFactory.GetModeHandler(lightMode, ByteOrder.LittleEndian);
+            PixelFormat rawMode = ImageFactory.CreatePixelFormat(lightMode, ByteOrder.LittleEndian);
             Resolution resVal = new Resolution(reImg.GetResolutionHori(), reImg.GetResolutionVert());
-            PixelBuffer rowData = ImageFactory.CreateRowImageData((uint)w, (uint)h, rawMode, true);
+            PixelBuffer rowData = ImageFactory.CreateImageData((uint)w, (uint)h, rawMode, true);
 
             int reRowStride = reImg.RowStride;
             int iRowStride = (w * 3 + 3) / 4 * 4;
@@ -321,9 +321,9 @@ namespace CaldeLin.Imaging.Basic.Codec
             int h = reImg.GetHeight();
             byte[] data = reImg.GetImageDataBytes();
 
-            PixelFormat rawMode = ImageFactory.GetModeHandler(lightMode, ByteOrder.LittleEndian);
+            PixelFormat rawMode = ImageFactory.CreatePixelFormat(lightMode, ByteOrder.LittleEndian);
             Resolution resVal = new Resolution(reImg.GetResolutionHori(), reImg.GetResolutionVert());
-            PixelBuffer rowData = ImageFactory.CreateRowImageData((uint)w, (uint)h, rawMode, true);
+            PixelBuffer rowData = ImageFactory.CreateImageData((uint)w, (uint)h, rawMode, true);
 
             int reRowStride = reImg.RowStride;
             int iRowStride = (w * 3 + 3) / 4 * 4;
@@ -342,9 +342,7 @@ namespace CaldeLin.Imaging.Basic.Codec
                             rowData.Values[dstRowBase + col * 3 + 1] = data[srcRowBase + col * 4 + 2];
                             rowData.Values[dstRowBase + col * 3 + 2] = data[srcRowBase + col * 4 + 3];
                             break;
-                        case ImageMode.BGRA:
-                            // For BGRA this reads bytes 3, 2 and 1 and skips byte 0. That is the
-                            // same choice of bytes as ARGB with the order reversed.
+                        case ImageMode.ABGR:
                             rowData.Values[dstRowBase + col * 3 + 0] = data[srcRowBase + col * 4 + 3];
                             rowData.Values[dstRowBase + col * 3 + 1] = data[srcRowBase + col * 4 + 2];
                             rowData.Values[dstRowBase + col * 3 + 2] = data[srcRowBase + col * 4 + 1];
@@ -354,7 +352,7 @@ namespace CaldeLin.Imaging.Basic.Codec
                             rowData.Values[dstRowBase + col * 3 + 1] = data[srcRowBase + col * 4 + 1];
                             rowData.Values[dstRowBase + col * 3 + 2] = data[srcRowBase + col * 4 + 2];
                             break;
-                        case ImageMode.ABGR:
+                        case ImageMode.BGRA:
                             rowData.Values[dstRowBase + col * 3 + 0] = data[srcRowBase + col * 4 + 2];
                             rowData.Values[dstRowBase + col * 3 + 1] = data[srcRowBase + col * 4 + 1];
                             rowData.Values[dstRowBase + col * 3 + 2] = data[srcRowBase + col * 4 + 0];
@@ -384,9 +382,9 @@ namespace CaldeLin.Imaging.Basic.Codec
             int w = reImg.GetWidth();
             int h = reImg.GetHeight();
             byte[] data = reImg.GetImageDataBytes();
-            PixelFormat rawMode = ImageFactory.GetModeHandler(lightMode, ByteOrder.LittleEndian);
+            PixelFormat rawMode = ImageFactory.CreatePixelFormat(lightMode, ByteOrder.LittleEndian);
             Resolution resVal = new Resolution(reImg.GetResolutionHori(), reImg.GetResolutionVert());
-            PixelBuffer rowData = ImageFactory.CreateRowImageData((uint)w, (uint)h, rawMode, true);
+            PixelBuffer rowData = ImageFactory.CreateImageData((uint)w, (uint)h, rawMode, true);
 
             int reRowStride = reImg.RowStride;
             int iRowStride = (w * 3 + 3) / 4 * 4;
@@ -448,9 +446,9 @@ namespace CaldeLin.Imaging.Basic.Codec
             int h = reImg.GetHeight();
             byte[] data = reImg.GetImageDataBytes();
 
-            PixelFormat rawMode = ImageFactory.GetModeHandler(lightMode, ByteOrder.LittleEndian);
+            PixelFormat rawMode = ImageFactory.CreatePixelFormat(lightMode, ByteOrder.LittleEndian);
             Resolution resVal = new Resolution(reImg.GetResolutionHori(), reImg.GetResolutionVert());
-            PixelBuffer rowData = ImageFactory.CreateRowImageData((uint)w, (uint)h, rawMode, true);
+            PixelBuffer rowData = ImageFactory.CreateImageData((uint)w, (uint)h, rawMode, true);
 
             int reRowStride = reImg.RowStride;
             int iRowStride = (w * 3 + 3) / 4 * 4;

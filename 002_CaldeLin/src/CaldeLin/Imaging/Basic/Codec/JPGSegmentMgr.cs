@@ -236,11 +236,11 @@ namespace CaldeLin.Imaging.Basic.Codec
                 // only later ones split it.
                 if (table[offset].Offset > start)
                 {
-                    // This ends the current range one byte before the table's recorded offset and
-                    // starts the next one a byte past its recorded length, so the exact bytes
-                    // removed depend on how callers record Offset and Length.
-                    segList.Add(table[offset].Offset - 1);
-                    segList.Add(table[offset].Offset + table[offset].Length + 1);
+                    // A table's bytes follow the marker, the length and its class/Id byte, five
+                    // bytes in all, so its segment runs from Offset - 5 to the table's end. Tables
+                    // that share a segment give overlapping cuts, which leave empty ranges.
+                    segList.Add(table[offset].Offset - 6);
+                    segList.Add(table[offset].Offset + table[offset].Length);
                 }
             }
             // The last range ends one byte before EOI, so the EOI marker itself is left out.

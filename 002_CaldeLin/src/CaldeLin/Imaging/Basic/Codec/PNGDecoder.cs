@@ -30,7 +30,7 @@ namespace CaldeLin.Imaging.Basic.Codec
             {
                 // A null image from the reader means the data could not be read as a PNG, and that
                 // is returned as null rather than thrown.
-                ae.PixelImage pixelImage = JpegDecoder.PngChunkReader.ReadImage(fileIOMgr);
+                ImageModel.PixelImage pixelImage = JpegDecoder.PngChunkReader.ReadImage(fileIOMgr);
                 if (pixelImage == null)
                 {
                     return null;

@@ -57,7 +57,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			{
 				result = ConvertGray8(image);
 			}
-			else if (mode == ImageMode.Indexed4)
+			else if (mode == ImageMode.Gray16)
 			{
 				result = ConvertIndexed4(image);
 			}
@@ -102,9 +102,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
-			PixelFormat format = ImageFactory.CreateFormat(targetMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(targetMode, ByteOrder.LittleEndian);
 			Resolution resolution = new Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			PixelBuffer buffer = ImageFactory.CreateBuffer((uint)width, (uint)height, format, true);
+			PixelBuffer buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			int sourceStride = image.RowStride;
 			int targetStride = (width * 3 + 3) / 4 * 4;
 			for (int y = 0; y < height; y++)
@@ -123,7 +123,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 
 		private static PixelImage ConvertIndexed4(REImage image)
 		{
-			if (image.GetImageMode() != ImageMode.Indexed4)
+			if (image.GetImageMode() != ImageMode.Gray16)
 			{
 				throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
 			}
@@ -131,9 +131,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
-			PixelFormat format = ImageFactory.CreateFormat(targetMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(targetMode, ByteOrder.LittleEndian);
 			Resolution resolution = new Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			PixelBuffer buffer = ImageFactory.CreateBuffer((uint)width, (uint)height, format, true);
+			PixelBuffer buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			RColor[] palette = image.GetColorPalette();
 			if (palette == null || palette.Length == 0)
 			{
@@ -177,9 +177,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
-			PixelFormat format = ImageFactory.CreateFormat(targetMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(targetMode, ByteOrder.LittleEndian);
 			Resolution resolution = new Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			PixelBuffer buffer = ImageFactory.CreateBuffer((uint)width, (uint)height, format, true);
+			PixelBuffer buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			RColor[] palette = image.GetColorPalette();
 			if (palette == null || palette.Length == 0)
 			{
@@ -215,9 +215,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
-			PixelFormat format = ImageFactory.CreateFormat(targetMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(targetMode, ByteOrder.LittleEndian);
 			Resolution resolution = new Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			PixelBuffer buffer = ImageFactory.CreateBuffer((uint)width, (uint)height, format, true);
+			PixelBuffer buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			int sourceStride = image.RowStride;
 			int targetStride = (width * 3 + 3) / 4 * 4;
 			for (int y = 0; y < height; y++)
@@ -245,9 +245,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
-			PixelFormat format = ImageFactory.CreateFormat(targetMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(targetMode, ByteOrder.LittleEndian);
 			Resolution resolution = new Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			PixelBuffer buffer = ImageFactory.CreateBuffer((uint)width, (uint)height, format, true);
+			PixelBuffer buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			int sourceStride = image.RowStride;
 			int targetStride = width * 4;
 			for (int y = 0; y < height; y++)
@@ -301,9 +301,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
-			PixelFormat format = ImageFactory.CreateFormat(targetMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(targetMode, ByteOrder.LittleEndian);
 			Resolution resolution = new Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			PixelBuffer buffer = ImageFactory.CreateBuffer((uint)width, (uint)height, format, true);
+			PixelBuffer buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			int sourceStride = image.RowStride;
 			int targetStride = (width * 3 + 3) / 4 * 4;
 			for (int y = 0; y < height; y++)
@@ -344,9 +344,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
-			PixelFormat format = ImageFactory.CreateFormat(targetMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(targetMode, ByteOrder.LittleEndian);
 			Resolution resolution = new Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			PixelBuffer buffer = ImageFactory.CreateBuffer((uint)width, (uint)height, format, true);
+			PixelBuffer buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			int sourceStride = image.RowStride;
 			int targetStride = (width * 3 + 3) / 4 * 4;
 			for (int y = 0; y < height; y++)
@@ -360,19 +360,19 @@ namespace CaldeLin.Imaging.Basic.Codec
 					switch (mode)
 					{
 						case ImageMode.Rgb555:
-							buffer.Values[t] = ColorLookup.Scale5To8[pixel >> 10 & 31];
-							buffer.Values[t + 1] = ColorLookup.Scale5To8[pixel >> 5 & 31];
-							buffer.Values[t + 2] = ColorLookup.Scale5To8[pixel & 31];
+							buffer.Values[t] = ColorLookup.Expand5To8[pixel >> 10 & 31];
+							buffer.Values[t + 1] = ColorLookup.Expand5To8[pixel >> 5 & 31];
+							buffer.Values[t + 2] = ColorLookup.Expand5To8[pixel & 31];
 							break;
 						case ImageMode.Rgb565:
-							buffer.Values[t] = ColorLookup.Scale5To8[pixel >> 11 & 31];
-							buffer.Values[t + 1] = ColorLookup.Scale6To8[pixel >> 5 & 63];
-							buffer.Values[t + 2] = ColorLookup.Scale5To8[pixel & 31];
+							buffer.Values[t] = ColorLookup.Expand5To8[pixel >> 11 & 31];
+							buffer.Values[t + 1] = ColorLookup.Expand6To8[pixel >> 5 & 63];
+							buffer.Values[t + 2] = ColorLookup.Expand5To8[pixel & 31];
 							break;
 						case ImageMode.Bgr565:
-							buffer.Values[t] = ColorLookup.Scale5To8[pixel & 31];
-							buffer.Values[t + 1] = ColorLookup.Scale6To8[pixel >> 5 & 63];
-							buffer.Values[t + 2] = ColorLookup.Scale5To8[pixel >> 11 & 31];
+							buffer.Values[t] = ColorLookup.Expand5To8[pixel & 31];
+							buffer.Values[t + 1] = ColorLookup.Expand6To8[pixel >> 5 & 63];
+							buffer.Values[t + 2] = ColorLookup.Expand5To8[pixel >> 11 & 31];
 							break;
 					}
 				}
@@ -390,9 +390,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
-			PixelFormat format = ImageFactory.CreateFormat(targetMode, ByteOrder.LittleEndian);
+			PixelFormat format = ImageFactory.CreatePixelFormat(targetMode, ByteOrder.LittleEndian);
 			Resolution resolution = new Resolution(image.GetResolutionHori(), image.GetResolutionVert());
-			PixelBuffer buffer = ImageFactory.CreateBuffer((uint)width, (uint)height, format, true);
+			PixelBuffer buffer = ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
 			int sourceStride = image.RowStride;
 			int targetStride = width * 4;
 			for (int y = 0; y < height; y++)
@@ -403,9 +403,9 @@ namespace CaldeLin.Imaging.Basic.Codec
 				{
 					ushort pixel = (ushort)(source[sourceRow + x * 2 + 1] + (source[sourceRow + x * 2] << 8));
 					buffer.Values[targetRow + x * 4] = (pixel & 32768) != 0 ? (byte)255 : (byte)0;
-					buffer.Values[targetRow + x * 4 + 1] = ColorLookup.Scale5To8[pixel >> 10 & 31];
-					buffer.Values[targetRow + x * 4 + 2] = ColorLookup.Scale5To8[pixel >> 5 & 31];
-					buffer.Values[targetRow + x * 4 + 3] = ColorLookup.Scale5To8[pixel & 31];
+					buffer.Values[targetRow + x * 4 + 1] = ColorLookup.Expand5To8[pixel >> 10 & 31];
+					buffer.Values[targetRow + x * 4 + 2] = ColorLookup.Expand5To8[pixel >> 5 & 31];
+					buffer.Values[targetRow + x * 4 + 3] = ColorLookup.Expand5To8[pixel & 31];
 				}
 			}
 			return new PixelImage((uint)width, (uint)height, format, resolution, true, false, (ColorMap)null, buffer);

@@ -1,0 +1,84 @@
+using System;
+using CaldeLin.Imaging.Basic.Codec;
+using CaldeLin.Imaging.Basic.Codec.Inner.Core;
+using CaldeLin.Imaging.Basic.IO;
+using CaldeLin.Imaging.Raster.Core;
+using ImageModel;
+
+namespace Compression
+{
+    /// <summary>
+    /// Decodes a JPEG stream with JpegDecoder2 and turns its samples into a top-down PixelImage
+    /// without row padding. JpegDecoder2 gives grey samples as they are; three components come as
+    /// signed Y, Cb, Cr (the value less 128) and four components come inverted in that signed form.
+    /// Grey stays grey, YCbCr becomes RGB unless the TIFF option asks for YCbCr, and CMYK becomes
+    /// RGB.
+    /// </summary>
+    internal class JpegReader
+    {
+        /// <summary>
+        /// Hands the quantization and Huffman tables of an abbreviated stream to the decoder; the
+        /// next stream that holds no tables of its own is decoded with them.
+        /// </summary>
+        internal static void LoadTables(int flags, FileIOMgr tables)
+        {
+            JpegDecoder2.TableSource = tables;
+            JpegDecoder2.SavedPosition = flags;
+        }
+
+        internal static PixelImage DecodeJFIFStreamCommon(FileIOMgr input, TIFFOption option)
+        {
+            Chunk chunk = JpegDecoder2.DecodeImage(input);
+            if (chunk == null)
+            {
+                return null;
+            }
+            int pixels = chunk.Offset * chunk.Length;
+            byte[] source = chunk.Data;
+            byte[] data = source;
+            if (chunk.Index == 3 && option != null && option.ColorSpace == TIFFColorSpace.YCbCr)
+            {
+                data = new byte[pixels * 3];
+                for (int i = 0; i < data.Length; i++)
+                {
+                    data[i] = (byte)(source[i] ^ 0x80);
+                }
+            }
+            else if (chunk.Index == 3)
+            {
+                data = new byte[pixels * 3];
+                for (int i = 0; i < data.Length; i += 3)
+                {
+                    double y = (sbyte)source[i] + 128;
+                    double cb = (sbyte)source[i + 1];
+                    double cr = (sbyte)source[i + 2];
+                    data[i] = Clamp(y + 1.402 * cr);
+                    data[i + 1] = Clamp(y - 0.344136 * cb - 0.714136 * cr);
+                    data[i + 2] = Clamp(y + 1.772 * cb);
+                }
+            }
+            else if (chunk.Index == 4)
+            {
+                data = new byte[pixels * 3];
+                for (int i = 0; i < pixels; i++)
+                {
+                    int black = 255 - (source[i * 4 + 3] ^ 0x80);
+                    for (int c = 0; c < 3; c++)
+                    {
+                        data[i * 3 + c] = (byte)((255 - (source[i * 4 + c] ^ 0x80)) * black / 255);
+                    }
+                }
+            }
+            ImageMode mode = chunk.Index == 1 ? ImageMode.Gray : ImageMode.Rgb;
+            PixelBuffer buffer = new PixelBuffer();
+            buffer.Values = data;
+            return new PixelImage((uint)chunk.Offset, (uint)chunk.Length, ImageFactory.CreatePixelFormat(mode, ByteOrder.LittleEndian),
+                new Resolution(), false, false, null, buffer);
+        }
+
+        private static byte Clamp(double value)
+        {
+            return (byte)Math.Max(0, Math.Min(255, Math.Round(value)));
+        }
+    }
+}
