@@ -1347,7 +1347,7 @@ namespace Compression
 			}
 			else
 			{
-				first.Sizes = decoder.SymbolOffsets;
+				first.Sizes = decoder.Model.ComponentOneQuantTable == 1 ? decoder.SymbolOffsets : decoder.Model.ComponentOneQuantTable == 2 ? decoder.SymbolCodes : decoder.SymbolLimits;
 			}
 			first.MinCode = (short)decoder.Reader.ComponentOneHorizontal;
 			first.MaxCode = (short)decoder.Reader.ComponentOneVertical;
@@ -1390,7 +1390,7 @@ namespace Compression
 			}
 			else
 			{
-				second.Sizes = decoder.SymbolOffsets;
+				second.Sizes = decoder.Model.ComponentTwoQuantTable == 1 ? decoder.SymbolOffsets : decoder.Model.ComponentTwoQuantTable == 2 ? decoder.SymbolCodes : decoder.SymbolLimits;
 			}
 			second.MinCode = (short)decoder.Reader.ComponentTwoHorizontal;
 			second.MaxCode = (short)decoder.Reader.ComponentTwoVertical;
@@ -1433,7 +1433,7 @@ namespace Compression
 			}
 			else
 			{
-				third.Sizes = decoder.SymbolOffsets;
+				third.Sizes = decoder.Model.ComponentThreeQuantTable == 1 ? decoder.SymbolOffsets : decoder.Model.ComponentThreeQuantTable == 2 ? decoder.SymbolCodes : decoder.SymbolLimits;
 			}
 			third.MinCode = (short)decoder.Reader.ComponentThreeHorizontal;
 			third.MaxCode = (short)decoder.Reader.ComponentThreeVertical;
@@ -1474,7 +1474,7 @@ namespace Compression
 			}
 			else
 			{
-				fourth.Sizes = decoder.SymbolOffsets;
+				fourth.Sizes = decoder.Model.ComponentFourQuantTable == 1 ? decoder.SymbolOffsets : decoder.Model.ComponentFourQuantTable == 2 ? decoder.SymbolCodes : decoder.SymbolLimits;
 			}
 			fourth.MinCode = (short)decoder.Reader.ComponentFourHorizontal;
 			fourth.MaxCode = (short)decoder.Reader.ComponentFourVertical;

@@ -11,8 +11,8 @@ namespace Compression
     /// Decodes a JPEG stream with JpegDecoder2 and turns its samples into a top-down PixelImage
     /// without row padding. JpegDecoder2 gives grey samples as they are; three components come as
     /// signed Y, Cb, Cr (the value less 128) and four components come inverted in that signed form.
-    /// Grey stays grey, YCbCr becomes RGB unless the TIFF option asks for YCbCr, and CMYK becomes
-    /// RGB.
+    /// Grey stays grey; YCbCr and CMYK become colour in B,G,R order, as System.Drawing bitmaps and
+    /// BMP files hold it; a TIFF option that asks for YCbCr gets Y, Cb, Cr as they are.
     /// </summary>
     internal class JpegReader
     {
@@ -36,7 +36,8 @@ namespace Compression
             int pixels = chunk.Offset * chunk.Length;
             byte[] source = chunk.Data;
             byte[] data = source;
-            if (chunk.Index == 3 && option != null && option.ColorSpace == TIFFColorSpace.YCbCr)
+            bool keepYCbCr = chunk.Index == 3 && option != null && option.ColorSpace == TIFFColorSpace.YCbCr;
+            if (keepYCbCr)
             {
                 data = new byte[pixels * 3];
                 for (int i = 0; i < data.Length; i++)
@@ -52,9 +53,9 @@ namespace Compression
                     double y = (sbyte)source[i] + 128;
                     double cb = (sbyte)source[i + 1];
                     double cr = (sbyte)source[i + 2];
-                    data[i] = Clamp(y + 1.402 * cr);
+                    data[i + 2] = Clamp(y + 1.402 * cr);
                     data[i + 1] = Clamp(y - 0.344136 * cb - 0.714136 * cr);
-                    data[i + 2] = Clamp(y + 1.772 * cb);
+                    data[i] = Clamp(y + 1.772 * cb);
                 }
             }
             else if (chunk.Index == 4)
@@ -65,11 +66,11 @@ namespace Compression
                     int black = 255 - (source[i * 4 + 3] ^ 0x80);
                     for (int c = 0; c < 3; c++)
                     {
-                        data[i * 3 + c] = (byte)((255 - (source[i * 4 + c] ^ 0x80)) * black / 255);
+                        data[i * 3 + 2 - c] = (byte)((255 - (source[i * 4 + c] ^ 0x80)) * black / 255);
                     }
                 }
             }
-            ImageMode mode = chunk.Index == 1 ? ImageMode.Gray : ImageMode.Rgb;
+            ImageMode mode = chunk.Index == 1 ? ImageMode.Gray : keepYCbCr ? ImageMode.Rgb : ImageMode.Bgr24;
             PixelBuffer buffer = new PixelBuffer();
             buffer.Values = data;
             return new PixelImage((uint)chunk.Offset, (uint)chunk.Length, ImageFactory.CreatePixelFormat(mode, ByteOrder.LittleEndian),

@@ -182,6 +182,7 @@ namespace JpegDecoder
 							// Depth records where the chunk data starts in the stream.
 							chunk.Depth = (int)this.stream.Offset;
 							chunk.Count = chunk.Position;
+							chunk.Values = new byte[chunk.Count];
 							this.stream.ReadBytes(chunk.Values, 0, chunk.Count);
 							this.stream.ReadBytes(chunk.Lengths, 0, 4);
 							result = chunk;
@@ -200,7 +201,8 @@ namespace JpegDecoder
 					result = null;
 					return result;
 				}
-				result = chunk;
+				// No chunk of that type before the end of the stream.
+				result = null;
 			}
 			return result;
 		}

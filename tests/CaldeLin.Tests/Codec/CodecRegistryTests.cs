@@ -11,6 +11,8 @@ namespace CaldeLin.Tests.Codec
         [InlineData(ImageType.BMP, typeof(BMPDecoder), typeof(BMPEncoder))]
         [InlineData(ImageType.GIF, typeof(GIFDecoder), typeof(GIFEncoder))]
         [InlineData(ImageType.JBIG, typeof(JBIGDecoder), typeof(JBIGEncoder))]
+        [InlineData(ImageType.JPEG, typeof(JPGDecoder), typeof(JPGEncoder))]
+        [InlineData(ImageType.PNG, typeof(PNGDecoder), typeof(PNGEncoder))]
         public void LoadsTheCodecsFromTheCodecAssembly(ImageType type, System.Type decoder, System.Type encoder)
         {
             ImageDecoder foundDecoder = WorkRegistry.GetImageDecoder(type);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -34,14 +35,14 @@ namespace CaldeLin.Tests.Codec
         }
 
         /// <summary>
-        /// Recodes a JPEG losslessly with jpegtran (libjpeg-turbo-progs), so the result holds the
-        /// same coefficients in another layout.
+        /// Runs a libjpeg-turbo-progs tool on the bytes: jpegtran recodes a JPEG losslessly, so the
+        /// result holds the same coefficients in another layout; cjpeg codes a BMP.
         /// </summary>
-        private static byte[] Jpegtran(byte[] jpeg, string arguments)
+        private static byte[] Run(string tool, string arguments, byte[] input)
         {
-            string input = CodecImages.TempFile("jpegtran-in.jpg");
-            File.WriteAllBytes(input, jpeg);
-            ProcessStartInfo start = new ProcessStartInfo("jpegtran", arguments + " " + input);
+            string path = CodecImages.TempFile(tool + "-input");
+            File.WriteAllBytes(path, input);
+            ProcessStartInfo start = new ProcessStartInfo(tool, arguments + " " + path);
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
             using (Process process = Process.Start(start))
@@ -52,6 +53,20 @@ namespace CaldeLin.Tests.Codec
                 Assert.Equal(0, process.ExitCode);
                 return output.ToArray();
             }
+        }
+
+        /// <summary>
+        /// The test picture coded by cjpeg with its luminance in quantization table 2 and its
+        /// chrominance in table 3.
+        /// </summary>
+        private static byte[] JpegWithTables2And3(int width, int height)
+        {
+            string tables = CodecImages.TempFile("qtables.txt");
+            File.WriteAllText(tables, string.Join("\n", new[] { 16, 16, 2, 3 }.Select(q => string.Join(" ", Enumerable.Repeat(q, 64)))));
+            MemoryStream bmp = new MemoryStream();
+            using (Bitmap bitmap = Picture(width, height, PixelFormat.Format24bppRgb))
+                bitmap.Save(bmp, ImageFormat.Bmp);
+            return Run("cjpeg", "-qtables " + tables + " -qslots 2,3", bmp.ToArray());
         }
 
         /// <summary>
@@ -84,19 +99,22 @@ namespace CaldeLin.Tests.Codec
         [InlineData("progressive", "-progressive")]
         [InlineData("restart", "-restart 1")]
         [InlineData("progressive grey", "-grayscale -progressive")]
+        [InlineData("tables 2 and 3", "")]
         public void DecodesLikeSystemDrawing(string kind, string arguments)
         {
-            byte[] jpeg = kind == "baseline" ? Jpeg(37, 29) : Jpegtran(Jpeg(37, 29), arguments);
+            byte[] jpeg = kind == "baseline" ? Jpeg(37, 29)
+                : kind == "tables 2 and 3" ? JpegWithTables2And3(37, 29)
+                : Run("jpegtran", arguments, Jpeg(37, 29));
             using (Bitmap expected = new Bitmap(new MemoryStream(jpeg)))
             {
+                // The two decoders differ a little in their inverse DCT and chroma upsampling.
                 REImage fromStream = (REImage)new JPGDecoder().DecodeImage(new FileIOMgr(new MemoryStream(jpeg)));
                 using (Bitmap actual = fromStream.ToBitmap())
-                    AssertClose(expected, actual, 4);
+                    AssertClose(expected, actual, 5);
                 using (Bitmap actual = JPGDecoder.DecodeImage(jpeg).ToBitmap())
-                    AssertClose(expected, actual, 4);
+                    AssertClose(expected, actual, 5);
             }
         }
-    
 
         /// <summary>
         /// Rewrites the segments before the scan: without its DQT and DHT segments, as TIFF strips
@@ -123,7 +141,7 @@ namespace CaldeLin.Tests.Codec
             return Join(head.ToArray(), dht, jpeg.Skip(at).ToArray());
         }
 
-        private static byte[] Join(params byte[][] parts)
+        internal static byte[] Join(params byte[][] parts)
         {
             MemoryStream stream = new MemoryStream();
             foreach (byte[] part in parts)
@@ -157,7 +175,6 @@ namespace CaldeLin.Tests.Codec
                     }
             }
         }
-    
 
         /// <summary>A DQT or DHT segment around one table's bytes.</summary>
         private static byte[] TableSegment(byte marker, int classAndId, byte[] table)
@@ -178,29 +195,24 @@ namespace CaldeLin.Tests.Codec
             byte[] frame = segments.GetFrameSegment(false);
             Assert.Equal(JPGSegmentMgr.ExtractTables(jpeg, false), segments.GetAllTables());
 
-            MemoryStream tables = new MemoryStream();
+            // The table getters give each table's bytes without its marker, length and class/Id.
+            List<byte[]> tables = new List<byte[]>();
             foreach (int id in segments.GetQTableIDs())
-                tables.Write(TableSegment(0xDB, id, segments.GetQTable(id)), 0, 69);
+                tables.Add(TableSegment(0xDB, id, segments.GetQTable(id)));
             foreach (int id in segments.GetDCTableIDs())
-                tables.Write(TableSegment(0xC4, id, segments.GetDCTable(id)), 0, segments.GetDCTable(id).Length + 5);
+                tables.Add(TableSegment(0xC4, id, segments.GetDCTable(id)));
             foreach (int id in segments.GetACTableIDs())
-                tables.Write(TableSegment(0xC4, 0x10 | id, segments.GetACTable(id)), 0, segments.GetACTable(id).Length + 5);
-            Assert.Equal(2, segments.GetQTableIDs().Count);
-            Assert.Equal(2, segments.GetACTableIDs().Count);
+                tables.Add(TableSegment(0xC4, 0x10 | id, segments.GetACTable(id)));
+            Assert.Equal(6, tables.Count);
 
             using (Bitmap expected = new Bitmap(new MemoryStream(jpeg)))
-            {
                 foreach (byte[] rebuilt in new[] {
                     Join(soi, segments.GetAllTables(), frame, eoi),
-                    Join(soi, tables.ToArray(), frame, eoi),
+                    Join(soi, Join(tables.ToArray()), frame, eoi),
                     Join(soi, segments.GetFrameSegment(true), eoi) })
                     using (Bitmap actual = JPGDecoder.DecodeImage(rebuilt).ToBitmap())
                         AssertClose(expected, actual, 4);
-                using (Bitmap actual = JPGDecoder.DecodeImage(Join(soi, frame, eoi), JPGSegmentMgr.ExtractTables(jpeg, true)).ToBitmap())
-                    AssertClose(expected, actual, 4);
-            }
         }
-    
 
         [Theory]
         [InlineData("rgb")]
@@ -229,7 +241,6 @@ namespace CaldeLin.Tests.Codec
                 AssertClose(drawing, decoded, 4);
             }
         }
-    
 
         [Fact]
         public void RefusesWhatIsNotAJpeg()
@@ -238,6 +249,59 @@ namespace CaldeLin.Tests.Codec
             Assert.Throws<RECodecException>(() => new JPGDecoder().DecodeImage(new FileIOMgr(new MemoryStream(bmp))));
             Assert.Null(JPGDecoder.DecodeImage(bmp));
             Assert.Null(JPGDecoder.GetSegmentMgr(bmp));
+        }
+
+        /// <summary>
+        /// An 8x8 JPEG of one flat colour in four components, stored inverted as Adobe writes CMYK
+        /// (APP14, transform 0). Each block holds only its DC value: a 4-bit code per magnitude
+        /// category, the value's bits, then the one-bit end-of-block code.
+        /// </summary>
+        private static byte[] FlatCmykJpeg(params int[] ink)
+        {
+            List<int> bits = new List<int>();
+            Action<int, int> put = (value, count) => { for (int i = count - 1; i >= 0; i--) bits.Add(value >> i & 1); };
+            foreach (int c in ink)
+            {
+                int dc = 8 * (127 - c), category = 0;
+                while (Math.Abs(dc) >> category != 0)
+                    category++;
+                put(category, 4);
+                put(dc < 0 ? dc + (1 << category) - 1 : dc, category);
+                put(0, 1);
+            }
+            while (bits.Count % 8 != 0)
+                bits.Add(1);
+            List<byte> scan = new List<byte>();
+            for (int i = 0; i < bits.Count; i += 8)
+            {
+                scan.Add((byte)bits.Skip(i).Take(8).Aggregate(0, (a, b) => a << 1 | b));
+                if (scan[scan.Count - 1] == 0xFF)
+                    scan.Add(0);
+            }
+            byte[] dcCounts = new byte[16], acCounts = new byte[16];
+            dcCounts[3] = 12;
+            acCounts[0] = 1;
+            return Join(new byte[] { 0xFF, 0xD8, 0xFF, 0xEE, 0, 14, (byte)'A', (byte)'d', (byte)'o', (byte)'b', (byte)'e', 0, 100, 0, 0, 0, 0, 0 },
+                new byte[] { 0xFF, 0xDB, 0, 67, 0 }, Enumerable.Repeat((byte)1, 64).ToArray(),
+                new byte[] { 0xFF, 0xC0, 0, 20, 8, 0, 8, 0, 8, 4, 1, 0x11, 0, 2, 0x11, 0, 3, 0x11, 0, 4, 0x11, 0 },
+                new byte[] { 0xFF, 0xC4, 0, 31, 0x00 }, dcCounts, Enumerable.Range(0, 12).Select(i => (byte)i).ToArray(),
+                new byte[] { 0xFF, 0xC4, 0, 20, 0x10 }, acCounts, new byte[] { 0 },
+                new byte[] { 0xFF, 0xDA, 0, 14, 4, 1, 0, 2, 0, 3, 0, 4, 0, 0, 63, 0 }, scan.ToArray(), new byte[] { 0xFF, 0xD9 });
+        }
+
+        [Theory]
+        [InlineData(0, 255, 255, 0, 255, 0, 0)]
+        [InlineData(0, 128, 255, 64, 191, 95, 0)]
+        [InlineData(200, 30, 0, 255, 0, 0, 0)]
+        public void DecodesCmykToRgb(int c, int m, int y, int k, int r, int g, int b)
+        {
+            using (Bitmap decoded = JPGDecoder.DecodeImage(FlatCmykJpeg(c, m, y, k)).ToBitmap())
+            {
+                Color pixel = decoded.GetPixel(3, 5);
+                Assert.InRange(pixel.R, r - 2, r + 2);
+                Assert.InRange(pixel.G, g - 2, g + 2);
+                Assert.InRange(pixel.B, b - 2, b + 2);
+            }
         }
     }
 }

@@ -98,7 +98,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			{
 				throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
 			}
-			ImageMode targetMode = ImageMode.Rgb24;
+			ImageMode targetMode = ImageMode.Rgb;
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
@@ -127,7 +127,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			{
 				throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
 			}
-			ImageMode targetMode = ImageMode.Rgb24;
+			ImageMode targetMode = ImageMode.Rgb;
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
@@ -173,7 +173,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			{
 				throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
 			}
-			ImageMode targetMode = ImageMode.Rgb24;
+			ImageMode targetMode = ImageMode.Rgb;
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
@@ -211,7 +211,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			{
 				throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
 			}
-			ImageMode targetMode = ImageMode.Rgb24;
+			ImageMode targetMode = ImageMode.Rgb;
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
@@ -297,7 +297,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			{
 				throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
 			}
-			ImageMode targetMode = ImageMode.Rgb24;
+			ImageMode targetMode = ImageMode.Rgb;
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
@@ -340,7 +340,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			{
 				throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
 			}
-			ImageMode targetMode = ImageMode.Rgb24;
+			ImageMode targetMode = ImageMode.Rgb;
 			int width = image.GetWidth();
 			int height = image.GetHeight();
 			byte[] source = image.GetImageDataBytes();
