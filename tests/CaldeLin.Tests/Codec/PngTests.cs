@@ -19,6 +19,27 @@ namespace CaldeLin.Tests.Codec
             return bitmap;
         }
 
+        /// <summary>
+        /// 16-bit pixels running through every 5- and 6-bit field value, stored as the library
+        /// keeps RGB565 (high byte first, rows bottom-up and padded to 4 bytes), and the picture
+        /// they show, each field widened to 8 bits by repeating its top bits.
+        /// </summary>
+        private static REImage Rgb565(int width, int height, out Bitmap shown)
+        {
+            int stride = (width * 2 + 3) / 4 * 4;
+            byte[] data = new byte[stride * height];
+            shown = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+            for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                {
+                    int r = (x + y) % 32, g = (x * 3 + y) % 64, b = (x * 2 + 31 - y) % 32;
+                    data[(height - 1 - y) * stride + x * 2] = (byte)(r << 3 | g >> 3);
+                    data[(height - 1 - y) * stride + x * 2 + 1] = (byte)(g << 5 | b);
+                    shown.SetPixel(x, y, Color.FromArgb(r << 3 | r >> 2, g << 2 | g >> 4, b << 3 | b >> 2));
+                }
+            return new REImage(width, height, ImageMode.RGB565, data);
+        }
+
         [Theory]
         [InlineData("grey")]
         [InlineData("bilevel")]
@@ -26,9 +47,11 @@ namespace CaldeLin.Tests.Codec
         [InlineData("palette256")]
         [InlineData("rgb")]
         [InlineData("rgba")]
+        [InlineData("rgb565")]
         public void EncodeThenDecodeKeepsPixels(string kind)
         {
             REImage source;
+            Bitmap shown = null;
             switch (kind)
             {
                 case "grey": source = CodecImages.Grey(23, 14); break;
@@ -36,10 +59,11 @@ namespace CaldeLin.Tests.Codec
                 case "palette16": source = CodecImages.Indexed(ImageMode.Indexed4bpp, 4, 23, 14, (x, y) => (x + 3 * y) % 16); break;
                 case "palette256": source = CodecImages.Indexed(ImageMode.Indexed8bpp, 8, 23, 14, (x, y) => (x * 37 + y * 11) % 256); break;
                 case "rgb": source = new REImage(JpegTests.Picture(23, 14, PixelFormat.Format24bppRgb)); break;
+                case "rgb565": source = Rgb565(23, 14, out shown); break;
                 default: source = new REImage(Translucent(23, 14)); break;
             }
             byte[] png = CodecImages.Encode(new PNGEncoder(), source);
-            using (Bitmap expected = source.ToBitmap())
+            using (Bitmap expected = shown ?? source.ToBitmap())
             using (Bitmap drawing = new Bitmap(new MemoryStream(png)))
             using (Bitmap decoded = CodecImages.Decode(new PNGDecoder(), png).ToBitmap())
             {
