@@ -28,6 +28,7 @@ namespace CaldeLin.Tests.Codec
         public void EncodeThenDecodeThroughREFileKeepsPixels(int bits)
         {
             REImage image = Source(bits);
+            image.UpdateResolution(300, 150);
             byte[] bmp = CodecImages.Encode(new BMPEncoder(), image);
 
             Assert.Equal((byte)'B', bmp[0]);
@@ -46,7 +47,8 @@ namespace CaldeLin.Tests.Codec
                 REImage fromFile = REFile.OpenImageFile(path, new BMPDecoder());
                 REImage fromStream = REFile.GetImageFromStream(new MemoryStream(bmp), new BMPDecoder());
                 Assert.Equal(bits, fromFile.GetBitsPerPixel());
-                Assert.Equal(96f, fromFile.GetResolutionHori(), 1);
+                Assert.Equal(300f, fromFile.GetResolutionHori(), 0);
+                Assert.Equal(150f, fromStream.GetResolutionVert(), 0);
                 using (Bitmap decoded = fromFile.ToBitmap())
                     CodecImages.AssertSamePixels(expected, decoded);
                 using (Bitmap decoded = fromStream.ToBitmap())

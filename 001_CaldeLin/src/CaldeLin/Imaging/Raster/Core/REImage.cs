@@ -92,11 +92,6 @@ namespace CaldeLin.Imaging.Raster.Core
 
         private const float DefaultResolution = 96f;
 
-        internal RasterImage Raster
-        {
-            get { return raster; }
-        }
-
         /// <summary>
         /// Whether the rows are stored bottom-up.
         /// </summary>
