@@ -108,7 +108,7 @@ namespace CaldeLin.Imaging.Drawing
         public void Draw3DAxis(BaseContext g, REMatrix transform, float rotX, float rotY, float perspectiveAngle)
         {
             #region                   //get the 2D of each vertex and draw lines   
-            REPoint3[] axis = Array.ConvertAll(Points, p => new REPoint3(p.X, p.Y, p.Z, p.W));
+            REPoint3[] axis = REPoint3.Copy(Points);
             REMatrix3 m11 = REMatrix3.Rotate3X(rotX);
             REMatrix3 m22 = REMatrix3.Rotate3Y(rotY);
             //calculate the distance between eye and the point 

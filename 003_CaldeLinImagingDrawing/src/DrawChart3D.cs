@@ -138,7 +138,7 @@ namespace CaldeLin.Imaging.Drawing
             if (pts == null || pts.Length != 8)
                 return;
             // The corners are turned on a copy, so the caller's points stay as they are.
-            pts = Array.ConvertAll(pts, p => new REPoint3(p.X, p.Y, p.Z, p.W));
+            pts = REPoint3.Copy(pts);
             REMatrix3 matrix = REMatrix3.Rotate3X(rotX);
             REMatrix3 matrixY = REMatrix3.Rotate3Y(rotY);
             REMatrix3 scaleX = REMatrix3.Scale3(scale, scale, scale);
@@ -1023,7 +1023,7 @@ namespace CaldeLin.Imaging.Drawing
             if (pts == null || pts.Length != 5)
                 return;
             // The corners are turned on a copy, so the caller's points stay as they are.
-            pts = Array.ConvertAll(pts, p => new REPoint3(p.X, p.Y, p.Z, p.W));
+            pts = REPoint3.Copy(pts);
             REMatrix3 matrix = REMatrix3.Rotate3X(rotX);
             REMatrix3 matrixY = REMatrix3.Rotate3Y(rotY);
             REMatrix3 scaleX = REMatrix3.Scale3(scale, scale, scale);

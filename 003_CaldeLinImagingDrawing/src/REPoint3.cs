@@ -50,5 +50,18 @@ namespace CaldeLin.Imaging.Drawing
             Z = r[2];
             W = r[3];
         }
+
+        /// <summary>
+        /// A copy of each point, so that turning the copies leaves the points as they are.
+        /// </summary>
+        public static REPoint3[] Copy(REPoint3[] points)
+        {
+            REPoint3[] copy = new REPoint3[points.Length];
+            for (int i = 0; i < points.Length; i++)
+            {
+                copy[i] = new REPoint3(points[i].X, points[i].Y, points[i].Z, points[i].W);
+            }
+            return copy;
+        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the licence-key library that LicenseManager names (key layout, activation and key
-// validation). The library is not in the tree and no registry serves it; this stand-in keeps the
+// validation). The library is not in the tree and no registry serves it; this stand-in discards the
 // settings it is given and refuses every key and activation.
 using System;
 using SoftActivate.Licensing;

@@ -102,7 +102,7 @@ namespace ImageConversion
 				StreamWriter streamWriter = new StreamWriter(stream);
 				try
 				{
-					// tm is called once before the written call, and only the second result is
+					// DescribeImage is called once before the written call, and only the second result is
 					// written.
 					image.DescribeImage(true);
 					streamWriter.WriteLine(image.DescribeImage(true));

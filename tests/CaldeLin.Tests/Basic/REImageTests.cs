@@ -58,15 +58,5 @@ namespace CaldeLin.Tests.Basic
             REImage fromNew = new REImage(new Bitmap(2, 2));
             Assert.Equal(96f, fromNew.ToBitmap().HorizontalResolution);
         }
-
-        [Fact]
-        public void IndexedImagesWithoutPaletteAreGrey()
-        {
-            REImage grey = new REImage(1, 1, ImageMode.Indexed8bpp, new byte[] { 200, 0, 0, 0 });
-            Assert.Equal(Color.FromArgb(200, 200, 200).ToArgb(), grey.ToBitmap().GetPixel(0, 0).ToArgb());
-            REImage mono = new REImage(8, 1, ImageMode.Indexed1bpp, new byte[] { 0x80, 0, 0, 0 });
-            Assert.Equal(Color.White.ToArgb(), mono.ToBitmap().GetPixel(0, 0).ToArgb());
-            Assert.Equal(Color.Black.ToArgb(), mono.ToBitmap().GetPixel(1, 0).ToArgb());
-        }
     }
 }

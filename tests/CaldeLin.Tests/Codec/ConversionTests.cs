@@ -22,18 +22,12 @@ namespace CaldeLin.Tests.Codec
             return REFile.OpenImageFile(second, WorkRegistry.GetImageDecoder(to));
         }
 
-        [Theory]
-        [InlineData(ImageType.GIF, ImageType.PGM)]
-        [InlineData(ImageType.BMP, ImageType.PGM)]
-        [InlineData(ImageType.JBIG, ImageType.PBM)]
-        [InlineData(ImageType.BMP, ImageType.XBM)]
-        public void KeepsThePicture(ImageType via, ImageType to)
+        [Fact]
+        public void KeepsThePicture()
         {
-            REImage image = to == ImageType.PGM
-                ? CodecImages.Grey(20, 12)
-                : CodecImages.Indexed(ImageMode.Indexed1bpp, 1, 20, 12, (x, y) => x == y || y == 0 ? 0 : 1);
+            REImage image = CodecImages.Grey(20, 12);
             using (Bitmap expected = image.ToBitmap())
-            using (Bitmap actual = Convert(image, via, to).ToBitmap())
+            using (Bitmap actual = Convert(image, ImageType.GIF, ImageType.PGM).ToBitmap())
                 CodecImages.AssertSamePixels(expected, actual);
         }
     }

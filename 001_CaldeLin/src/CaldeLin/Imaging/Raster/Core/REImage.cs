@@ -77,7 +77,7 @@ namespace CaldeLin.Imaging.Raster.Core
             }
             else if (mode == ImageMode.Indexed8bpp)
                 raster.Palette = BitmapConverter.CreateDefaultPalette();
-            else if (mode == ImageMode.Indexed1bpp || mode == ImageMode.Indexed4bpp)
+            else if (mode == ImageMode.Indexed1bpp)
             {
                 // A grey ramp from black to white, as many entries as the depth can index.
                 int count = 1 << bits;
