@@ -64,6 +64,17 @@ namespace CaldeLin.Tests.Fonts
         }
 
         [Fact]
+        public void ThePlainFaceNamedBookIsMeasuredWhenBoldIsLoadedFirst()
+        {
+            FontMgr.FontMgrT = null;
+            FontMgr.FontMgrT.LoadFont(TestFonts.Write("BookVuSansBold.ttf", TestFonts.Make("DejaVuSans-Bold.ttf", "BookVu", 1200, 0, 1448, -600)));
+            FontMgr.FontMgrT.LoadFont(TestFonts.Write("BookVuSans.ttf", TestFonts.Make("DejaVuSans.ttf", "BookVu", 1000, 0, 1548, -500)));
+
+            Assert.Equal(1000f, FontMgr.GetCharWidth('W', "BookVu Sans", false, false));
+            Assert.Equal(-500, FontMgr.GetFontDesent("BookVu Sans", false, false));
+        }
+
+        [Fact]
         public void LoadFontRejectsWhatIsNotAFont()
         {
             string path = TestFonts.Write("NotAFont.ttf", Encoding.ASCII.GetBytes("This text is not a TrueType font."));

@@ -756,8 +756,9 @@ namespace CaldeLin.Imaging.Basic.Fonts
             //check Font Style
             string fontStyle = REGULAR;
 
-            // Style names must match the subfamily strings read from the fonts exactly. Otherwise
-            // the lookup below falls to "Condensed", then to the first style cached, as for widths.
+            // Style names must match the subfamily strings read from the fonts exactly. A plain
+            // request takes the plain face; otherwise the lookup below falls to "Condensed", then
+            // to the first style cached.
             if (isBold && isItalic)
             {
                 fontStyle = BOLD_ITALIC;
@@ -781,6 +782,10 @@ namespace CaldeLin.Imaging.Basic.Fonts
 
             if (DescentCache.ContainsKey(fontName))
             {
+                if (fontStyle.Equals(REGULAR))
+                {
+                    fontStyle = GetPlainStyle(DescentCache[fontName].Keys);
+                }
                 if (DescentCache[fontName].ContainsKey(fontStyle))
                 {
                     return DescentCache[fontName][fontStyle];
@@ -843,6 +848,25 @@ namespace CaldeLin.Imaging.Basic.Fonts
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// The plain face: "Regular", else the first cached style whose name has no Bold, Italic or
+        /// Oblique (DejaVu names it "Book").
+        /// </summary>
+        private static string GetPlainStyle(ICollection<string> styles)
+        {
+            if (!styles.Contains(REGULAR))
+            {
+                foreach (string style in styles)
+                {
+                    if (!style.Contains(BOLD) && !style.Contains(ITALIC) && !style.Contains("Oblique"))
+                    {
+                        return style;
+                    }
+                }
+            }
+            return REGULAR;
         }
 
         /// <summary>
@@ -1438,7 +1462,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
 
                 // A requested style that is cached but lacks the character returns 0 right away,
                 // without falling back to Regular. A style that is not cached at all falls through
-                // to Regular.
+                // to the plain face (see GetPlainStyle).
                 if (isBold && isItalic)//if this 'styled list' cache the font which is 'Bold Italic', then return it directly
                 {
                     if (styledList.ContainsKey(BOLD_ITALIC))
@@ -1476,9 +1500,10 @@ namespace CaldeLin.Imaging.Basic.Fonts
                     }
                 }
                 //'else' or neither '---ALL' nor '--Bold' nor '--Italic', 'styledList' cache the font which is 'Regular'
-                if (styledList.ContainsKey(REGULAR))
+                string plainStyle = GetPlainStyle(styledList.Keys);
+                if (styledList.ContainsKey(plainStyle))
                 {
-                    Dictionary<int, GlyphMetrics> CharWidthwithRegular = styledList[REGULAR];
+                    Dictionary<int, GlyphMetrics> CharWidthwithRegular = styledList[plainStyle];
                     if (CharWidthwithRegular.ContainsKey(charCode))
                     {
                         // In Excel mode, a bold request served from Regular metrics is widened by
@@ -1498,7 +1523,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
                 }
                 else
                 {
-                    // With no Regular entry, the first style holding the character is used.
+                    // With no plain face, the first style holding the character is used.
                     foreach (string key in styledList.Keys)//if 'REGULAR' is not in this 'style list' cache
                     {
                         if (styledList[key].ContainsKey(charCode))//Check every font style in the style list to find if this char available
@@ -1564,9 +1589,10 @@ namespace CaldeLin.Imaging.Basic.Fonts
                     }
                 }
                 //'else' or neither '---ALL' nor '--Bold' nor '--Italic', 'styledList' cache the font which is 'Regular'
-                if (styledList.ContainsKey(REGULAR))
+                string plainStyle = GetPlainStyle(styledList.Keys);
+                if (styledList.ContainsKey(plainStyle))
                 {
-                    Dictionary<int, GlyphMetrics> CharWidthwithRegular = styledList[REGULAR];
+                    Dictionary<int, GlyphMetrics> CharWidthwithRegular = styledList[plainStyle];
                     if (CharWidthwithRegular.ContainsKey(charCode))
                     {
                         return CharWidthwithRegular[charCode].Lsb;
