@@ -121,24 +121,18 @@ namespace CaldeLin.Imaging.Drawing
             try
             {
                 bm = CheckBmp(bm);
-                //以新数组设置位图各像素的ARGB值
-                float[][] matrixItems ={
-                                         new float[] {1, 0, 0, 0, 0},
-                                         new float[] {0, 1, 0, 0, 0},
-                                         new float[] {0, 0, 1, 0, 0},
-                                         new float[] {0, 0, 0, 1, 0},
-                                         new float[] {0, 0, 0, alphAdjust/255f, 1}
-                                        };
-                ColorMatrix colorMatrix = new ColorMatrix(matrixItems);
-                ImageAttributes att = new ImageAttributes();
-                att.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap); //图片调色板的矩阵值
                 Bitmap bitmap = new Bitmap(bm.Width, bm.Height);
-                Graphics g = Graphics.FromImage(bitmap);
-                g.DrawImage(bm,
-                            //用规定的大小绘制图像
-                            new Rectangle(0, 0, bm.Width, bm.Height),
-                            0, 0, bm.Width, bm.Height,
-                            GraphicsUnit.Pixel, att);
+                Color color;
+                for (int i = 0; i < bm.Width; i++)
+                {
+                    for (int j = 0; j < bm.Height; j++)
+                    {
+                        color = bm.GetPixel(i, j);
+                        // Each alpha is added to and then clamped. For example, 255 + 100 gives 255
+                        // and 30 - 55 gives 0.
+                        bitmap.SetPixel(i, j, Color.FromArgb(CheckColorValue(color.A + alphAdjust), color.R, color.G, color.B));
+                    }
+                }
                 bm=bitmap;
             }
             catch (Exception ex)
@@ -163,6 +157,19 @@ namespace CaldeLin.Imaging.Drawing
                 orgBmp = bmp;
             }
             return orgBmp;
+        }
+        /// <summary>
+        /// Draw the result back into the caller's bitmap when CheckBmp made a copy of it
+        /// </summary>
+        private static void DrawBack(Bitmap orgBmp, Bitmap bmp)
+        {
+            if (bmp != orgBmp)
+            {
+                Graphics g = Graphics.FromImage(orgBmp);
+                g.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
+                g.DrawImage(bmp, new Rectangle(0, 0, orgBmp.Width, orgBmp.Height));
+                g.Dispose();
+            }
         }
 
         /// <summary>
@@ -356,6 +363,7 @@ namespace CaldeLin.Imaging.Drawing
                 return;
             try
             {
+                Bitmap orgBmp = bm;
                  bm = CheckBmp(bm);
                 percentage = CheckLumValue(percentage);
 
@@ -387,6 +395,7 @@ namespace CaldeLin.Imaging.Drawing
                         bm.SetPixel(x, y, Color.FromArgb(color.A, redValue, greenValue, blueValue));
                     }
                 }
+                DrawBack(orgBmp, bm);
             }
             catch (Exception ex)
             {
@@ -412,6 +421,7 @@ namespace CaldeLin.Imaging.Drawing
                 return;
             try
             {
+                Bitmap orgBmp = bm;
                  bm = CheckBmp(bm);
                 percentage = CheckLumValue(percentage);
                 Color color;
@@ -436,6 +446,7 @@ namespace CaldeLin.Imaging.Drawing
                         bm.SetPixel(x, y, Color.FromArgb(color.A, redValue, greenValue, blueValue));
                     }
                 }
+                DrawBack(orgBmp, bm);
 
             }
             catch (Exception ex)
@@ -453,6 +464,7 @@ namespace CaldeLin.Imaging.Drawing
                 return;
             try
             {
+                Bitmap orgBmp = bm;
                  bm = CheckBmp(bm);
                 // The grey pass runs first so that R, G and B are equal, and a single grey level
                 // then decides how color1 and color2 are blended.
@@ -485,6 +497,7 @@ namespace CaldeLin.Imaging.Drawing
                         bm.SetPixel(x, y, Color.FromArgb(color.A, re, gee, blue));
                     }
                 }
+                DrawBack(orgBmp, bm);
             }
             catch (Exception ex)
             {
@@ -516,6 +529,7 @@ namespace CaldeLin.Imaging.Drawing
                 return;
             try
             {
+                Bitmap orgBmp = bm;
                 bm = CheckBmp(bm);
                 threthold = CheckLumValue(threthold);
                 Color color;
@@ -543,6 +557,7 @@ namespace CaldeLin.Imaging.Drawing
                         bm.SetPixel(x, y, Color.FromArgb(red, green, blue));
                     }
                 }
+                DrawBack(orgBmp, bm);
             }
             catch (Exception ex)
             {
@@ -572,6 +587,7 @@ namespace CaldeLin.Imaging.Drawing
                 return;
             try
             {
+                Bitmap orgBmp = bm;
                 bm = CheckBmp(bm);
                 // All three factors are clamped to 0..1, so this can only reduce hue, saturation
                 // and lightness, never raise them.
@@ -593,6 +609,7 @@ namespace CaldeLin.Imaging.Drawing
                         bm.SetPixel(x, y, Color.FromArgb(color.A, rgb.R, rgb.G, rgb.B));
                     }
                 }
+                DrawBack(orgBmp, bm);
             }
             catch (Exception ex)
             {
@@ -708,6 +725,7 @@ namespace CaldeLin.Imaging.Drawing
                 return;
             try
             {
+                Bitmap orgBmp = bm;
                 bm = CheckBmp(bm);
                 using (Graphics gp = Graphics.FromImage(bm))
                 {
@@ -724,14 +742,16 @@ namespace CaldeLin.Imaging.Drawing
                                         };
                     ColorMatrix colorMatrix = new ColorMatrix(matrixItems);
                     imageAttributes.SetColorMatrix(colorMatrix, ColorMatrixFlag.Default, ColorAdjustType.Bitmap); //图片调色板的矩阵值
-                    // The bitmap is drawn onto itself through the grey matrix, so the pixels are
-                    // replaced in place.
+                    // The bitmap is drawn onto itself through the grey matrix with SourceCopy, so
+                    // the pixels are replaced in place, not blended over the old colours.
+                    gp.CompositingMode = System.Drawing.Drawing2D.CompositingMode.SourceCopy;
                     gp.DrawImage(bm,
                                 //用规定的大小绘制图像
                                 new Rectangle(0, 0, bm.Width, bm.Height),
                                 0, 0, bm.Width, bm.Height,
                                 GraphicsUnit.Pixel, imageAttributes);
                 }
+                DrawBack(orgBmp, bm);
             }
             catch (Exception ex)
             {

@@ -124,66 +124,25 @@ namespace CaldeLin.Imaging.Drawing
         {
             Rectangle rect_ = new Rectangle(0, 0, bgImg.Width, bgImg.Height);
 
-            // 1bpp rows cannot be split into 4-byte pixels, so whole Stride-length rows are
-            // swapped instead.
-            if (bgImg.PixelFormat == PixelFormat.Format1bppIndexed)
+            // The bitmap is locked in its own format and whole Stride-length rows are swapped, so
+            // every format, 1bpp and 8bpp indexed included, keeps its bytes as they are.
+            BitmapData data_1 = bgImg.LockBits(rect_, ImageLockMode.ReadWrite, bgImg.PixelFormat);
+            byte[] rowByte = new byte[data_1.Stride];
+            byte* byte_src = (byte*)(void*)data_1.Scan0;
+            // Rows are swapped in pairs from both ends toward the middle. With an odd height
+            // the middle row stays put, and with a height of 0 or 1 nothing changes.
+            for (int row = 0; row < bgImg.Height / 2; row++)
             {
-                BitmapData data_1 = bgImg.LockBits(rect_, ImageLockMode.ReadWrite, PixelFormat.Format1bppIndexed);
-                byte[] rowByte = new byte[data_1.Stride];
-                byte* byte_src = (byte*)(void*)data_1.Scan0;
-                // Rows are swapped in pairs from both ends toward the middle. With an odd height
-                // the middle row stays put, and with a height of 0 or 1 nothing changes.
-                for (int row = 0; row < bgImg.Height / 2; row++)
+                byte* curPtr = (byte*)((long)byte_src + (row * data_1.Stride));
+
+                for (int i = 0; i < data_1.Stride; i++)
                 {
-                    byte* curPtr = (byte*)((long)byte_src + (row * data_1.Stride));
-
-                    for (int i = 0; i < data_1.Stride; i++)
-                    {
-                        rowByte[i] = *(byte*)(curPtr + i);
-                        *(byte*)(curPtr + i) = *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_1.Stride) + i));
-                        *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_1.Stride) + i)) = rowByte[i];
-                    }
+                    rowByte[i] = *(byte*)(curPtr + i);
+                    *(byte*)(curPtr + i) = *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_1.Stride) + i));
+                    *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_1.Stride) + i)) = rowByte[i];
                 }
-                bgImg.UnlockBits(data_1);
             }
-            else
-            {
-                // Formats other than 1bpp are locked as 32bppPArgb, so GDI+ converts the pixels on
-                // lock and converts them back to the bitmap's own format on UnlockBits.
-                BitmapData data_ = bgImg.LockBits(rect_, ImageLockMode.ReadWrite, PixelFormat.Format32bppPArgb);
-
-                // rowByte holds one saved 4-byte pixel at a time while the pixel is swapped with
-                // its mirror row.
-                byte[] rowByte = new byte[data_.Stride];
-                byte* byte_src = (byte*)(void*)data_.Scan0;
-                for (int row = 0; row < bgImg.Height / 2; row++)
-                {
-                    byte* curPtr = (byte*)((long)byte_src + data_.Stride * row);
-                    for (int col = 0; col < bgImg.Width; col++)
-                    {
-                        //save current
-
-                        rowByte[col * 4] = *(byte*)((long)curPtr + (col * 4));
-                        rowByte[col * 4 + 1] = *(byte*)((long)curPtr + (col * 4 + 1));
-                        rowByte[col * 4 + 2] = *(byte*)((long)curPtr + (col * 4 + 2));
-                        rowByte[col * 4 + 3] = *(byte*)((long)curPtr + (col * 4 + 3));
-
-
-                        *(byte*)((long)curPtr + (col * 4)) = *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_.Stride) + col * 4));
-                        *(byte*)((long)curPtr + (col * 4 + 1)) = *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_.Stride) + col * 4 + 1));
-                        *(byte*)((long)curPtr + (col * 4 + 2)) = *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_.Stride) + col * 4 + 2));
-                        *(byte*)((long)curPtr + (col * 4 + 3)) = *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_.Stride) + col * 4 + 3));
-
-                        *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_.Stride) + col * 4)) = rowByte[col * 4];
-                        *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_.Stride) + col * 4 + 1)) = rowByte[col * 4 + 1];
-                        *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_.Stride) + col * 4 + 2)) = rowByte[col * 4 + 2];
-                        *(byte*)((long)byte_src + (((bgImg.Height - row - 1) * data_.Stride) + col * 4 + 3)) = rowByte[col * 4 + 3];
-
-                    }
-                }
-
-                bgImg.UnlockBits(data_);
-            }
+            bgImg.UnlockBits(data_1);
 
         }
 

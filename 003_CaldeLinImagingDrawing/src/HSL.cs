@@ -229,9 +229,9 @@ namespace CaldeLin.Imaging.Drawing
                     hue -= 1.0;
                 }
 
-                // The hue is truncated to whole degrees, so converting back and forth can shift a
-                // colour slightly.
-                h = (int)(hue * 360.0);
+                // The hue is rounded to the nearest whole degree, so yellow (255,255,0) gives 60
+                // and converts back unchanged.
+                h = System.Math.Round(hue * 360.0);
             }
         }
 

@@ -51,6 +51,17 @@ namespace CaldeLin.Tests.Drawing
         }
 
         [Fact]
+        public void AlphAddValueClampsAtBothEnds()
+        {
+            Bitmap bm = Row(Color.FromArgb(255, 10, 20, 30));
+            ImageViewEffectProcessing.AlphAddValue(ref bm, 100);
+            Assert.Equal(255, bm.GetPixel(0, 0).A);
+            bm = Row(Color.FromArgb(30, 1, 2, 3));
+            ImageViewEffectProcessing.AlphAddValue(ref bm, -55);
+            Assert.Equal(0, bm.GetPixel(0, 0).A);
+        }
+
+        [Fact]
         public void CropAndResize()
         {
             Bitmap bm = new Bitmap(10, 10, PixelFormat.Format32bppArgb);
@@ -120,6 +131,27 @@ namespace CaldeLin.Tests.Drawing
         }
 
         [Fact]
+        public void EffectsReachBitmapsOfOtherFormats()
+        {
+            Bitmap bm = new Bitmap(1, 1, PixelFormat.Format32bppRgb);
+            bm.SetPixel(0, 0, Color.FromArgb(220, 10, 100));
+            ImageViewEffectProcessing.LumBrightness(bm, 0.2f);
+            AssertPixel(Color.FromArgb(255, 61, 151), bm, 0);
+        }
+
+        [Fact]
+        public void GreyEffectReplacesHalfTransparentPixels()
+        {
+            Bitmap bm = Row(Color.FromArgb(200, 10, 200, 30));
+            ImageViewEffectProcessing.GreyEffect(bm);
+            Color grey = bm.GetPixel(0, 0);
+            Assert.Equal(200, grey.A);
+            Assert.Equal(grey.R, grey.G);
+            Assert.Equal(grey.R, grey.B);
+            Assert.InRange(grey.R, 122, 124);
+        }
+
+        [Fact]
         public void HslConvertsToAndFromRgb()
         {
             HSL hsl = new HSL(Color.FromArgb(255, 128, 0));
@@ -131,6 +163,14 @@ namespace CaldeLin.Tests.Drawing
             Assert.InRange(back.G, 126, 128);
             Assert.Equal(0, back.B);
             Assert.Equal(Color.FromArgb(127, 127, 127).ToArgb(), new HSL(0, 0, 0.5).ToRGB().ToArgb());
+        }
+
+        [Fact]
+        public void HslRoundsTheHue()
+        {
+            HSL hsl = new HSL(Color.FromArgb(255, 255, 0));
+            Assert.Equal(60, hsl.Hue);
+            Assert.Equal(255, hsl.ToRGB().G);
         }
 
         [Fact]
@@ -153,6 +193,21 @@ namespace CaldeLin.Tests.Drawing
             Assert.Equal(0x0F, System.Runtime.InteropServices.Marshal.ReadByte(data.Scan0));
             Assert.Equal(0xF0, System.Runtime.InteropServices.Marshal.ReadByte(data.Scan0, data.Stride));
             mono.UnlockBits(data);
+        }
+
+        [Fact]
+        public void ReverseRowOrderFlipsIndexedImages()
+        {
+            Bitmap bm = new Bitmap(2, 2, PixelFormat.Format8bppIndexed);
+            BitmapData data = bm.LockBits(new Rectangle(0, 0, 2, 2), ImageLockMode.WriteOnly, PixelFormat.Format8bppIndexed);
+            System.Runtime.InteropServices.Marshal.WriteByte(data.Scan0, 1, 7);
+            System.Runtime.InteropServices.Marshal.WriteByte(data.Scan0, data.Stride + 1, 3);
+            bm.UnlockBits(data);
+            DrawUtil.ReverseRowOrder(bm);
+            data = bm.LockBits(new Rectangle(0, 0, 2, 2), ImageLockMode.ReadOnly, PixelFormat.Format8bppIndexed);
+            Assert.Equal(3, System.Runtime.InteropServices.Marshal.ReadByte(data.Scan0, 1));
+            Assert.Equal(7, System.Runtime.InteropServices.Marshal.ReadByte(data.Scan0, data.Stride + 1));
+            bm.UnlockBits(data);
         }
     }
 }
