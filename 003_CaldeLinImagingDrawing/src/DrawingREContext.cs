@@ -256,14 +256,17 @@ namespace CaldeLin.Imaging.Drawing
         }
 
         /// <summary>
-        /// Replays the item's drawing operators at the item's location moved by (x, y): each with
-        /// its own transform, then that move, then the matrix. Their points are in their own units.
+        /// Draws the item's bitmap, if it has one, then replays the item's drawing operators at the
+        /// item's location moved by (x, y): each with its own transform, then that move, then the
+        /// matrix. Their points are in their own units, their paths in pixels.
         /// </summary>
         public override void DrawItem(REMatrix matrix, Units unit, float x, float y, REItem item)
         {
             REPoint location = item.GetLocation();
             float dx = x + location.X.ConvertToSpecifiedUnits(unit, resolutionX).Value;
             float dy = y + location.Y.ConvertToSpecifiedUnits(unit, resolutionY).Value;
+            if (item.ToBitmap() != null)
+                DrawImage(matrix, unit, dx, dy, item.ToBitmap());
             foreach (BaseOperator baseOperator in item.GetOperators())
             {
                 REOperator op = baseOperator as REOperator;
@@ -273,6 +276,10 @@ namespace CaldeLin.Imaging.Drawing
                 m.Translate(dx, dy, MatrixOrder.Append);
                 m.Multiply(matrix.ToNetMatrix(), MatrixOrder.Append);
                 REMatrix t = new REMatrix(m.Elements);
+                // Paths are in pixels: taken to the unit, moved as the points are, taken back.
+                Matrix pm = new Matrix(1 / UnitScale(unit, resolutionX), 0, 0, 1 / UnitScale(unit, resolutionY), 0, 0);
+                pm.Multiply(m, MatrixOrder.Append);
+                pm.Scale(UnitScale(unit, resolutionX), UnitScale(unit, resolutionY), MatrixOrder.Append);
                 float[] p = new float[op.Points == null ? 0 : op.Points.Count];
                 for (int i = 0; i < p.Length; i++)
                 {
@@ -280,8 +287,8 @@ namespace CaldeLin.Imaging.Drawing
                 }
                 switch (op.Type)
                 {
-                    case DrawType.DrawPath: DrawPath(op.Pen, t, op.Path); break;
-                    case DrawType.FillPath: FillPath(op.Brush, t, op.Path); break;
+                    case DrawType.DrawPath: DrawPath(op.Pen, new REMatrix(pm.Elements), op.Path); break;
+                    case DrawType.FillPath: FillPath(op.Brush, new REMatrix(pm.Elements), op.Path); break;
                     case DrawType.DrawEllipse: DrawEllipse(op.Pen, t, unit, p[0], p[1], p[2], p[3]); break;
                     case DrawType.FillEllipse: FillEllipse(op.Brush, t, unit, p[0], p[1], p[2], p[3]); break;
                     case DrawType.DrawRectangle: DrawRectangle(op.Pen, t, unit, p[0], p[1], p[2], p[3]); break;

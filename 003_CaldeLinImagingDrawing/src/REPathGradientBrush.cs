@@ -204,9 +204,8 @@ namespace CaldeLin.Imaging.Drawing
             if (obj is REPathGradientBrush)
             {
                 REPathGradientBrush brush = (REPathGradientBrush)obj;
-                // Surround colors take no part in equality, so brushes that differ only in them
-                // compare equal.
                 if (this._wrapMode != brush._wrapMode) return false;
+                if (!BaseContextUtil.IsEqual(this._surroundColors, brush._surroundColors)) return false;
                 if (!BaseContextUtil.IsEqual(this._centerColor, brush._centerColor)) return false;
                 if (!BaseContextUtil.IsEqual(this._centerPoint, brush._centerPoint)) return false;
                 if (!BaseContextUtil.IsEqual(this._transform, brush._transform)) return false;

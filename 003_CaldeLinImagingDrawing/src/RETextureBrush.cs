@@ -65,8 +65,7 @@ namespace CaldeLin.Imaging.Drawing
         {
             this.BrushImage = image;
             this.Rect = rect;
-            // This only warns; the rectangle is still stored and ToNetBrush later shrinks a
-            // full-size rectangle.
+            // This only warns; the rectangle is still stored and used as given.
             if (rect.Width >= image.GetWidth() || rect.Height >= image.GetHeight())
             {
                 ErrorReporter.Warn("RETextureBrush Rectangle must be less than image's width /Height");
@@ -146,16 +145,6 @@ namespace CaldeLin.Imaging.Drawing
                 {
                     try
                     {
-                        // When the rectangle matches the full image size it is shrunk by one
-                        // pixel, so a rectangle of 100 x 50 on a 100 x 50 image becomes 99 x 50.
-                        if (Rect.Width == TempImage.Width)
-                        {
-                            Rect.Width = Rect.Width - 1;
-                        }
-                        if (Rect.Height == TempImage.Height)
-                        {
-                            Rect.Height = Rect.Height - 1;
-                        }
                         TempBrush = new System.Drawing.TextureBrush(TempImage, Rect);
                     }
                     catch (Exception)
@@ -243,11 +232,11 @@ namespace CaldeLin.Imaging.Drawing
             {
                 //根據圖像的寬度和高度判斷他們是否一致
                 RETextureBrush Brush = (RETextureBrush)obj;
-                // Images are compared only by width and height, not pixel content, and wrap mode
-                // is not compared. Each GetBrushImage call builds or clones a bitmap, and a brush
-                // with no image makes this throw on null.
+                // Images are compared only by width and height, not pixel content. Each
+                // GetBrushImage call builds or clones a bitmap, and a brush with no image makes
+                // this throw on null.
                 if (Brush.GetBrushImage().Width == this.GetBrushImage().Width && Brush.GetBrushImage().Height == this.GetBrushImage().Height
-                    && Brush.Rect.Equals(this.Rect) && object.Equals(Brush.m_matrix, this.m_matrix))
+                    && Brush.Rect.Equals(this.Rect) && object.Equals(Brush.m_matrix, this.m_matrix) && Brush.WarpMode == this.WarpMode)
                 {
                     return true;
                 }

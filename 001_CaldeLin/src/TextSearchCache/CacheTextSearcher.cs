@@ -210,7 +210,7 @@ namespace TextSearchCache
             composeString += contextString[0];
             for (int i = 1; i < contextString.Length; i++)
             {
-                if (i > contextStart && i < contextEnd + 1)
+                if (i > contextStart && i < contextEnd)
                 {
                     previousX = charResult[i].Rec.X.Value;
                     previousWidth = charResult[i].Rec.Width.Value;
@@ -232,7 +232,7 @@ namespace TextSearchCache
                         }
                         if (i == contextStart)
                             flags[0] = 1;
-                        if (i == contextEnd + 1)
+                        if (i == contextEnd)
                             flags[1] = 1;
                     }
                     else

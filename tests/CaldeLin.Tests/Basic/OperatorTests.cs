@@ -25,8 +25,13 @@ namespace CaldeLin.Tests.Basic
             Assert.Equal(new REPen(Color.Red, 2), ((REOperator)clone.GetOperators()[0]).Pen);
             Assert.Throws<System.ArgumentException>(() => item.SetTransparency(2));
 
-            REItem fromBitmap = new REItem(new Bitmap(4, 4), 3, 4);
-            Assert.Equal(4f, ((REItem)fromBitmap.Clone()).GetLocation().Y.Value);
+            Bitmap bitmap = new Bitmap(4, 3);
+            REItem fromBitmap = (REItem)new REItem(bitmap, 3, 4).Clone();
+            Assert.Equal(4f, fromBitmap.GetLocation().Y.Value);
+            Assert.Equal(Units.PX, fromBitmap.GetUnit());
+            Assert.Equal(3f, fromBitmap.Height.Value);
+            Assert.Same(bitmap, fromBitmap.ToBitmap());
+            Assert.Equal(4, fromBitmap.ToImage().GetWidth());
         }
 
         [Fact]

@@ -49,6 +49,7 @@ namespace CaldeLin.Tests.Drawing
             Assert.Equal(Color.Green.ToArgb(), netRadial.SurroundColors[0].ToArgb());
             Assert.Equal(WrapMode.Clamp, netRadial.WrapMode);
             AssertCloneEquals(radial, new REPathGradientBrush(triangle) { CenterColor = new REColor(Color.Red) });
+            Assert.False(radial.Equals(new REPathGradientBrush(triangle) { CenterColor = new REColor(Color.Yellow), SurroundColors = new[] { new REColor(Color.Red) } }));
 
             Bitmap tile = new Bitmap(3, 2);
             RETextureBrush texture = new RETextureBrush(tile, WrapMode.TileFlipX);
@@ -56,7 +57,29 @@ namespace CaldeLin.Tests.Drawing
             Assert.Equal(WrapMode.TileFlipX, netTexture.WrapMode);
             Assert.Equal(new Size(3, 2), netTexture.Image.Size);
             AssertCloneEquals(texture, new RETextureBrush(new Bitmap(4, 2), WrapMode.Tile));
+            Assert.False(texture.Equals(new RETextureBrush(tile, WrapMode.Clamp)));
             Assert.False(solid.Equals(hatch));
+        }
+
+        [Fact]
+        public void TextureBrushPaintsAFullSizeRectangleAsGdiPlusDoes()
+        {
+            Bitmap tile = new Bitmap(4, 4);
+            for (int x = 0; x < 4; x++)
+                for (int y = 0; y < 4; y++)
+                    tile.SetPixel(x, y, Color.FromArgb(x * 60, y * 60, 100));
+            BaseContext context = ContextTests.NewContext(8, 8);
+            context.FillRectangle(new RETextureBrush(tile, new RectangleF(0, 0, 4, 4)), 0, 0, 8, 8);
+            Bitmap page = context.GetBitmap();
+            Bitmap expected = new Bitmap(8, 8);
+            using (Graphics g = Graphics.FromImage(expected))
+                g.FillRectangle(new TextureBrush(tile, new RectangleF(0, 0, 4, 4)), 0, 0, 8, 8);
+            int differ = 0;
+            for (int x = 0; x < 8; x++)
+                for (int y = 0; y < 8; y++)
+                    if (page.GetPixel(x, y).ToArgb() != expected.GetPixel(x, y).ToArgb())
+                        differ++;
+            Assert.Equal(0, differ);
         }
 
         [Fact]

@@ -114,11 +114,17 @@ namespace CaldeLin.Tests.Drawing
             REItem item = new REItem(10, 10, Units.PX);
             item.ListOperator.Add(new REOperator(DrawType.FillRectangle, new REMatrix(), new List<RELength> { new RELength(0), new RELength(0), new RELength(5), new RELength(5) }, null, new RESolidBrush(Color.Blue)));
             context.DrawItem(0, 30, item);
+            Bitmap stamp = new Bitmap(4, 4);
+            using (Graphics g = Graphics.FromImage(stamp))
+                g.Clear(Color.Cyan);
+            context.DrawItem(20, 30, new REItem(stamp, 5, 0));
             Bitmap page = context.GetBitmap();
             Assert.Equal(Color.Red.ToArgb(), page.GetPixel(25, 5).ToArgb());
             Assert.Equal(Color.White.ToArgb(), page.GetPixel(15, 5).ToArgb());
             Assert.Equal(Color.Blue.ToArgb(), page.GetPixel(2, 32).ToArgb());
             Assert.Equal(Color.White.ToArgb(), page.GetPixel(7, 32).ToArgb());
+            Assert.Equal(Color.Cyan.ToArgb(), page.GetPixel(28, 33).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), page.GetPixel(24, 32).ToArgb());
 
             BaseContext fresh = context.CreateContext();
             MemoryStream stream = new MemoryStream();
@@ -130,6 +136,18 @@ namespace CaldeLin.Tests.Drawing
             Assert.Equal(new Size(100, 50), rendered.Size);
             Assert.Equal(192, fresh.GetHorizontalResolution());
             Assert.Contains(Enumerable.Range(0, 40).SelectMany(x => Enumerable.Range(0, 30).Select(y => rendered.GetPixel(x, y).R)), r => r < 128);
+        }
+
+        [Fact]
+        public void DrawsItemPathsInTheCallsUnit()
+        {
+            BaseContext context = NewContext(100, 100);
+            REItem item = new REItem(10, 10, Units.PT);
+            item.ListOperator.Add(new REOperator(DrawType.FillPath, new REMatrix(), Square(20, 0, 10), null, new RESolidBrush(Color.Red)));
+            context.DrawItem(new REMatrix(), Units.PT, 30, 30, item);
+            Bitmap page = context.GetBitmap();
+            Assert.Equal(Color.Red.ToArgb(), page.GetPixel(65, 45).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), page.GetPixel(55, 35).ToArgb());
         }
     }
 }

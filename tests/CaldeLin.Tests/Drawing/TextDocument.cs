@@ -28,7 +28,8 @@ namespace CaldeLin.Tests.Drawing
     }
 
     /// <summary>
-    /// A 100 x 50 page that draws its text character by character, a line every 20 pixels.
+    /// A 100 x 50 page that draws its text character by character, a line every 20 pixels; a tab
+    /// is not drawn but leaves a 12 pixel gap.
     /// </summary>
     internal class TextPage : BasePage
     {
@@ -40,10 +41,15 @@ namespace CaldeLin.Tests.Drawing
         {
             context.SetWidth(new RELength(100));
             context.SetHeight(new RELength(50));
-            int column = 0, line = 0;
+            int column = 0, line = 0, gap = 0;
             foreach (char c in text)
             {
-                context.DrawChar(new RESolidBrush(Color.Black), column * TextChar.Width, line * 20, new TextChar(c));
+                if (c == '\t')
+                {
+                    gap += 12;
+                    continue;
+                }
+                context.DrawChar(new RESolidBrush(Color.Black), gap + column * TextChar.Width, line * 20, new TextChar(c));
                 column++;
                 if (c == '\n')
                 {

@@ -62,6 +62,34 @@ namespace CaldeLin.Tests.Drawing
         }
 
         [Fact]
+        public void WholeWordsDrawnApartWithoutSpaces()
+        {
+            string cache = CacheFile();
+            new TextDocument("mouse\tran\thome").CacheSearchInfo(cache);
+            foreach (string word in new[] { "mouse", "ran", "home" })
+                Assert.True(Search(cache, word, wholeWord: true).HaveMatched, word);
+            Assert.False(Search(cache, "ho", wholeWord: true).HaveMatched);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void BlankPageBetweenPagesOfText(bool byRange)
+        {
+            TextDocument document = new TextDocument("Hello world", "", "a hello");
+            string cache = CacheFile();
+            if (byRange)
+                document.CacheSearchInfo(cache, 0, 3);
+            else
+                document.CacheSearchInfo(cache);
+
+            SearchResult hello = Search(cache, "hello", ignoreCase: true);
+            Assert.Equal(2, hello.Result.Count);
+            AssertArea(hello.Result[0], 0, 0, 0, 5 * TextChar.Width);
+            AssertArea(hello.Result[1], 2, 2 * TextChar.Width, 0, 5 * TextChar.Width);
+        }
+
+        [Fact]
         public void CacheReadsBackUnderACommaDecimalCulture()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;

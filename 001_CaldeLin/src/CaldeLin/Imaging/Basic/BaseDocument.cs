@@ -1008,12 +1008,12 @@ namespace CaldeLin.Imaging.Basic
 
                 // The space keeps the last word of one page from running into the first word of
                 // the next. The page's last operator is appended again so that the operator list
-                // gains one entry alongside that extra character.
-                textChars += " ";
+                // gains one entry alongside that extra character; a page without text adds neither.
                 // The null check comes after pageOperators.Count has already been read above, so a
                 // null list would fail before reaching it.
                 if (pageOperators != null && pageOperators.Count > 0)
                 {
+                    textChars += " ";
                     charsOperator.Add(pageOperators[pageOperators.Count - 1]);
                     operatorCount++;
                 }
@@ -1090,9 +1090,9 @@ namespace CaldeLin.Imaging.Basic
                 charsOperator.AddRange(pageOperators);
 
                 gotTemCourt++;
-                textChars += " ";
                 if (pageOperators != null && pageOperators.Count > 0)
                 {
+                    textChars += " ";
                     charsOperator.Add(pageOperators[pageOperators.Count - 1]);
                     operatorCount++;
                 }

@@ -6,6 +6,7 @@ using System;
 using System.Drawing;
 using System.Collections.Generic;
 using App.Build;
+using CaldeLin.Imaging.Raster.Core;
 
 namespace CaldeLin.Imaging.Basic.Core
 {
@@ -18,6 +19,8 @@ namespace CaldeLin.Imaging.Basic.Core
         private float transparency;
         /** The operators of this item*/
         protected List<BaseOperator> operators;
+        /** The bitmap of this item, when it is made from one */
+        private Bitmap image;
         private RELength width;
         private RELength height;
         /** The name of this item*/
@@ -91,6 +94,7 @@ namespace CaldeLin.Imaging.Basic.Core
             this.height = item.height;
             this.transparency = item.transparency;
             this.strItemName = item.strItemName;
+            this.image = item.image;
             this.operators = new List<BaseOperator>();
         }
         /// <summary>
@@ -132,6 +136,12 @@ namespace CaldeLin.Imaging.Basic.Core
                 new LicenseManager(1);
             }
             this.loc = loc;            
+            this.image = img;
+            if (img != null)
+            {
+                this.width = new RELength(img.Width, Units.PX);
+                this.height = new RELength(img.Height, Units.PX);
+            }
             this.operators = new List<BaseOperator>();
         }
         ///<summary>
@@ -162,7 +172,7 @@ namespace CaldeLin.Imaging.Basic.Core
         /// <returns>a Bitmap </returns>
         public override Bitmap ToBitmap()
         {
-            return null;
+            return image;
         }
         /// <summary>
         /// Get a RasterImage instance
@@ -170,7 +180,7 @@ namespace CaldeLin.Imaging.Basic.Core
         /// <returns>A RasterImage instance</returns>
         public override BaseImage ToImage()
         {
-            return null;
+            return image == null ? null : new REImage(image);
         }
         /// <summary>
         /// Create a copy of REItem
