@@ -157,12 +157,18 @@ namespace CaldeLin.Imaging.Drawing
 
         public override void DrawPath(REPen pen, REMatrix matrix, REPath path)
         {
-            Stroke(pen, matrix, Units.PX, (g, p) => g.DrawPath(p, path.ToNetPath()));
+            using (Pen netPen = pen.ToNetPen())
+            {
+                Prepare(matrix, Units.PX).DrawPath(netPen, path.ToNetPath());
+            }
         }
 
         public override void FillPath(BaseBrush brush, REMatrix matrix, REPath path)
         {
-            Fill(brush, matrix, Units.PX, (g, b) => g.FillPath(b, path.ToNetPath()));
+            using (Brush netBrush = brush.ToNetBrush())
+            {
+                Prepare(matrix, Units.PX).FillPath(netBrush, path.ToNetPath());
+            }
         }
 
         /// <summary>
@@ -170,27 +176,42 @@ namespace CaldeLin.Imaging.Drawing
         /// </summary>
         public override void DrawEllipse(REPen pen, REMatrix matrix, Units unit, float x, float y, float width, float height)
         {
-            Stroke(pen, matrix, unit, (g, p) => g.DrawEllipse(p, x - width / 2, y - height / 2, width, height));
+            using (Pen netPen = pen.ToNetPen())
+            {
+                Prepare(matrix, unit).DrawEllipse(netPen, x - width / 2, y - height / 2, width, height);
+            }
         }
 
         public override void FillEllipse(BaseBrush brush, REMatrix matrix, Units unit, float x, float y, float width, float height)
         {
-            Fill(brush, matrix, unit, (g, b) => g.FillEllipse(b, x - width / 2, y - height / 2, width, height));
+            using (Brush netBrush = brush.ToNetBrush())
+            {
+                Prepare(matrix, unit).FillEllipse(netBrush, x - width / 2, y - height / 2, width, height);
+            }
         }
 
         public override void DrawRectangle(REPen pen, REMatrix matrix, Units unit, float x, float y, float width, float height)
         {
-            Stroke(pen, matrix, unit, (g, p) => g.DrawRectangle(p, x, y, width, height));
+            using (Pen netPen = pen.ToNetPen())
+            {
+                Prepare(matrix, unit).DrawRectangle(netPen, x, y, width, height);
+            }
         }
 
         public override void FillRectangle(BaseBrush brush, REMatrix matrix, Units unit, float x, float y, float width, float height)
         {
-            Fill(brush, matrix, unit, (g, b) => g.FillRectangle(b, x, y, width, height));
+            using (Brush netBrush = brush.ToNetBrush())
+            {
+                Prepare(matrix, unit).FillRectangle(netBrush, x, y, width, height);
+            }
         }
 
         public override void DrawLine(REPen pen, REMatrix matrix, Units unit, float x1, float y1, float x2, float y2)
         {
-            Stroke(pen, matrix, unit, (g, p) => g.DrawLine(p, x1, y1, x2, y2));
+            using (Pen netPen = pen.ToNetPen())
+            {
+                Prepare(matrix, unit).DrawLine(netPen, x1, y1, x2, y2);
+            }
         }
 
         /// <summary>
@@ -203,7 +224,10 @@ namespace CaldeLin.Imaging.Drawing
             Font font = baseChar.GetFont();
             using (Font fallback = font == null ? new Font(FontFamily.GenericSansSerif, baseChar.GetCharSize(), GraphicsUnit.Pixel) : null)
             {
-                Fill(brush, matrix, unit, (g, b) => g.DrawString(((char)baseChar.GetCharVal()).ToString(), font ?? fallback, b, x, y));
+                using (Brush netBrush = brush.ToNetBrush())
+                {
+                    Prepare(matrix, unit).DrawString(((char)baseChar.GetCharVal()).ToString(), font ?? fallback, netBrush, x, y);
+                }
             }
             PointF[] box = { new PointF(x, y), new PointF(x + baseChar.GetWidth(), y + baseChar.GetHeight()) };
             graphics.Transform.TransformPoints(box);
@@ -218,12 +242,18 @@ namespace CaldeLin.Imaging.Drawing
         /// </summary>
         public override void DrawString(BaseBrush brush, REMatrix matrix, Units unit, float x, float y, REString reString)
         {
-            Fill(brush, matrix, unit, (g, b) => g.DrawString(reString.Text, reString.Font, b, x, y));
+            using (Brush netBrush = brush.ToNetBrush())
+            {
+                Prepare(matrix, unit).DrawString(reString.Text, reString.Font, netBrush, x, y);
+            }
         }
 
         public override void DrawStringInRectangle(BaseBrush brush, REMatrix matrix, Units unit, float x, float y, float width, float height, REString reString)
         {
-            Fill(brush, matrix, unit, (g, b) => g.DrawString(reString.Text, reString.Font, b, new RectangleF(x, y, width, height)));
+            using (Brush netBrush = brush.ToNetBrush())
+            {
+                Prepare(matrix, unit).DrawString(reString.Text, reString.Font, netBrush, new RectangleF(x, y, width, height));
+            }
         }
 
         public override void DrawImage(REMatrix matrix, Units unit, float x, float y, BaseImage img)
@@ -334,7 +364,10 @@ namespace CaldeLin.Imaging.Drawing
 
         public override void FillClip(BaseBrush brush)
         {
-            Fill(brush, new REMatrix(), Units.PX, (g, b) => g.FillRectangle(b, 0, 0, canvas.Width, canvas.Height));
+            using (Brush netBrush = brush.ToNetBrush())
+            {
+                Prepare(new REMatrix(), Units.PX).FillRectangle(netBrush, 0, 0, canvas.Width, canvas.Height);
+            }
         }
 
         public override void ResetClip()
@@ -516,22 +549,6 @@ namespace CaldeLin.Imaging.Drawing
             g.Transform = matrix.ToNetMatrix();
             g.ScaleTransform(UnitScale(unit, resolutionX), UnitScale(unit, resolutionY), MatrixOrder.Append);
             return g;
-        }
-
-        private void Stroke(REPen pen, REMatrix matrix, Units unit, Action<Graphics, Pen> draw)
-        {
-            using (Pen netPen = pen.ToNetPen())
-            {
-                draw(Prepare(matrix, unit), netPen);
-            }
-        }
-
-        private void Fill(BaseBrush brush, REMatrix matrix, Units unit, Action<Graphics, Brush> fill)
-        {
-            using (Brush netBrush = brush.ToNetBrush())
-            {
-                fill(Prepare(matrix, unit), netBrush);
-            }
         }
 
         /// <summary>
