@@ -171,6 +171,15 @@ namespace Bitmaps
 			long dataOffset = (long)((ulong)fileHeader.DataOffset);
 			fileIO.SeekBegin(dataOffset);
 			BmpReader.ReadPixelData(bitmap, fileIO, image, topDown);
+			// The fourth byte of a 32-bit pixel is unused, so the pixels are made opaque.
+			if (bitmap.Header.BitCount == 32)
+			{
+				byte[] data = image.GetData();
+				for (int i = 3; i < data.Length; i += 4)
+				{
+					data[i] = 255;
+				}
+			}
 			return image;
 		}
 

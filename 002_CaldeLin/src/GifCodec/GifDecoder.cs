@@ -254,10 +254,6 @@ namespace GifCodec
 			while (true)
 			{
 				int code = ReadCode(file, bits, buffer);
-				if (code == endCode)
-				{
-					break;
-				}
 				
 				if (rowsDone < image.Height)
 				{
@@ -284,7 +280,7 @@ namespace GifCodec
 						line[count++] = (byte)code;
 						previous = (short)code;
 					}
-					else
+					else if (code != endCode)
 					{
 						if (code < nextCode)
 						{
@@ -414,6 +410,11 @@ namespace GifCodec
 								pass++;
 							}
 						}
+					}
+					// The end code stops the loop once the row the codes before it filled is written.
+					if (code == endCode)
+					{
+						break;
 					}
 				}
 				else

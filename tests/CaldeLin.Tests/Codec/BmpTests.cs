@@ -57,6 +57,45 @@ namespace CaldeLin.Tests.Codec
         }
     
         [Fact]
+        public void WritesColourPixelsInBlueGreenRedOrder()
+        {
+            // One pixel of red 200, green 30, blue 10 (alpha 255), stored in each mode's byte order.
+            ImageMode[] modes = { ImageMode.RGB888, ImageMode.BGR888, ImageMode.ARGB8888, ImageMode.BGRA8888, ImageMode.ABGR8888,
+                ImageMode.RGBA8888, ImageMode.XRGB8888, ImageMode.RGB0888, ImageMode.XBGR8888 };
+            byte[][] pixels = { new byte[] { 200, 30, 10, 0 }, new byte[] { 10, 30, 200, 0 }, new byte[] { 255, 200, 30, 10 },
+                new byte[] { 10, 30, 200, 255 }, new byte[] { 255, 10, 30, 200 }, new byte[] { 200, 30, 10, 255 },
+                new byte[] { 255, 200, 30, 10 }, new byte[] { 255, 200, 30, 10 }, new byte[] { 255, 10, 30, 200 } };
+            for (int i = 0; i < modes.Length; i++)
+            {
+                byte[] bmp = CodecImages.Encode(new BMPEncoder(), new REImage(1, 1, modes[i], pixels[i]));
+                using (Bitmap read = new Bitmap(new MemoryStream(bmp)))
+                    Assert.True(Color.FromArgb(200, 30, 10).ToArgb() == read.GetPixel(0, 0).ToArgb(), modes[i] + ": " + read.GetPixel(0, 0));
+            }
+        }
+
+        [Fact]
+        public void DecodesA32BitFileOpaque()
+        {
+            // A 1x1 BI_RGB file at 32 bits: the pixel is B,G,R and a fourth byte of 0.
+            byte[] bmp = new byte[58];
+            bmp[0] = (byte)'B';
+            bmp[1] = (byte)'M';
+            bmp[2] = 58;
+            bmp[10] = 54;
+            bmp[14] = 40;
+            bmp[18] = 1;
+            bmp[22] = 1;
+            bmp[26] = 1;
+            bmp[28] = 32;
+            bmp[34] = 4;
+            bmp[54] = 10;
+            bmp[55] = 30;
+            bmp[56] = 200;
+            using (Bitmap decoded = CodecImages.Decode(new BMPDecoder(), bmp).ToBitmap())
+                Assert.Equal(Color.FromArgb(255, 200, 30, 10).ToArgb(), decoded.GetPixel(0, 0).ToArgb());
+        }
+
+        [Fact]
         public void RejectsAFileThatIsNoBitmap()
         {
             byte[] text = System.Text.Encoding.ASCII.GetBytes("not a bitmap, just text");

@@ -33,6 +33,17 @@ namespace CaldeLin.Tests.Codec
         }
 
         [Fact]
+        public void FlateTakesDataThatDoesNotShrink()
+        {
+            // Random bytes: deflate's output comes out a little larger than its input.
+            byte[] noise = new byte[6000000];
+            new System.Random(7).NextBytes(noise);
+            EncodedData encoded = FlateEncoder.Apply(noise, noise.Length);
+            Assert.NotNull(encoded);
+            Assert.Equal(noise, FlateDecoder.Apply(encoded.Data).Data);
+        }
+
+        [Fact]
         public void LzwRoundTripFollowsTheStandardCodes()
         {
             // The example of the PDF reference: codes 256 45 258 258 65 259 66 257, in 9 bits.

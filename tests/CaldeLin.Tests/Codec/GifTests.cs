@@ -47,6 +47,20 @@ namespace CaldeLin.Tests.Codec
             }
         }
 
+        [Fact]
+        public void EncodesGreyImagesWhoseRowsAreNotPadded()
+        {
+            // 5 grey levels a row, 3 rows, top row first, with no padding between the rows.
+            byte[] grey = new byte[15];
+            for (int i = 0; i < grey.Length; i++)
+                grey[i] = (byte)(i * 17);
+            REImage image = new REImage(5, 3, ImageMode.GrayScale8bpp, grey, null, false, false, false);
+            byte[] gif = CodecImages.Encode(new GIFEncoder(), image);
+            using (Bitmap expected = image.ToBitmap())
+            using (Bitmap read = new Bitmap(new MemoryStream(gif)))
+                CodecImages.AssertSamePixels(expected, read);
+        }
+
         /// <summary>
         /// The rows an interlaced GIF carries, in the order it carries them: every 8th row from 0,
         /// every 8th from 4, every 4th from 2, then every 2nd from 1.
@@ -114,6 +128,17 @@ namespace CaldeLin.Tests.Codec
             // The extension does not hinder decoding the image that follows it.
             using (Bitmap decoded = CodecImages.Decode(new GIFDecoder(), withXmp).ToBitmap())
                 Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), decoded.GetPixel(0, 0).ToArgb());
+        }
+
+        [Fact]
+        public void DecodesAOneByOneImage()
+        {
+            // The codes clear, 1, end in 3 bits: the one pixel takes colour 1 of the table.
+            byte[] gif = Gif89a(null);
+            Assert.Equal(0x44, gif[31]);
+            gif[31] = 0x4C;
+            using (Bitmap decoded = CodecImages.Decode(new GIFDecoder(), gif).ToBitmap())
+                Assert.Equal(Color.FromArgb(200, 210, 220).ToArgb(), decoded.GetPixel(0, 0).ToArgb());
         }
 
         [Fact]

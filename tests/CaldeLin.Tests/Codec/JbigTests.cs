@@ -2,6 +2,7 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using CaldeLin.Imaging.Basic.Codec;
+using CaldeLin.Imaging.Basic.Core;
 using CaldeLin.Imaging.Raster;
 using CaldeLin.Imaging.Raster.Core;
 using Xunit;
@@ -28,6 +29,19 @@ namespace CaldeLin.Tests.Codec
             Assert.Equal(ImageMode.Monochrome, decoded.GetImageMode());
             using (Bitmap expected = image.ToBitmap())
             using (Bitmap actual = decoded.ToBitmap())
+                CodecImages.AssertSamePixels(expected, actual);
+        }
+
+        [Fact]
+        public void KeepsPixelsWhenPaletteEntryZeroIsWhite()
+        {
+            // 8x2, index 0 white: the top row is 11110000, the bottom row 00001111 (rows stored bottom-up).
+            byte[] data = { 0x0F, 0, 0, 0, 0xF0, 0, 0, 0 };
+            RColor[] palette = { new RColor(255, 255, 255), new RColor(0, 0, 0) };
+            REImage image = new REImage(8, 2, ImageMode.Indexed1bpp, data, palette);
+            byte[] jbg = CodecImages.Encode(new JBIGEncoder(), image);
+            using (Bitmap expected = image.ToBitmap())
+            using (Bitmap actual = CodecImages.Decode(new JBIGDecoder(), jbg).ToBitmap())
                 CodecImages.AssertSamePixels(expected, actual);
         }
 

@@ -2,6 +2,7 @@ using System;
 using Bitmaps;
 using CaldeLin.Imaging.Basic.Codec.Inner.Core;
 using CaldeLin.Imaging.Basic.IO;
+using CaldeLin.Imaging.Raster.Core;
 using ImageModel;
 
 namespace Wire.Layout
@@ -9,7 +10,8 @@ namespace Wire.Layout
     /// <summary>
     /// Writes a PixelImage as an uncompressed BMP file: the 14-byte file header, a 40-byte
     /// BITMAPINFOHEADER, a B,G,R,0 colour table for 8 bits per pixel or fewer, then the rows
-    /// bottom-up, each padded to 4 bytes. The pixel bytes are written as the image holds them.
+    /// bottom-up, each padded to 4 bytes. 24- and 32-bit pixels are written B,G,R(,A), whatever
+    /// the image's byte order.
     /// </summary>
     internal static class BmpWriter
     {
@@ -60,10 +62,38 @@ namespace Wire.Layout
             }
             file.WriteBytes(palette, 0, palette.Length);
 
+            // For each B,G,R(,A) byte, the pixel byte it comes from; null where the image holds
+            // them so already (BGR888, BGRA8888) or has no colour bytes.
+            int[] order = null;
+            if (image.ImageMode == ImageMode.RGB888)
+            {
+                order = new int[] { 2, 1, 0 };
+            }
+            else if (image.ImageMode == ImageMode.ARGB8888 || image.ImageMode == ImageMode.XRGB8888 || image.ImageMode == ImageMode.RGB0888)
+            {
+                order = new int[] { 3, 2, 1, 0 };
+            }
+            else if (image.ImageMode == ImageMode.ABGR8888 || image.ImageMode == ImageMode.XBGR8888)
+            {
+                order = new int[] { 1, 2, 3, 0 };
+            }
+            else if (image.ImageMode == ImageMode.RGBA8888)
+            {
+                order = new int[] { 2, 1, 0, 3 };
+            }
             byte[] row = new byte[rowBytes];
+            byte[] pixel = new byte[4];
             for (int r = (int)image.Height - 1; r >= 0; r--)
             {
                 image.ReadRawData(row, r, rowBytes);
+                for (int x = 0; order != null && x < image.Width; x++)
+                {
+                    Array.Copy(row, x * order.Length, pixel, 0, order.Length);
+                    for (int k = 0; k < order.Length; k++)
+                    {
+                        row[x * order.Length + k] = pixel[order[k]];
+                    }
+                }
                 file.WriteBytes(row, 0, rowBytes);
             }
         }

@@ -29,11 +29,13 @@ namespace CaldeLin.Imaging.Basic.Codec
 				deflater.SetInput(buf);
 				deflater.Finish();
 				deflater.SetLevel(9);
-				// Output space is the input size plus 1000. Written in pieces of up to 5000 bytes,
-				// and the loop ends when a call writes nothing.
+				// Output space starts at the input size plus 1000 and doubles whenever less than a
+				// piece is left. Written in pieces of up to 5000 bytes, and the loop ends when a
+				// call writes nothing.
 				byte[] t = new byte[buf.Length + 1000]; int counter = 0, len = 0;
 				do
 				{
+					if (t.Length - len < 5000) Array.Resize(ref t, t.Length * 2);
 					counter = deflater.Deflate(t, len, 5000);
 					len += counter;
 					deflater.Flush();

@@ -64,7 +64,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			ImageMode mode = ImageMode.Palette8;
 			int width = image.GetWidth();
 			int height = image.GetHeight();
-			byte[] data = image.GetImageDataBytes();
+			byte[] data = image.GetBottomUpPaddedBytes();
 			ImageModel.PixelFormat format = ImageModel.ImageFactory.CreatePixelFormat(mode, ByteOrder.LittleEndian);
 			ImageModel.ColorMap palette = new ImageModel.ColorMap(ImageMode.Rgb, 256);
 			for (int i = 0; i < 256; i++)
@@ -75,10 +75,10 @@ namespace CaldeLin.Imaging.Basic.Codec
 			}
 			ImageModel.Resolution resolution = new ImageModel.Resolution(image.GetResolutionHori(), image.GetResolutionVert());
 			ImageModel.PixelBuffer pixelData = ImageModel.ImageFactory.CreateImageData((uint)width, (uint)height, format, true);
-			// Copies as many bytes as the new buffer holds. Source data shorter than width times
-			// height throws, and the encode silently fails.
+			// The rows were copied one by one, bottom-up and padded to 4 bytes, as the new buffer
+			// holds them, whatever the image's own row layout.
 			Array.Copy(data, 0, pixelData.Values, 0, pixelData.Values.Length);
-			return new ImageModel.PixelImage((uint)width, (uint)height, format, resolution, true, image.UpsideDown, palette, pixelData);
+			return new ImageModel.PixelImage((uint)width, (uint)height, format, resolution, true, true, palette, pixelData);
 		}
 	}
 }

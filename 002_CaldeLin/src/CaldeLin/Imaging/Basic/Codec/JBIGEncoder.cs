@@ -40,7 +40,10 @@ namespace CaldeLin.Imaging.Basic.Codec
                 throw new RECodecException("Invalid Image Data");
             }
 
-            // The decoder's layout undone: top row first, no padding, and 1 = black again.
+            // The decoder's layout undone: top row first, no padding, and 1 = black, so the bits
+            // are inverted only where palette entry 0 is the darker colour.
+            RColor[] palette = ((REImage)image).GetColorPalette();
+            byte invert = (byte)(palette[0].R + palette[0].G + palette[0].B < palette[1].R + palette[1].G + palette[1].B ? 0xFF : 0);
             int srcRowStride = ((REImage)image).GetBytesPerRow();
             int dstRowStride = (width + 7) / 8;
             byte[] row = new byte[srcRowStride];
@@ -49,7 +52,7 @@ namespace CaldeLin.Imaging.Basic.Codec
             {
                 ((REImage)image).GetImageData(row, iRow, srcRowStride);
                 for (int i = 0; i < dstRowStride; i++)
-                    plane[dstRowStride * iRow + i] = (byte)(row[i] ^ 0xFF);
+                    plane[dstRowStride * iRow + i] = (byte)(row[i] ^ invert);
             }
             JbigInterop.encode_jbg(plane, width, (int)height, fileIOMgr);
         }
