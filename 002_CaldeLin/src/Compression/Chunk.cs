@@ -7,6 +7,8 @@ namespace Compression {
         internal int Length;
         internal byte[] Data;
         internal int Index;
+        // The colour transform of the Adobe (APP14) segment, or -1 when there is none.
+        internal int Transform;
 
         internal Chunk() {
         }

@@ -57,6 +57,7 @@ namespace Compression
 			Chunk image = new Chunk();
 			image.Offset = decoder.Reader.Height;
 			image.Length = decoder.Reader.Width;
+			image.Transform = adobe.IsValid ? adobe.Transform : -1;
 			if (decoder.Model.Precision == 3)
 			{
 				image.Index = 3;
@@ -142,7 +143,7 @@ namespace Compression
 				offset -= (int)lastLength;
 				for (;;)
 				{
-					if (state < 0)
+					if (state < 0 || offset >= input.Length)
 					{
 						break;
 					}
@@ -168,6 +169,10 @@ namespace Compression
 			while (marker != ScanHeader2.SosMarker)
 			{
 				position = JpegDecoder2.FindNextMarker(input, position, frame.Signed, out marker);
+				if (position >= input.Length)
+				{
+					return -1;
+				}
 				if (marker != ushort.MaxValue)
 				{
 					frame.Signed = input.ReadInt16();

@@ -120,7 +120,7 @@ namespace Compression {
 		/// <summary>
 		/// If the bytes at position are not a marker (high byte 0xFF), backs up by the previous
 		/// segment length and scans forward to the next SOF0/1/2, DQT, DHT, DRI or SOS marker,
-		/// stopping when the file reports a read failure.
+		/// stopping when the file reports a read failure or at the end of the data.
 		/// </summary>
 		private static int FindNextMarker(FileIOMgr file, int position, short segmentLength, out ushort marker)
 		{
@@ -132,7 +132,7 @@ namespace Compression {
 			{
 				offset -= (int)segmentLength;
 				state = 1;
-				while (state >= 0)
+				while (state >= 0 && offset < file.Length)
 				{
 					offset++;
 					file.SeekBegin((long)offset);
@@ -158,6 +158,10 @@ namespace Compression {
 			while (marker != ScanHeader2.SosMarker)
 			{
 				offset = JpegParser.FindNextMarker(file, offset, header.Signed, out marker);
+				if (offset >= file.Length)
+				{
+					return -1;
+				}
 				// 0xFFFF is fill padding with no length field, so it is stepped over one byte at a
 				// time further down.
 				if (marker != 65535)

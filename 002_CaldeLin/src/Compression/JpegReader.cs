@@ -11,14 +11,16 @@ namespace Compression
     /// Decodes a JPEG stream with JpegDecoder2 and turns its samples into a top-down PixelImage
     /// without row padding. JpegDecoder2 gives grey samples as they are; three components come as
     /// signed Y, Cb, Cr (the value less 128) and four components come inverted in that signed form.
-    /// Grey stays grey; YCbCr and CMYK become colour in B,G,R order, as System.Drawing bitmaps and
-    /// BMP files hold it; a TIFF option that asks for YCbCr gets Y, Cb, Cr as they are.
+    /// The Adobe colour transform says what the components hold: 0 on three components is R, G, B
+    /// and 2 on four is YCCK; otherwise three are YCbCr and four are CMYK.
+    /// Grey stays grey; RGB, YCbCr, CMYK and YCCK become colour in B,G,R order, as System.Drawing
+    /// bitmaps and BMP files hold it; a TIFF option that asks for YCbCr gets Y, Cb, Cr as they are.
     /// </summary>
     internal class JpegReader
     {
         /// <summary>
         /// Hands the quantization and Huffman tables of an abbreviated stream to the decoder; the
-        /// next stream that holds no tables of its own is decoded with them.
+        /// next decode uses them for a stream that holds no tables of its own, then drops them.
         /// </summary>
         internal static void LoadTables(int flags, FileIOMgr tables)
         {
@@ -28,7 +30,15 @@ namespace Compression
 
         internal static PixelImage DecodeJFIFStreamCommon(FileIOMgr input, TIFFOption option)
         {
-            Chunk chunk = JpegDecoder2.DecodeImage(input);
+            Chunk chunk;
+            try
+            {
+                chunk = JpegDecoder2.DecodeImage(input);
+            }
+            finally
+            {
+                JpegDecoder2.TableSource = null;
+            }
             if (chunk == null)
             {
                 return null;
@@ -43,6 +53,16 @@ namespace Compression
                 for (int i = 0; i < data.Length; i++)
                 {
                     data[i] = (byte)(source[i] ^ 0x80);
+                }
+            }
+            else if (chunk.Index == 3 && chunk.Transform == 0)
+            {
+                data = new byte[pixels * 3];
+                for (int i = 0; i < data.Length; i += 3)
+                {
+                    data[i] = (byte)(source[i + 2] ^ 0x80);
+                    data[i + 1] = (byte)(source[i + 1] ^ 0x80);
+                    data[i + 2] = (byte)(source[i] ^ 0x80);
                 }
             }
             else if (chunk.Index == 3)
@@ -61,6 +81,17 @@ namespace Compression
             else if (chunk.Index == 4)
             {
                 data = new byte[pixels * 3];
+                for (int i = 0; i < pixels * 4 && chunk.Transform == 2; i += 4)
+                {
+                    // YCCK: Y, Cb, Cr give R, G, B, and 255 less each is C, M, Y as Adobe CMYK
+                    // stores them; they go back in the decoder's form for the loop below.
+                    double y = 255 - (source[i] ^ 0x80);
+                    double cb = 127 - (source[i + 1] ^ 0x80);
+                    double cr = 127 - (source[i + 2] ^ 0x80);
+                    source[i] = (byte)(Clamp(y + 1.402 * cr) ^ 0x80);
+                    source[i + 1] = (byte)(Clamp(y - 0.344136 * cb - 0.714136 * cr) ^ 0x80);
+                    source[i + 2] = (byte)(Clamp(y + 1.772 * cb) ^ 0x80);
+                }
                 for (int i = 0; i < pixels; i++)
                 {
                     int black = 255 - (source[i * 4 + 3] ^ 0x80);

@@ -177,6 +177,12 @@ namespace JpegDecoder
 					{
 						chunk.Position = this.stream.ReadInt32();
 						this.stream.ReadBytes(chunk.Codes, 0, 4);
+						// A length that points outside the data ends the search.
+						if (chunk.Position < 0 || chunk.Position > this.stream.Length - this.stream.Offset)
+						{
+							result = null;
+							return result;
+						}
 						if (this.MatchesChunkType(type, chunk.Codes))
 						{
 							// Depth records where the chunk data starts in the stream.

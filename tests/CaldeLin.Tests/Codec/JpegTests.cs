@@ -5,8 +5,10 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CaldeLin.Imaging.Basic.Codec;
 using CaldeLin.Imaging.Basic.IO;
+using CaldeLin.Imaging.Raster;
 using CaldeLin.Imaging.Raster.Core;
 using Xunit;
 
@@ -176,6 +178,15 @@ namespace CaldeLin.Tests.Codec
             }
         }
 
+        [Fact]
+        public void ForgetsTheTablesOfAnEarlierDecode()
+        {
+            byte[] jpeg = Jpeg(40, 24);
+            byte[] strip = Resegment(jpeg, true);
+            Assert.NotNull(JPGDecoder.DecodeImage(strip, JPGSegmentMgr.ExtractTables(jpeg, true)));
+            Assert.Null(JPGDecoder.DecodeImage(strip));
+        }
+
         /// <summary>A DQT or DHT segment around one table's bytes.</summary>
         private static byte[] TableSegment(byte marker, int classAndId, byte[] table)
         {
@@ -252,6 +263,50 @@ namespace CaldeLin.Tests.Codec
         }
 
         /// <summary>
+        /// Runs the call on a thread of its own and gives what it returns; fails when the call has
+        /// not ended within ten seconds, so a call that never ends cannot hang the run.
+        /// </summary>
+        internal static object WithinTime(Func<object> call)
+        {
+            object result = null;
+            Exception error = null;
+            Thread thread = new Thread(delegate ()
+            {
+                try
+                {
+                    result = call();
+                }
+                catch (Exception e)
+                {
+                    error = e;
+                }
+            });
+            thread.IsBackground = true;
+            thread.Start();
+            Assert.True(thread.Join(10000), "still running after 10 s");
+            Assert.Null(error);
+            return result;
+        }
+
+        [Fact]
+        public void GivesNothingForAJpegThatEndsBeforeItsScan()
+        {
+            byte[] jpeg = Jpeg(16, 16);
+            int sos = 2;
+            while (jpeg[sos + 1] != 0xDA)
+                sos += (jpeg[sos + 2] << 8 | jpeg[sos + 3]) + 2;
+            string path = CodecImages.TempFile("cut.jpg");
+            foreach (byte[] cut in new[] { new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }, jpeg.Take(sos).ToArray() })
+            {
+                File.WriteAllBytes(path, cut);
+                Assert.Null(WithinTime(delegate { return new JPGDecoder().DecodeImage(new FileIOMgr(new MemoryStream(cut))); }));
+                Assert.Null(WithinTime(delegate { return JPGDecoder.DecodeImage(cut); }));
+                Assert.Null(WithinTime(delegate { return REFile.OpenImageFile(path, new JPGDecoder()); }));
+                Assert.Null(WithinTime(delegate { return JPGDecoder.GetSegmentMgr(cut); }));
+            }
+        }
+
+        /// <summary>
         /// An 8x8 JPEG of one flat colour in four components, stored inverted as Adobe writes CMYK
         /// (APP14, transform 0). Each block holds only its DC value: a 4-bit code per magnitude
         /// category, the value's bits, then the one-bit end-of-block code.
@@ -302,6 +357,34 @@ namespace CaldeLin.Tests.Codec
                 Assert.InRange(pixel.G, g - 2, g + 2);
                 Assert.InRange(pixel.B, b - 2, b + 2);
             }
+        }
+
+        [Fact]
+        public void ConvertsByTheAdobeTransform()
+        {
+            // Transform 0 on three components: the samples are R, G, B. System.Drawing stores
+            // (200, 30, 0) as Y = 77, Cb = 84, Cr = 215, which then come out as they are.
+            byte[] jpeg;
+            using (Bitmap flat = new Bitmap(16, 16, PixelFormat.Format24bppRgb))
+            {
+                using (Graphics g = Graphics.FromImage(flat))
+                    g.Clear(Color.FromArgb(200, 30, 0));
+                MemoryStream stream = new MemoryStream();
+                flat.Save(stream, ImageFormat.Jpeg);
+                jpeg = stream.ToArray();
+            }
+            byte[] app14 = { 0xFF, 0xEE, 0, 14, (byte)'A', (byte)'d', (byte)'o', (byte)'b', (byte)'e', 0, 100, 0, 0, 0, 0, 0 };
+            Color rgb = JPGDecoder.DecodeImage(Join(jpeg.Take(2).ToArray(), app14, jpeg.Skip(2).ToArray())).ToBitmap().GetPixel(5, 5);
+            // Transform 2 on four components: stored Y = 100, Cb = 128, Cr = 200 give R, G, B =
+            // 201, 49, 100, so the inverted C, M, Y are 54, 206, 155, each scaled by the inverted K
+            // 204 / 255: 43, 164, 124.
+            byte[] ycck = FlatCmykJpeg(255 - 100, 255 - 128, 255 - 200, 255 - 204);
+            ycck[17] = 2; // the APP14 transform byte
+            Color fromYcck = JPGDecoder.DecodeImage(ycck).ToBitmap().GetPixel(3, 5);
+            int[] expected = { 77, 84, 215, 43, 164, 124 };
+            int[] actual = { rgb.R, rgb.G, rgb.B, fromYcck.R, fromYcck.G, fromYcck.B };
+            for (int i = 0; i < expected.Length; i++)
+                Assert.True(Math.Abs(expected[i] - actual[i]) <= 2, "expected " + string.Join(",", expected) + ", got " + string.Join(",", actual));
         }
     }
 }

@@ -1,8 +1,11 @@
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Text;
 using CaldeLin.Imaging.Basic.Codec;
 using CaldeLin.Imaging.Raster.Core;
+using ICSharpCode.SharpZipLib.Checksum;
+using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
 using Xunit;
 
 namespace CaldeLin.Tests.Codec
@@ -78,6 +81,36 @@ namespace CaldeLin.Tests.Codec
         {
             byte[] bmp = CodecImages.Encode(new BMPEncoder(), CodecImages.Grey(9, 7));
             Assert.Null(CodecImages.Decode(new PNGDecoder(), bmp));
+        }
+
+        /// <summary>A PNG chunk: the data's length, the type, the data and the CRC of type and data.</summary>
+        private static byte[] PngChunk(string type, params byte[] data)
+        {
+            byte[] body = JpegTests.Join(Encoding.ASCII.GetBytes(type), data);
+            Crc32 crc = new Crc32();
+            crc.Update(body);
+            return JpegTests.Join(XmpTests.BigEndian(data.Length), body, XmpTests.BigEndian((int)crc.Value));
+        }
+
+        [Fact]
+        public void KeepsThePaletteTransparency()
+        {
+            // One row of the three palette entries; tRNS gives the first two alpha 0 and 128.
+            MemoryStream pixels = new MemoryStream();
+            using (DeflaterOutputStream deflater = new DeflaterOutputStream(pixels))
+                deflater.Write(new byte[] { 0, 0, 1, 2 }, 0, 4);
+            byte[] png = JpegTests.Join(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 },
+                PngChunk("IHDR", 0, 0, 0, 3, 0, 0, 0, 1, 8, 3, 0, 0, 0),
+                PngChunk("PLTE", 200, 30, 10, 20, 180, 40, 10, 40, 220),
+                PngChunk("tRNS", 0, 128),
+                PngChunk("IDAT", pixels.ToArray()),
+                PngChunk("IEND"));
+            using (Bitmap decoded = CodecImages.Decode(new PNGDecoder(), png).ToBitmap())
+            {
+                Assert.Equal(0, decoded.GetPixel(0, 0).A);
+                Assert.Equal(Color.FromArgb(128, 20, 180, 40), decoded.GetPixel(1, 0));
+                Assert.Equal(Color.FromArgb(255, 10, 40, 220), decoded.GetPixel(2, 0));
+            }
         }
     }
 }

@@ -12,7 +12,7 @@ namespace CaldeLin.Tests.Codec
     {
         private const string Packet = "<x:xmpmeta xmlns:x=\"adobe:ns:meta/\"><rdf:RDF/></x:xmpmeta>";
 
-        private static byte[] BigEndian(int value)
+        internal static byte[] BigEndian(int value)
         {
             return new[] { (byte)(value >> 24), (byte)(value >> 16), (byte)(value >> 8), (byte)value };
         }
@@ -44,6 +44,14 @@ namespace CaldeLin.Tests.Codec
             Assert.Equal(Packet, new PNGDecoder().GetXMPMetadata(new FileIOMgr(new MemoryStream(PngWithXmp(png)))));
             Assert.Null(new JPGDecoder().GetXMPMetadata(new FileIOMgr(new MemoryStream(jpeg))));
             Assert.Null(new PNGDecoder().GetXMPMetadata(new FileIOMgr(new MemoryStream(png))));
+        }
+
+        [Fact]
+        public void GivesNullForAPngChunkLengthOutsideTheData()
+        {
+            byte[] png = CodecImages.Encode(new PNGEncoder(), CodecImages.Grey(16, 16));
+            byte[] bad = JpegTests.Join(png.Take(33).ToArray(), new byte[] { 0xFF, 0xFF, 0xFF, 0xF4 }, Encoding.ASCII.GetBytes("tEXt"), png.Skip(33).ToArray());
+            Assert.Null(JpegTests.WithinTime(delegate { return new PNGDecoder().GetXMPMetadata(new FileIOMgr(new MemoryStream(bad))); }));
         }
     }
 }
