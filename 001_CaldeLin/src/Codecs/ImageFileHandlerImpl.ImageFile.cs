@@ -40,18 +40,19 @@ namespace Codecs
             {
                 ioMgr.SeekCurrent(-1); //I don't judge the correct.
             }
+            // whitespace before a field is skipped and any whitespace ends it; the end of the data (0) cuts the header
             StringBuilder StrBuilder = new StringBuilder();
-            while ((b = ioMgr.ReadByte()) != 0x20)
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
             {
                 StrBuilder.Append((char)b);
             }
-            width = Convert.ToInt32(StrBuilder.ToString());
+            width = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
             StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) != 0x0A)
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
             {
                 StrBuilder.Append((char)b);
             }
-            height = Convert.ToInt32(StrBuilder.ToString());
+            height = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
             if (width < 0 || height < 0 || ((long)width + 7) / 8 * height > ioMgr.GetFileLength())
             {
                 throw new Exception("error stream . Please check it and try again");
@@ -110,9 +111,10 @@ namespace Codecs
             fileIoMgr.WriteBytes(b1Buffer, 0, b1Buffer.Length);
 
             byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
+            int mask = ZeroIsDarker(cvtBmp) ? 0xFF : 0x00;
             for (int i = 0; i < imgBuffer.Length; i++)
             {
-                imgBuffer[i] = (byte)~imgBuffer[i];
+                imgBuffer[i] = (byte)(imgBuffer[i] ^ mask);
             }
             byte[] tempBuffer = new byte[imgBuffer.Length];
             for (int iRow = 0; iRow < height; iRow++)
@@ -131,6 +133,13 @@ namespace Codecs
                 }
             }
             fileIoMgr.WriteBytes(b2Buffer, 0, b2Buffer.Length);
+        }
+
+        // A file's 1 is black, so the index bits are inverted where palette entry 0 is the darker colour.
+        internal static bool ZeroIsDarker(BaseImage cvtBmp)
+        {
+            RColor[] palette = (cvtBmp as REImage).GetColorPalette();
+            return palette[0].R + palette[0].G + palette[0].B < palette[1].R + palette[1].G + palette[1].B;
         }
     }
 
@@ -166,24 +175,25 @@ namespace Codecs
             {
                 ioMgr.SeekCurrent(-1); //I don't judge the correct.
             }
+            // whitespace before a field is skipped and any whitespace ends it; the end of the data (0) cuts the header
             StringBuilder StrBuilder = new StringBuilder();
-            while ((b = ioMgr.ReadByte()) != 0x20)
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
             {
                 StrBuilder.Append((char)b);
             }
-            width = Convert.ToInt32(StrBuilder.ToString());
+            width = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
             StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) != 0x0A)
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
             {
                 StrBuilder.Append((char)b);
             }
-            height = Convert.ToInt32(StrBuilder.ToString());
+            height = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
             StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) != 0x0A)
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
             {
                 StrBuilder.Append((char)b);
             }
-            maxGrayValue = Convert.ToInt32(StrBuilder.ToString());
+            maxGrayValue = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
             int bytesPerSample = maxGrayValue <= 255 ? 1 : 2;
             long fileLength = ioMgr.GetFileLength();
             if (width < 0 || height < 0 || (long)width * bytesPerSample > fileLength || (long)width * bytesPerSample * height > fileLength)
@@ -320,24 +330,25 @@ namespace Codecs
             {
                 ioMgr.SeekCurrent(-1); //I don't judge the correct.
             }
+            // whitespace before a field is skipped and any whitespace ends it; the end of the data (0) cuts the header
             StringBuilder StrBuilder = new StringBuilder();
-            while ((b = ioMgr.ReadByte()) != 0x20)
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
             {
                 StrBuilder.Append((char)b);
             }
-            width = Convert.ToInt32(StrBuilder.ToString());
+            width = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
             StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) != 0x0A)
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
             {
                 StrBuilder.Append((char)b);
             }
-            height = Convert.ToInt32(StrBuilder.ToString());
+            height = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
             StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) != 0x0A)
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
             {
                 StrBuilder.Append((char)b);
             }
-            maxPixVal = Convert.ToInt32(StrBuilder.ToString());
+            maxPixVal = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
             if (maxPixVal <= 255)
             {
                 long fileLength = ioMgr.GetFileLength();
@@ -593,29 +604,10 @@ namespace Codecs
                 throw new REException(REException.UnvalidateData);
             }
             int width = 0, height = 0;
-            Match widthMa = Regex.Match(data, "_width");
-            for (int i = widthMa.Index; i < data.Length; i++)
-            {
-                if ((Convert.ToChar(data.Substring(i, 1)) >= '0') && (Convert.ToChar(data.Substring(i, 1)) <= '9'))
-                {
-                    width = width * 10;
-                    width += Convert.ToInt16(data.Substring(i, 1));
-                }
-                if (Convert.ToChar(data.Substring(i, 1)) == '#') { break; }
-            }
-            Match heightMa = Regex.Match(data, "_height");
-            for (int i = heightMa.Index; i < data.Length; i++)
-            {
-                if ((Convert.ToChar(data.Substring(i, 1)) >= '0') && (Convert.ToChar(data.Substring(i, 1)) <= '9'))
-                {
-                    height = height * 10;
-                    height += Convert.ToInt16(data.Substring(i, 1));
-                }
-                if ((Convert.ToChar(data.Substring(i, 1)) == '#') || (Convert.ToChar(data.Substring(i, 1)) == '='))
-                {
-                    break;
-                }
-            }
+            Match widthMa = Regex.Match(data, "_width\\s+([0-9]+)");
+            int.TryParse(widthMa.Groups[1].Value, out width);
+            Match heightMa = Regex.Match(data, "_height\\s+([0-9]+)");
+            int.TryParse(heightMa.Groups[1].Value, out height);
             Regex reg = new Regex("0x[0-9|A-F|a-f][0-9|A-F|a-f]");
             MatchCollection mat = reg.Matches(data);
             if (width < 0 || height < 0 || ((long)width + 7) / 8 * height > mat.Count)
@@ -688,12 +680,13 @@ namespace Codecs
             int widPad = (wid % 4) == 0 ? wid : (wid / 4) * 4 + 4;
 
             byte[] imageBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
+            int mask = PbmBitWriter.ZeroIsDarker(cvtBmp) ? 0xFF : 0x00;
             byte[] buf = new byte[imageBuffer.Length];
             for (int iRow = 0; iRow < height; iRow++)
             {
                 for (int iCol = 0; iCol < widPad; iCol++)
                 {
-                    buf[(height - iRow - 1) * widPad + iCol] = (byte)~imageBuffer[iRow * widPad + iCol];
+                    buf[(height - iRow - 1) * widPad + iCol] = (byte)(imageBuffer[iRow * widPad + iCol] ^ mask);
                 }
             }
             byte[] bufferXBM = new byte[height * wid];
@@ -742,27 +735,28 @@ namespace Codecs
             string[] str = temStr.Split(' ');
             int width = Convert.ToInt16(str[0]),
                 height = Convert.ToInt16(str[1]),
-                colorNum = Convert.ToInt16(str[2]);
+                colorNum = Convert.ToInt16(str[2]),
+                charsPerPixel = Convert.ToInt16(str[3]);
             if (width < 0 || height < 0 || colorNum < 0 || (long)mat.Count < 1L + colorNum + height)
             {
                 throw new REException(REException.UnvalidateData);
             }
             RColor[] palette = new RColor[colorNum];
-            List<char> cArray = new List<char>();
+            List<string> cArray = new List<string>();
             for (int i = 0; i < colorNum; i++)
             {
                 //convert color from XPM to 1bpp,24bpp
                 if (mat[i + 1].Value.Contains("#"))
                     palette[i] = GetRColor(mat[i + 1].Value.Replace("\"", ""));
                 else
-                    palette[i] = GetRColor(mat[i + 1].Value.Replace("\"", "").Replace("c black", "#000000000000").Replace("c white", "#FFFFFFFFFFFF").Replace("none", "#000000000000").Replace("c blue", "#00000000FFFF").Replace("c red", "#FFFF00000000").Replace("c green", "#0000FFFF0000"));
-                cArray.Add(mat[i + 1].Value[1]);
+                    palette[i] = GetRColor(mat[i + 1].Value.Replace("\"", "").ToLowerInvariant().Replace("c black", "#000000000000").Replace("c white", "#FFFFFFFFFFFF").Replace("none", "#000000000000").Replace("c blue", "#00000000FFFF").Replace("c red", "#FFFF00000000").Replace("c green", "#0000FFFF0000"));
+                cArray.Add(mat[i + 1].Value.Substring(1, charsPerPixel));
             }
             string[] pixArray = new string[height];
             for (int i = 0; i < height; i++)
             {
                 pixArray[i] = mat[i + 1 + colorNum].Value.Replace("\"", "").Replace(",", "");
-                if (pixArray[i].Length < width)
+                if (pixArray[i].Length < width * charsPerPixel)
                 {
                     throw new REException(REException.UnvalidateData);
                 }
@@ -775,7 +769,7 @@ namespace Codecs
             {
                 for (int iCol = 0; iCol < wi; iCol++)
                 {
-                    imageBuffer[(height - iRow - 1) * widPad + iCol] = (byte)cArray.IndexOf(pixArray[iRow][iCol]);
+                    imageBuffer[(height - iRow - 1) * widPad + iCol] = (byte)cArray.IndexOf(pixArray[iRow].Substring(iCol * charsPerPixel, charsPerPixel));
                 }
             }
             REImage output = new REImage(width, height, ImageMode.Indexed8bpp, imageBuffer, palette);
@@ -798,9 +792,9 @@ namespace Codecs
     // XPM
     internal class XpmWriter
     {
-        internal const string XpmArrayHeader = "static char* CaldeLin[] = {\n";
+        internal const string XpmArrayHeader = "/* XPM */\nstatic char* CaldeLin[] = {\n";
         internal const string XpmArrayFooter = "};";
-        internal const char XpmCharBase = 'a';
+        internal const string XpmCodes = "abcdefghijklmnopqrstuvwxyzABCDEFGHIJKLMNOPQRSTUVWXYZ0123456789";
 
         internal XpmWriter()
         {
@@ -818,29 +812,29 @@ namespace Codecs
             RColor[] pColors = (cvtBmp as REImage).GetColorPalette();
             int widPad = (width % 4) == 0 ? width : (width / 4) * 4 + 4;
             byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
-            // each palette colour that a pixel uses gets the next character
+            // each palette colour that a pixel uses gets the next number, which names its code
             int a = 0;
-            char[] ch = new char[pColors.Length];
+            int[] ch = new int[pColors.Length];
             for (int i = 0; i < height * width; i++)
             {
                 int index = imgBuffer[(i / width) * widPad + i % width];
                 if (ch[index] == 0)
                 {
-                    ch[index] = (char)(XpmCharBase + a++);
+                    ch[index] = ++a;
                 }
             }
 
-            // write the color palette
-            int charsPerPixel = 1;
+            // write the color palette; a code is one letter or digit, or two when one is not enough
+            int charsPerPixel = a > XpmCodes.Length ? 2 : 1;
 
-            temp = Encoding.Default.GetBytes("\"" + width.ToString() + " " + height.ToString() + " " + a.ToString() + " " + charsPerPixel.ToString() + " 0 0\"\n");
+            temp = Encoding.Default.GetBytes("\"" + width.ToString() + " " + height.ToString() + " " + a.ToString() + " " + charsPerPixel.ToString() + " 0 0\",\n");
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
 
             string srinf = "";
             for (int i = 0; i < ch.Length; i++)
             {
                 if (ch[i] != 0)
-                    srinf += "\"" + ch[i] + " c #" + ConvertRColor2String(pColors[i]) + "\",\n";
+                    srinf += "\"" + GetCode(ch[i], charsPerPixel) + " c #" + ConvertRColor2String(pColors[i]) + "\",\n";
             }
             temp = Encoding.Default.GetBytes(srinf);
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
@@ -850,7 +844,8 @@ namespace Codecs
                 fileIoMgr.WriteByte(0x22);          // \"
                 for (int j = 0; j < width; j++)
                 {
-                    fileIoMgr.WriteByte((byte)ch[imgBuffer[(height - i - 1) * widPad + j]]);
+                    temp = Encoding.Default.GetBytes(GetCode(ch[imgBuffer[(height - i - 1) * widPad + j]], charsPerPixel));
+                    fileIoMgr.WriteBytes(temp, 0, temp.Length);
                 }
                 fileIoMgr.WriteByte(0x22);          // \"
                 fileIoMgr.WriteByte(0x2c);          // ,
@@ -859,6 +854,13 @@ namespace Codecs
             fileIoMgr.SeekCurrent(-2);
             temp = Encoding.Default.GetBytes(XpmArrayFooter);
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
+        }
+
+        // the code of the colour numbered n from 1; of two characters, the first counts the rounds of the codes
+        private static string GetCode(int n, int charsPerPixel)
+        {
+            string code = XpmCodes[(n - 1) % XpmCodes.Length].ToString();
+            return charsPerPixel == 1 ? code : XpmCodes[(n - 1) / XpmCodes.Length] + code;
         }
 
         private static string ConvertRColor2String(RColor o)

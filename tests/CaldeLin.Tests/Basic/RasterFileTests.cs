@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Threading;
 using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Codec;
 using CaldeLin.Imaging.Basic.Core;
@@ -153,6 +154,28 @@ namespace CaldeLin.Tests.Basic
         }
 
         [Fact]
+        public void XbmReadsTheNumberAfterEachDefine()
+        {
+            byte[] xbm = Encoding.ASCII.GetBytes("#define icon2_height 2\n#define icon2_width 11\nstatic char icon2_bits[] = {\n0x01, 0x04, 0x02, 0x00 };\n");
+            Bitmap bitmap = Decode(ImageType.XBM, xbm).ToBitmap();
+            Assert.Equal(new Size(11, 2), bitmap.Size);
+            Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(10, 0).ToArgb());
+            Assert.Equal(Color.Black.ToArgb(), bitmap.GetPixel(1, 1).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(0, 1).ToArgb());
+        }
+
+        [Fact]
+        public void OneBitWritersFollowThePalette()
+        {
+            // entry 0 white, entry 1 black, as a BMP file may have it: the first pixel is black
+            REImage image = new REImage(8, 1, ImageMode.Indexed1bpp, new byte[] { 0x80, 0, 0, 0 }, new[] { new RColor(255, 255, 255), new RColor(0, 0, 0) });
+            Assert.Equal(0x80, Encode(ImageType.PBM, image).Last());
+            Bitmap xbm = Decode(ImageType.XBM, Encode(ImageType.XBM, image)).ToBitmap();
+            Assert.Equal(Color.Black.ToArgb(), xbm.GetPixel(0, 0).ToArgb());
+            Assert.Equal(Color.White.ToArgb(), xbm.GetPixel(1, 0).ToArgb());
+        }
+
+        [Fact]
         public void PgmEightAndSixteenBitRoundTrip()
         {
             REImage eight = Decode(ImageType.PGM, Pgm);
@@ -193,6 +216,73 @@ namespace CaldeLin.Tests.Basic
             Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), colours.GetPixel(1, 0).ToArgb());
             Assert.Equal(Color.White.ToArgb(), colours.GetPixel(2, 0).ToArgb());
             Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), colours.GetPixel(3, 0).ToArgb());
+        }
+
+        [Fact]
+        public void XpmReadsCharsPerPixelAndColourNamesInAnyCase()
+        {
+            byte[] two = Encoding.ASCII.GetBytes("/* XPM */\nstatic char *x[] = {\n\"3 1 3 2\",\n\"aa c None\",\n\"ab c #FF0000\",\n\"ba c Blue\",\n\"abbaaa\"\n};\n");
+            Bitmap pixels = Decode(ImageType.XPM, two).ToBitmap();
+            Assert.Equal(Color.FromArgb(255, 0, 0).ToArgb(), pixels.GetPixel(0, 0).ToArgb());
+            Assert.Equal(Color.FromArgb(0, 0, 255).ToArgb(), pixels.GetPixel(1, 0).ToArgb());
+        }
+
+        [Fact]
+        public void XpmWriterWritesPrintableCodesInCStrings()
+        {
+            // 70 colours: more than one printable character a pixel can name
+            RColor[] palette = new RColor[70];
+            byte[] data = new byte[72];
+            for (int i = 0; i < palette.Length; i++)
+            {
+                palette[i] = new RColor((byte)(i * 3), (byte)(255 - i * 3), (byte)(i * 7));
+                data[i] = (byte)i;
+            }
+            byte[] written = Encode(ImageType.XPM, new REImage(70, 1, ImageMode.Indexed8bpp, data, palette));
+            string text = Encoding.ASCII.GetString(written);
+            Assert.StartsWith("/* XPM */\n", text);
+            Assert.Contains("\"70 1 70 2 0 0\",\n", text);
+            Assert.All(written, AssertPrintable);
+            Bitmap read = Decode(ImageType.XPM, written).ToBitmap();
+            for (int i = 0; i < palette.Length; i++)
+                Assert.Equal(Color.FromArgb(palette[i].R, palette[i].G, palette[i].B).ToArgb(), read.GetPixel(i, 0).ToArgb());
+        }
+
+        private static void AssertPrintable(byte b)
+        {
+            Assert.True(b == 0x0A || (b >= 0x20 && b <= 0x7E), "byte " + b);
+        }
+
+        private REImage pbmOnLines, pgmOnLines, ppmOnLines;
+        private Exception cutHeader;
+
+        private void DecodeHeadersOnLinesAndCut()
+        {
+            try
+            {
+                pbmOnLines = Decode(ImageType.PBM, Pnm("P4\n13\n5\n", new byte[10]));
+                pgmOnLines = Decode(ImageType.PGM, Pnm("P5\n7\n4\n255\n", new byte[28]));
+                ppmOnLines = Decode(ImageType.PPM, Pnm("P6\r\n2\t1\r\n255\n", 1, 2, 3, 4, 5, 6));
+                Decode(ImageType.PBM, Pnm("P4\n13"));
+            }
+            catch (Exception e)
+            {
+                cutHeader = e;
+            }
+        }
+
+        [Fact]
+        public void PnmHeaderFieldsEndAtAnyWhitespaceOrAtTheEnd()
+        {
+            // on a thread, so a reader that loops for ever fails the test and does not hang the run
+            Thread decoding = new Thread(DecodeHeadersOnLinesAndCut);
+            decoding.IsBackground = true;
+            decoding.Start();
+            Assert.True(decoding.Join(10000), "a PNM reader loops for ever");
+            Assert.Contains("error stream", cutHeader.Message);
+            Assert.Equal(new Size(13, 5), pbmOnLines.ToBitmap().Size);
+            Assert.Equal(new Size(7, 4), pgmOnLines.ToBitmap().Size);
+            Assert.Equal(Color.FromArgb(4, 5, 6).ToArgb(), ppmOnLines.ToBitmap().GetPixel(1, 0).ToArgb());
         }
 
         [Fact]

@@ -113,6 +113,7 @@ namespace CaldeLin.Tests.Basic
             foreach (int value in new[] { 0, 0x7F, 0x80, 300, 0x3FFF })
                 Assert.Equal(value, new MultiBytesTypeData(new MultiBytesTypeData(value).Value).ToInt32());
             Assert.Equal(300, new MultiBytesTypeData(new System.Collections.Generic.List<byte> { 0x82, 0x2C, 0x05 }).ToInt32());
+            Assert.Equal(new byte[] { 0x82, 0x2C }, new MultiBytesTypeData(new System.Collections.Generic.List<byte> { 0x82, 0x2C, 0x05 }).Value.ToArray());
             Assert.ThrowsAny<System.Exception>(() => new MultiBytesTypeData(0x4000));
         }
     }

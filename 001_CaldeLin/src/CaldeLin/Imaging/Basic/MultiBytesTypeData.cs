@@ -27,7 +27,7 @@ namespace CaldeLin.Imaging.Basic
             for (int i = 0; i < octets.Count; i++)
             {
                 _Value.Add(octets[i]);
-                if ((octets[i] & 0x80) == 0x00)
+                if (!ifFound && (octets[i] & 0x80) == 0x00)
                 {
                     ifFound = true;
                     ifFoundIndex = i;
