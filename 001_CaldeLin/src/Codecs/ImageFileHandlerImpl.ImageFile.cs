@@ -40,19 +40,8 @@ namespace Codecs
             {
                 ioMgr.SeekCurrent(-1); //I don't judge the correct.
             }
-            // whitespace before a field is skipped and any whitespace ends it; the end of the data (0) cuts the header
-            StringBuilder StrBuilder = new StringBuilder();
-            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
-            {
-                StrBuilder.Append((char)b);
-            }
-            width = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
-            StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
-            {
-                StrBuilder.Append((char)b);
-            }
-            height = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
+            width = PbmBitReader.ReadHeaderNumber(ioMgr);
+            height = PbmBitReader.ReadHeaderNumber(ioMgr);
             if (width < 0 || height < 0 || ((long)width + 7) / 8 * height > ioMgr.GetFileLength())
             {
                 throw new Exception("error stream . Please check it and try again");
@@ -83,6 +72,22 @@ namespace Codecs
             }
             REImage output = new REImage(width, height, ImageMode.Indexed1bpp, tmpBuffer);
             return output;
+        }
+
+        // A header field: whitespace before it is skipped and any whitespace ends it; the end of the data (0) cuts the header
+        internal static int ReadHeaderNumber(FileIOMgr ioMgr)
+        {
+            byte b;
+            StringBuilder StrBuilder = new StringBuilder();
+            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
+            {
+                StrBuilder.Append((char)b);
+            }
+            if (b == 0)
+            {
+                throw new Exception("error stream . Please check it and try again");
+            }
+            return Convert.ToInt32(StrBuilder.ToString());
         }
     }
 
@@ -175,25 +180,9 @@ namespace Codecs
             {
                 ioMgr.SeekCurrent(-1); //I don't judge the correct.
             }
-            // whitespace before a field is skipped and any whitespace ends it; the end of the data (0) cuts the header
-            StringBuilder StrBuilder = new StringBuilder();
-            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
-            {
-                StrBuilder.Append((char)b);
-            }
-            width = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
-            StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
-            {
-                StrBuilder.Append((char)b);
-            }
-            height = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
-            StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
-            {
-                StrBuilder.Append((char)b);
-            }
-            maxGrayValue = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
+            width = PbmBitReader.ReadHeaderNumber(ioMgr);
+            height = PbmBitReader.ReadHeaderNumber(ioMgr);
+            maxGrayValue = PbmBitReader.ReadHeaderNumber(ioMgr);
             int bytesPerSample = maxGrayValue <= 255 ? 1 : 2;
             long fileLength = ioMgr.GetFileLength();
             if (width < 0 || height < 0 || (long)width * bytesPerSample > fileLength || (long)width * bytesPerSample * height > fileLength)
@@ -330,25 +319,9 @@ namespace Codecs
             {
                 ioMgr.SeekCurrent(-1); //I don't judge the correct.
             }
-            // whitespace before a field is skipped and any whitespace ends it; the end of the data (0) cuts the header
-            StringBuilder StrBuilder = new StringBuilder();
-            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
-            {
-                StrBuilder.Append((char)b);
-            }
-            width = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
-            StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
-            {
-                StrBuilder.Append((char)b);
-            }
-            height = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
-            StrBuilder.Remove(0, StrBuilder.Length);
-            while ((b = ioMgr.ReadByte()) > 0x20 || (b != 0 && StrBuilder.ToString().Trim().Length == 0))
-            {
-                StrBuilder.Append((char)b);
-            }
-            maxPixVal = b != 0 ? Convert.ToInt32(StrBuilder.ToString()) : throw new Exception("error stream . Please check it and try again");
+            width = PbmBitReader.ReadHeaderNumber(ioMgr);
+            height = PbmBitReader.ReadHeaderNumber(ioMgr);
+            maxPixVal = PbmBitReader.ReadHeaderNumber(ioMgr);
             if (maxPixVal <= 255)
             {
                 long fileLength = ioMgr.GetFileLength();
