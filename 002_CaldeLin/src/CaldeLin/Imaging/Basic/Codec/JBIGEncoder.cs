@@ -42,8 +42,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 
             // The decoder's layout undone: top row first, no padding, and 1 = black, so the bits
             // are inverted only where palette entry 0 is the darker colour.
-            RColor[] palette = ((REImage)image).GetColorPalette();
-            byte invert = (byte)(palette[0].R + palette[0].G + palette[0].B < palette[1].R + palette[1].G + palette[1].B ? 0xFF : 0);
+            byte invert = (byte)(Codecs.PbmBitWriter.ZeroIsDarker(image) ? 0xFF : 0);
             int srcRowStride = ((REImage)image).GetBytesPerRow();
             int dstRowStride = (width + 7) / 8;
             byte[] row = new byte[srcRowStride];
