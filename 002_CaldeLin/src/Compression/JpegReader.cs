@@ -73,9 +73,7 @@ namespace Compression
                     double y = (sbyte)source[i] + 128;
                     double cb = (sbyte)source[i + 1];
                     double cr = (sbyte)source[i + 2];
-                    data[i + 2] = Clamp(y + 1.402 * cr);
-                    data[i + 1] = Clamp(y - 0.344136 * cb - 0.714136 * cr);
-                    data[i] = Clamp(y + 1.772 * cb);
+                    ToRgb(y, cb, cr, out data[i + 2], out data[i + 1], out data[i]);
                 }
             }
             else if (chunk.Index == 4)
@@ -88,9 +86,11 @@ namespace Compression
                     double y = 255 - (source[i] ^ 0x80);
                     double cb = 127 - (source[i + 1] ^ 0x80);
                     double cr = 127 - (source[i + 2] ^ 0x80);
-                    source[i] = (byte)(Clamp(y + 1.402 * cr) ^ 0x80);
-                    source[i + 1] = (byte)(Clamp(y - 0.344136 * cb - 0.714136 * cr) ^ 0x80);
-                    source[i + 2] = (byte)(Clamp(y + 1.772 * cb) ^ 0x80);
+                    byte r, g, b;
+                    ToRgb(y, cb, cr, out r, out g, out b);
+                    source[i] = (byte)(r ^ 0x80);
+                    source[i + 1] = (byte)(g ^ 0x80);
+                    source[i + 2] = (byte)(b ^ 0x80);
                 }
                 for (int i = 0; i < pixels; i++)
                 {
@@ -106,6 +106,16 @@ namespace Compression
             buffer.Values = data;
             return new PixelImage((uint)chunk.Offset, (uint)chunk.Length, ImageFactory.CreatePixelFormat(mode, ByteOrder.LittleEndian),
                 new Resolution(), false, false, null, buffer);
+        }
+
+        /// <summary>
+        /// Y, Cb and Cr, with Cb and Cr less 128, to R, G and B.
+        /// </summary>
+        private static void ToRgb(double y, double cb, double cr, out byte r, out byte g, out byte b)
+        {
+            r = Clamp(y + 1.402 * cr);
+            g = Clamp(y - 0.344136 * cb - 0.714136 * cr);
+            b = Clamp(y + 1.772 * cb);
         }
 
         private static byte Clamp(double value)
