@@ -4,13 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Codec;
 using CaldeLin.Imaging.Basic.Core;
 using CaldeLin.Imaging.Basic.IO;
 using CaldeLin.Imaging.Raster;
 using CaldeLin.Imaging.Raster.Core;
+using CaldeLin.Tests.Codec;
 using Xunit;
 
 namespace CaldeLin.Tests.Basic
@@ -253,32 +253,27 @@ namespace CaldeLin.Tests.Basic
             Assert.True(b == 0x0A || (b >= 0x20 && b <= 0x7E), "byte " + b);
         }
 
-        private REImage pbmOnLines, pgmOnLines, ppmOnLines;
-        private Exception cutHeader;
-
-        private void DecodeHeadersOnLinesAndCut()
+        private static object DecodeCutHeader()
         {
             try
             {
-                pbmOnLines = Decode(ImageType.PBM, Pnm("P4\n13\n5\n", new byte[10]));
-                pgmOnLines = Decode(ImageType.PGM, Pnm("P5\n7\n4\n255\n", new byte[28]));
-                ppmOnLines = Decode(ImageType.PPM, Pnm("P6\r\n2\t1\r\n255\n", 1, 2, 3, 4, 5, 6));
                 Decode(ImageType.PBM, Pnm("P4\n13"));
             }
             catch (Exception e)
             {
-                cutHeader = e;
+                return e;
             }
+            return null;
         }
 
         [Fact]
         public void PnmHeaderFieldsEndAtAnyWhitespaceOrAtTheEnd()
         {
-            // on a thread, so a reader that loops for ever fails the test and does not hang the run
-            Thread decoding = new Thread(DecodeHeadersOnLinesAndCut);
-            decoding.IsBackground = true;
-            decoding.Start();
-            Assert.True(decoding.Join(10000), "a PNM reader loops for ever");
+            // each read runs within a time limit, so a reader that loops for ever fails the test and does not hang the run
+            REImage pbmOnLines = (REImage)CodecImages.WithinTime(delegate { return Decode(ImageType.PBM, Pnm("P4\n13\n5\n", new byte[10])); });
+            REImage pgmOnLines = (REImage)CodecImages.WithinTime(delegate { return Decode(ImageType.PGM, Pnm("P5\n7\n4\n255\n", new byte[28])); });
+            REImage ppmOnLines = (REImage)CodecImages.WithinTime(delegate { return Decode(ImageType.PPM, Pnm("P6\r\n2\t1\r\n255\n", 1, 2, 3, 4, 5, 6)); });
+            Exception cutHeader = (Exception)CodecImages.WithinTime(DecodeCutHeader);
             Assert.Contains("error stream", cutHeader.Message);
             Assert.Equal(new Size(13, 5), pbmOnLines.ToBitmap().Size);
             Assert.Equal(new Size(7, 4), pgmOnLines.ToBitmap().Size);

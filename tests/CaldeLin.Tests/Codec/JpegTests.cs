@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using CaldeLin.Imaging.Basic.Codec;
 using CaldeLin.Imaging.Basic.IO;
 using CaldeLin.Imaging.Raster;
@@ -262,32 +261,6 @@ namespace CaldeLin.Tests.Codec
             Assert.Null(JPGDecoder.GetSegmentMgr(bmp));
         }
 
-        /// <summary>
-        /// Runs the call on a thread of its own and gives what it returns; fails when the call has
-        /// not ended within ten seconds, so a call that never ends cannot hang the run.
-        /// </summary>
-        internal static object WithinTime(Func<object> call)
-        {
-            object result = null;
-            Exception error = null;
-            Thread thread = new Thread(delegate ()
-            {
-                try
-                {
-                    result = call();
-                }
-                catch (Exception e)
-                {
-                    error = e;
-                }
-            });
-            thread.IsBackground = true;
-            thread.Start();
-            Assert.True(thread.Join(10000), "still running after 10 s");
-            Assert.Null(error);
-            return result;
-        }
-
         [Fact]
         public void GivesNothingForAJpegThatEndsBeforeItsScan()
         {
@@ -299,10 +272,10 @@ namespace CaldeLin.Tests.Codec
             foreach (byte[] cut in new[] { new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }, jpeg.Take(sos).ToArray() })
             {
                 File.WriteAllBytes(path, cut);
-                Assert.Null(WithinTime(delegate { return new JPGDecoder().DecodeImage(new FileIOMgr(new MemoryStream(cut))); }));
-                Assert.Null(WithinTime(delegate { return JPGDecoder.DecodeImage(cut); }));
-                Assert.Null(WithinTime(delegate { return REFile.OpenImageFile(path, new JPGDecoder()); }));
-                Assert.Null(WithinTime(delegate { return JPGDecoder.GetSegmentMgr(cut); }));
+                Assert.Null(CodecImages.WithinTime(delegate { return new JPGDecoder().DecodeImage(new FileIOMgr(new MemoryStream(cut))); }));
+                Assert.Null(CodecImages.WithinTime(delegate { return JPGDecoder.DecodeImage(cut); }));
+                Assert.Null(CodecImages.WithinTime(delegate { return REFile.OpenImageFile(path, new JPGDecoder()); }));
+                Assert.Null(CodecImages.WithinTime(delegate { return JPGDecoder.GetSegmentMgr(cut); }));
             }
         }
 

@@ -51,7 +51,7 @@ namespace CaldeLin.Tests.Codec
         {
             byte[] png = CodecImages.Encode(new PNGEncoder(), CodecImages.Grey(16, 16));
             byte[] bad = JpegTests.Join(png.Take(33).ToArray(), new byte[] { 0xFF, 0xFF, 0xFF, 0xF4 }, Encoding.ASCII.GetBytes("tEXt"), png.Skip(33).ToArray());
-            Assert.Null(JpegTests.WithinTime(delegate { return new PNGDecoder().GetXMPMetadata(new FileIOMgr(new MemoryStream(bad))); }));
+            Assert.Null(CodecImages.WithinTime(delegate { return new PNGDecoder().GetXMPMetadata(new FileIOMgr(new MemoryStream(bad))); }));
         }
     }
 }
