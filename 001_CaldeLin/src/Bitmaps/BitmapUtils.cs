@@ -156,10 +156,12 @@ namespace Bitmaps
             // unpadded row length
             int UnPaddedRowLen = 0;
             
-        	// This repeats the GetUnpaddedRowBytes rules, except that any other bit count,
-        	// including 8, is rejected here rather than treated as one byte per pixel.
+        	// This repeats the GetUnpaddedRowBytes rules, except that any other bit count
+        	// is rejected here rather than treated as one byte per pixel.
         	if( Header.BitCount == 1 )
 				UnPaddedRowLen = (int)(Header.Width+7)/8;
+			else if( Header.BitCount == 8 )
+				UnPaddedRowLen = (int)Header.Width;
 			else if( Header.BitCount == 4 )
 				UnPaddedRowLen = (int)(Header.Width+1)/2;
 			else if( Header.BitCount == 16 )
