@@ -57,6 +57,14 @@ namespace Bitmaps
 			{
 				throw new System.Exception("Invalid Bitmap Dimensions: Width = " + bitmap.Header.Width + ", Height = " + bitmap.Header.Height + ", Bits per Pixel = " + bitmap.Header.BitCount);
 			}
+			// A 32-bit file whose bit fields are the masks of plain B,G,R bytes reads as plain rows;
+			// the masks follow the 40 header bytes read above.
+			bool plainBitFields = bitmap.Header.Compression == InfoHeader.CompressionBitFields && bitmap.Header.BitCount == 32
+				&& fileIO.ReadUInt32(false) == 0x00FF0000u && fileIO.ReadUInt32(false) == 0x0000FF00u && fileIO.ReadUInt32(false) == 0x000000FFu;
+			if (bitmap.Header.Compression != InfoHeader.CompressionRgb && !plainBitFields)
+			{
+				throw new System.Exception("Feature Unsupported: Compression = " + bitmap.Header.Compression);
+			}
 			fileIO.SeekBegin((long)(14 + headerSize));
 			if (bitmap.Header.BitCount <= 8)
 			{
