@@ -82,10 +82,10 @@ namespace CaldeLin.Imaging.Basic
                         else if (directory.Contains(":"))
                         {
                             int rootLength = root.Length;
-                            // The root prefix is cut by length only; the directory is not checked
-                            // to start with the root. For example a root of 10 characters turns
+                            // The root prefix is cut only when the directory starts with the root.
+                            // For example a root of 10 characters turns
                             // "C:\site\a\img" into "img".
-                            if (rootLength + 1 <= directory.Length)
+                            if (rootLength + 1 <= directory.Length && directory.StartsWith(root, StringComparison.OrdinalIgnoreCase))
                             {
                                 directory = directory.Substring(rootLength);
                             }
