@@ -17,17 +17,14 @@ namespace CaldeLin.Imaging.Basic
         /// <returns>The new bitmap.</returns>
         public static Bitmap CloneBitmap(Bitmap source)
         {
-            // The copy is decoded from an in-memory BMP encoding, so it holds its own pixel data
+            // The copy is decoded from an in-memory PNG encoding, so it holds its own pixel data
             // rather than sharing the source's.
-            Bitmap bmp = null;
-            using (MemoryStream ms = new MemoryStream())
-            {
-                source.Save(ms, ImageFormat.Bmp);
-                // The stream is rewound so the decoder reads from the start of what Save wrote.
-                ms.Seek(0, SeekOrigin.Begin);
-                bmp = new Bitmap(ms);
-            }
-            return bmp;
+            // The stream stays open, as GDI+ may read it for the lifetime of the bitmap.
+            MemoryStream ms = new MemoryStream();
+            source.Save(ms, ImageFormat.Png);
+            // The stream is rewound so the decoder reads from the start of what Save wrote.
+            ms.Seek(0, SeekOrigin.Begin);
+            return new Bitmap(ms);
         }
 
     }
