@@ -207,7 +207,7 @@ namespace CaldeLin.Imaging.Basic.Core
                 {
                     for (int i = 0; i < this.tCharStyleLst.Count; i++)
                     {
-                        isEqual = this.tCharStyleLst[i].IsSameFontStyle(temp);
+                        isEqual = this.tCharStyleLst[i] != null && this.tCharStyleLst[i].IsSameFontStyle(temp);
                         if (isEqual)
                         {
                             this.tLastStyle = this.tCharStyleLst[i];
