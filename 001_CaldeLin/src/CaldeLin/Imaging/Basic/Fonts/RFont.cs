@@ -380,6 +380,9 @@ namespace CaldeLin.Imaging.Basic.Fonts
             RFont font = new RFont(_FontName, _Size, fBold, fItalic, fUnderline, fStrikeout);
             font.UnderlineType = this.UnderlineType;
             font.VertAlign = this._VertAlign;
+            font.CapType = this._CapType;
+            font.BaselinePercent = this._BaselinePercent;
+            font.HasBaselineModified = this._HasBaselineModified;
             if (this._Color != null)
             {
                 font.Color = this._Color.Clone();
