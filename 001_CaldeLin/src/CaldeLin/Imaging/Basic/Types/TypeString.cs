@@ -104,7 +104,7 @@ namespace CaldeLin.Imaging.Basic.Types
         /// <returns></returns>
         public override string ToString()
         {
-            return this.value.ToString();
+            return this.value ?? string.Empty;
         }
     }
 }
