@@ -21,8 +21,8 @@ namespace CaldeLin.Imaging.Basic
         private static Dictionary<DocumentType, DocumentDecoder> m_documentDecoders;
 
         /// <summary>
-        /// Returns a context for the given type. The first call returns the newly created instance
-        /// itself. Later calls return the result of CreateContext on the cached instance.
+        /// Returns a context for the given type. Every call returns the result of CreateContext on
+        /// the cached instance.
         /// </summary>
         public static BaseContext GetContext(ContextType type)
         {
@@ -68,8 +68,7 @@ namespace CaldeLin.Imaging.Basic
                             // the same key would throw.
                             m_ctxs.Add(type, (BaseContext)ctx);
 
-                            ((BaseContext)ctx).CreateContext();
-                            return (BaseContext)ctx;
+                            return ((BaseContext)ctx).CreateContext();
                         }
 
 
