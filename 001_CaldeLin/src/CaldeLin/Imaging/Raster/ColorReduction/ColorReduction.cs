@@ -350,7 +350,12 @@ namespace CaldeLin.Imaging.Raster.ColorReduction
                     try { 
                     Pixel PixelColor = pixels[i][j];
                     int key = PixelColor.B + (PixelColor.G << 8) + (PixelColor.R << 16);
-                    if (!colorCache.ContainsKey(key))
+                    bool cached;
+                    lock (this)
+                    {
+                        cached = colorCache.ContainsKey(key);
+                    }
+                    if (!cached)
                     {
                        
                         // Starts above the largest possible channel distance of 255, so the first
@@ -377,7 +382,7 @@ namespace CaldeLin.Imaging.Raster.ColorReduction
                             clusters[value].SameItemCount = clusters[value].SameItemCount + 1;
 
                             // Checked again under the lock, since another thread may have cached
-                            // the same colour after the unlocked check.
+                            // the same colour after the first check.
                             if (!colorCache.ContainsKey(key))
                                 colorCache.Add(key, pixels[i][j].Belong);
                         }
@@ -427,9 +432,9 @@ namespace CaldeLin.Imaging.Raster.ColorReduction
             for (int i = 0; i < clusters.Length; i++)
             {
                 int count = clusters[i].SameItemCount == 0 ? 1 : clusters[i].SameItemCount;
-                clusters[i].CentroSuperColor.R = clusters[i].SumR / count;
-                clusters[i].CentroSuperColor.G = clusters[i].SumG / count;
-                clusters[i].CentroSuperColor.B = clusters[i].SumB / count;
+                clusters[i].CentroSuperColor.R = (int)(clusters[i].SumR / count);
+                clusters[i].CentroSuperColor.G = (int)(clusters[i].SumG / count);
+                clusters[i].CentroSuperColor.B = (int)(clusters[i].SumB / count);
             }
         
         }
@@ -714,17 +719,17 @@ namespace CaldeLin.Imaging.Raster.ColorReduction
         /// </summary>
         private class Cluster
         {
-            private int sumR;
-            private int sumG;
-            private int sumB;
+            private long sumR;
+            private long sumG;
+            private long sumB;
             private int count;
             private Pixel centroSuperColor = new Pixel();
 
             internal Cluster() {
             }
-            public int SumR { get { return sumR; } set { sumR = value; } }
-            public int SumG { get { return sumG; } set { sumG = value; } }
-            public int SumB { get { return sumB; } set { sumB = value; } }
+            public long SumR { get { return sumR; } set { sumR = value; } }
+            public long SumG { get { return sumG; } set { sumG = value; } }
+            public long SumB { get { return sumB; } set { sumB = value; } }
 
             public int SameItemCount { get { return count; } set { count = value; } }
             public Pixel CentroSuperColor { get { return centroSuperColor; } set { centroSuperColor = value; } }
