@@ -231,10 +231,17 @@ namespace CaldeLin.Imaging.Raster
                     ErrorCodes.Throw(ErrorCodes.UnsupportedCodec);
 
                 FileIOMgr fIOMgr = new FileIOMgr();
-                fIOMgr.OpenFile(filePath);
-                // Any failure inside this block, including a missing or unreadable file, yields
-                // null.
-                iRet = (REImage)((ImageDecoder)dec).DecodeImage(fIOMgr);
+                try
+                {
+                    fIOMgr.OpenFile(filePath);
+                    // Any failure inside this block, including a missing or unreadable file, yields
+                    // null.
+                    iRet = (REImage)((ImageDecoder)dec).DecodeImage(fIOMgr);
+                }
+                finally
+                {
+                    fIOMgr.Close();
+                }
                 if (iRet == null)
                     ErrorCodes.Throw(ErrorCodes.UnknownError);
             }
@@ -318,8 +325,7 @@ namespace CaldeLin.Imaging.Raster
         /// </summary>
         public static void SaveImageFile(REImage image, string filePath, BaseEncoder enc)
 		{
-			// Failures are written to the trace log and not rethrown, so the caller cannot tell
-			// success from failure.
+			// Failures are written to the trace log and rethrown to the caller.
 			try
 			{
 				//In case unexpected thing.
@@ -333,13 +339,15 @@ namespace CaldeLin.Imaging.Raster
 				FileIOMgr fIOMgr = new FileIOMgr();
 				if(fIOMgr == null)
 					throw new ImageFormatException(ErrorCodes.NullObject);
-				fIOMgr.CreateFile(filePath);
+				if(fIOMgr.CreateFile(filePath) != 0)
+					ErrorCodes.Throw(ErrorCodes.FailToOpenFile);
 				((ImageEncoder)enc).EncodeImage(image, fIOMgr);
 				fIOMgr.Close();
 			}
 			catch(Exception ex)
 			{
                 Logging.Logger.WriteTrace(ex.Message);
+				throw;
 			}
 		}
 
@@ -363,7 +371,7 @@ namespace CaldeLin.Imaging.Raster
         /// </summary>
         public static void SaveDocumentFile(List<BaseImage> images, string filePath, BaseEncoder enc)
 		{
-			// This returns normally even when encoding fails, and no trace message is written.
+			// Encoding failures reach the caller, and no trace message is written.
 			try
 			{
 				//first check enc.
@@ -377,12 +385,14 @@ namespace CaldeLin.Imaging.Raster
 				FileIOMgr fIOMgr = new FileIOMgr();
 				if(fIOMgr == null)
 					throw new ImageFormatException(ErrorCodes.NullObject);
-				fIOMgr.CreateFile(filePath);
+				if(fIOMgr.CreateFile(filePath) != 0)
+					ErrorCodes.Throw(ErrorCodes.FailToOpenFile);
 				((DocumentEncoder)enc).EncodeDocument(images, fIOMgr);
 				fIOMgr.Close();
 			}
 			catch(Exception)
 			{
+				throw;
 			}
 		}
 
@@ -400,7 +410,7 @@ namespace CaldeLin.Imaging.Raster
 		/// </summary>
 		public static void SaveDocumentFile(BaseDocument document, string filePath, BaseEncoder enc)
 		{
-			// Failures are written to the trace log and not rethrown.
+			// Failures are written to the trace log and rethrown.
 			try
 			{
 				//In case unexpected thing.
@@ -414,13 +424,15 @@ namespace CaldeLin.Imaging.Raster
 				FileIOMgr fIOMgr = new FileIOMgr();
 				if(fIOMgr == null)
 					throw new ImageFormatException(ErrorCodes.NullObject);
-				fIOMgr.CreateFile(filePath);
+				if(fIOMgr.CreateFile(filePath) != 0)
+					ErrorCodes.Throw(ErrorCodes.FailToOpenFile);
 				((DocumentEncoder)enc).EncodeDocument(document, fIOMgr);
 				fIOMgr.Close();
 			}
 			catch(Exception ex)
 			{
                 Logging.Logger.WriteTrace(ex.Message);
+				throw;
 			}
 		}
 
