@@ -19,6 +19,7 @@ namespace CaldeLin
         /// is set.
         /// </summary>
         private static bool s_lock = false;
+        private static readonly object s_lockSync = new object();
         private static LogMgr s_LogMgr = null;
 
         /// <summary>
@@ -64,7 +65,7 @@ namespace CaldeLin
             int ret = 0;
 
             // Returns at once rather than waiting, so a caller can retry Start when it gets -2.
-            if (s_lock)
+            if (!TryTakeLock())
             {
                 return -2;
             }
@@ -103,7 +104,7 @@ namespace CaldeLin
             // Polls the busy flag once a second. If it is still set after about five seconds, the
             // countdown drops below zero and -2 is returned.
             int over_time = 5;
-            while(s_lock && over_time-- > 0)
+            while(!TryTakeLock() && over_time-- > 0)
             {
                 Thread.Sleep(1000);
             }
@@ -238,7 +239,7 @@ namespace CaldeLin
             }
 
             // A message arriving while another call holds the flag is dropped, not queued.
-            if (s_lock)
+            if (!TryTakeLock())
             {
                 return;
             }
@@ -295,12 +296,25 @@ namespace CaldeLin
 
         internal static bool IsInitialized()
         {
-            return (s_isInited == false);
+            return (s_isInited == true);
         }
 
         internal static void SetInitFlag(bool isInit)
         {
-            s_isInited = !isInit;
+            s_isInited = isInit;
+        }
+
+        private static bool TryTakeLock()
+        {
+            lock (s_lockSync)
+            {
+                if (s_lock)
+                {
+                    return false;
+                }
+                s_lock = true;
+                return true;
+            }
         }
 
         internal static LogMgr LogMgr
