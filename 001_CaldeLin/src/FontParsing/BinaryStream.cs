@@ -550,8 +550,10 @@ memoryStream.Write(buf, off, len);
 fileStream.Write(buf, off, len);
 }
 }catch (System.Exception){
+resultState = -1;
+return 0;
 }
-// These updates run even when the write threw. This is the only write that grows the tracked
+// These updates run only when the write succeeded. This is the only write that grows the tracked
 // length.
 resultState = len;
 position += len;
@@ -630,7 +632,7 @@ return -1;
 try{
 System.IO.FileInfo info;
 info = new System.IO.FileInfo(filePath);
-length = info.Length;
+length = info.Exists ? info.Length : 0;
 fileStream = new System.IO.FileStream(filePath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
 path = filePath;
 isOpen = true;
