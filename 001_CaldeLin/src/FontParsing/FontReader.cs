@@ -122,7 +122,7 @@ namespace FontParsing
             {
                 throw new Exception("invalid Fixed");
             }
-            float c = (float)((b[0] << 8) + b[1] + 0.1 * (b[2] + (b[3] << 8)));
+            float c = (float)((b[0] << 8) + b[1] + ((b[2] << 8) + b[3]) / 65536.0);
             return c;
         }
 
@@ -310,7 +310,8 @@ namespace FontParsing
                             c[code] = 0;
                             continue;
                         }
-                        c[code] = b.glyphIdArray[pos];
+                        int glyph = b.glyphIdArray[pos];
+                        c[code] = glyph == 0 ? 0 : (glyph + b.idDelta[i]) & 0xFFFF;
                     }
                 }
             }
