@@ -192,7 +192,8 @@ namespace FontParsing
 
         /// <summary>
         /// Unlike GetNames, this takes the first record with a matching name ID on any platform and
-        /// decodes it as ASCII. If nothing matches, the last record read is used.
+        /// decodes it as ASCII, or with its own encoding for a Windows record. If nothing matches,
+        /// the last record read is used.
         /// </summary>
         private static string GetName(FontReader B, int nameID)
         {
@@ -221,6 +222,10 @@ namespace FontParsing
             int offset = nameRecord.offset;
             B.SeekTo((int)(tableOffset + stringOffset + offset));
             byte[] strbyte = B.ReadBytes(nameRecord.length);
+            if (nameRecord.plantformID == PlatformID.Windows)
+            {
+                return System.Text.Encoding.GetEncoding(GetEncodingName(nameRecord.encodingID)).GetString(strbyte);
+            }
             return System.Text.Encoding.ASCII.GetString(strbyte);
         }
 
@@ -397,6 +402,10 @@ namespace FontParsing
             int curr = B.DataReader.Curr;
             Dictionary<int, int> c_g = ReadWindowsCmap(B);
             Dictionary<int, GlyphMetrics> c_h = new Dictionary<int, GlyphMetrics>();
+            if (c_g == null)
+            {
+                return c_h;
+            }
             B.SeekToTtcFont(index);
             tRecordEntry eentry = GetTable(B, "hmtx");
             B.SeekToTtcFont(index);
@@ -551,6 +560,10 @@ namespace FontParsing
         {
             Dictionary<int, int> c_g = ReadWindowsCmap(B);//indexFlags
             Dictionary<int, GlyphMetrics> c_h = new Dictionary<int, GlyphMetrics>();
+            if (c_g == null)
+            {
+                return c_h;
+            }
             tRecordEntry eentry = GetTable(B, "hmtx");
 
             int glyphNum = GetNumGlyphs(B);
