@@ -239,6 +239,14 @@ namespace Imaging.Resampling
                     pixelOneRow = 0;
                 }
                 #endregion
+                if (winImage.pixelFormat == ImageMode.Indexed4bpp)
+                {
+                    if (pixelOneRow % 2 != 0)
+                    {
+                        destinationImgInfo.dataPerRow[destinationByteIndex] = (byte)destPixeData[0];
+                    }
+                    pixelOneRow = 0;
+                }
                 destinationByteIndex = 0;
                 destinationBytePerRow.Add(destinationImgInfo.dataPerRow);
                 //renew the dynamic data,do not recursive output
