@@ -20,7 +20,7 @@ namespace Imaging.Resampling
             PixelFormats.Add(ImageMode.ARGB2101010, PixelFormat.Format64bppArgb);
             PixelFormats.Add(ImageMode.RGB888, PixelFormat.Format24bppRgb);
             PixelFormats.Add(ImageMode.BGR888, PixelFormat.Format24bppRgb);
-            PixelFormats.Add(ImageMode.ABGR8888, PixelFormat.Format24bppRgb);
+            PixelFormats.Add(ImageMode.ABGR8888, PixelFormat.Format32bppArgb);
             PixelFormats.Add(ImageMode.GrayScale16bpp,PixelFormat.Format24bppRgb);
             PixelFormats.Add(ImageMode.RGB332, PixelFormat.Format24bppRgb);
             PixelFormats.Add(ImageMode.ARGB1555, PixelFormat.Format16bppArgb1555);
