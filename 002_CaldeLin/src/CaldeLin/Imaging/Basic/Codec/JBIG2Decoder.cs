@@ -107,7 +107,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			Jbig2Callbacks.Jbig2Stream globalDecoder = DecodeGlobals(globals);
 			Jbig2Callbacks.Jbig2Handler eventsHandling = new Jbig2Callbacks.Jbig2Handler();
             // Only EMBEDDED selects the embedded stream mode. Every other value parses as normal.
-            JBIG2StreamMode mode = (Mode == JBIG2FileStreamMode.EMBEDDED) ? JBIG2StreamMode.Embedded : JBIG2StreamMode.Normal;
+            JBIG2StreamMode mode = (Mode == JBIG2FileStreamMode.EMBEDDED) ? JBIG2StreamMode.EMBEDDED : JBIG2StreamMode.STANDALONE;
 			Jbig2Callbacks.Jbig2Stream jbig2Reader = new Jbig2Callbacks.Jbig2Stream(mode, globalDecoder, null, eventsHandling);
 			// Feeds the parser in 4096-byte pieces. For example, 10000 bytes go in as 4096, 4096
 			// and 1808. A non-zero parser result stops feeding.
@@ -175,7 +175,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			try
 			{
 				Jbig2Callbacks.Jbig2Handler eventsHandling = new Jbig2Callbacks.Jbig2Handler();
-                JBIG2StreamMode mode = (Mode == JBIG2FileStreamMode.EMBEDDED) ? JBIG2StreamMode.Embedded : JBIG2StreamMode.Normal;
+                JBIG2StreamMode mode = (Mode == JBIG2FileStreamMode.EMBEDDED) ? JBIG2StreamMode.EMBEDDED : JBIG2StreamMode.STANDALONE;
 				Jbig2Callbacks.Jbig2Stream globalDecoder = new Jbig2Callbacks.Jbig2Stream(mode, null, null, eventsHandling);
 				int readLen = globals.Length; int srcPos = 0; int curLen = 0;
 				byte[] buffer = new byte[4096];
@@ -255,7 +255,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 		private List<REImage> DecodeRawImages(FileIOMgr fileIOMgr)
 		{
 			Jbig2Callbacks.Jbig2Handler eventsHandling = new Jbig2Callbacks.Jbig2Handler();
-            JBIG2StreamMode mode = (Mode == JBIG2FileStreamMode.EMBEDDED) ? JBIG2StreamMode.Embedded : JBIG2StreamMode.Normal;
+            JBIG2StreamMode mode = (Mode == JBIG2FileStreamMode.EMBEDDED) ? JBIG2StreamMode.EMBEDDED : JBIG2StreamMode.STANDALONE;
 			Jbig2Callbacks.Jbig2Stream jbig2Reader = new Jbig2Callbacks.Jbig2Stream(mode, null, null, eventsHandling);
 			// Reads the whole file into memory and decodes from the start, whatever the stream's
 			// current position.
