@@ -85,9 +85,8 @@ namespace CaldeLin.Imaging.Basic.Codec
                 Array.Copy(buf, offset, src, 0, length);
 
                 int[] outlen = new int[1];
-                // The length passed in is that of the whole buffer, not of the slice being
-                // decoded.
-                outlen[0] = buf.Length;
+                // The length passed in is that of the slice being decoded.
+                outlen[0] = length;
                 byte[] destBytes = Compression2.LzwCodec.DecodeLzw(src, outlen);
 
                 if (outlen[0] <= 0)
