@@ -69,8 +69,8 @@ namespace CaldeLin.Imaging.Basic.Codec
                 Array.Copy(buf, offset, src, 0, length);
 
                 int[] outlen = new int[1];
-                // The whole buffer's length is passed in, not the slice length.
-                outlen[0] = buf.Length;
+                // The slice length is passed in, not the whole buffer's length.
+                outlen[0] = src.Length;
                 byte[] destBytes = Compression2.LzwCodec.EncodeCore(src, outlen);
 
                 if (outlen[0] <= 0)
