@@ -46,6 +46,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 		}
 
