@@ -58,7 +58,7 @@ namespace Checksums
 			{
 				throw new ArgumentOutOfRangeException("count", "cannot be negative");
 			}
-			if (offset >= buffer.Length)
+			if (offset > buffer.Length)
 			{
 				throw new ArgumentOutOfRangeException("offset", "not a valid index into buffer");
 			}
