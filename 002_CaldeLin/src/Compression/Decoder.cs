@@ -27,7 +27,7 @@ namespace Compression {
             }
             // Indices from 512 stand for values above 255, which clamp to 255 (e.g. 600 gives
             // 255).
-            for (; i < 990; i++) {
+            for (; i < LengthPattern.Length; i++) {
                 LengthPattern[i] = 255;
             }
             Model = new FrameHeader2();
