@@ -127,7 +127,9 @@ namespace GifCodec
 			
 			image.AllocateData();
 			byte[] codeBuffer = new byte[30300];
-			DecodeImageData(file, codeBuffer, (int) descriptor.PackedFlags, image);
+			int result = DecodeImageData(file, codeBuffer, (int) descriptor.PackedFlags, image);
+			if (result < 0)
+				return null;
 			return image;
 		}
 		
@@ -226,7 +228,9 @@ namespace GifCodec
 			int firstCode = ReadCode(file, bits, buffer);
 			short limit;
 			short previous;
-			if (firstCode == clearCode)
+			// A stream may leave out the leading clear code; its first code is then the first
+			// pixel.
+			if (firstCode <= clearCode)
 			{
 				nextCode = 0;
 				while (nextCode < 256)
@@ -238,7 +242,7 @@ namespace GifCodec
 				}
 				nextCode = clearCode + 2;
 				limit = (short) (1 << bits.CodeSize);
-				int startCode = ReadCode(file, bits, buffer);
+				int startCode = firstCode == clearCode ? ReadCode(file, bits, buffer) : firstCode;
 				if (startCode >= clearCode)
 				{
 					return -3;
