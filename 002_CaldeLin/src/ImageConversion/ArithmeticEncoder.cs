@@ -49,7 +49,7 @@ namespace ImageConversion
 					// the row above" status differs from the previous row's. Rows that are the
 					// same then emit nothing more.
 					if (typicalPrediction) {
-						if (UintArrayComparer.CompareRanges (words, (int)(row * (int)stride), words, (int)((row - 1) * (int)stride), (int)strideBytes) == 0) {
+						if (UintArrayComparer.CompareRanges (words, (int)(row * (int)stride), words, (int)((row - 1) * (int)stride), (int)stride) == 0) {
 							sltp = (byte)(ltp ^ 1);
 							ltp = 1;
 						} else {
