@@ -167,7 +167,7 @@ namespace ImageConversion
 			set
 			{
 				// The value is masked to 15 bits, so it never sets the striped flag.
-				this.striping |= (ushort)((ushort)value & 32767);
+				this.striping = (ushort)((this.striping & 32768) | ((ushort)value & 32767));
 			}
 		}
 		private uint width;
