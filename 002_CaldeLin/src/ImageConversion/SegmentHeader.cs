@@ -66,7 +66,7 @@ namespace ImageConversion
             }
             else
             {
-                uint refCountAndRetainBits = (uint)(UInt32)(7 << 13 | (refNum));
+                uint refCountAndRetainBits = (uint)(UInt32)(7u << 29 | (uint)(refNum));
                 offset += SegmentBase.WriteBigEndian(dataArray, offset, refCountAndRetainBits);
 
                 byte retainBits = 0;
