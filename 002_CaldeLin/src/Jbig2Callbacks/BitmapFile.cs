@@ -14,7 +14,7 @@ namespace Jbig2Callbacks
 		{
 			FileStream fileStream;
 			try {
-				fileStream = File.Open (path, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+				fileStream = File.Open (path, FileMode.Create, FileAccess.ReadWrite);
 			} catch (Exception) {
 				return 1;
 			}
