@@ -22,6 +22,10 @@ namespace Jbig2Callbacks
                             {
                                 return 0;
                             }
+                            if ((ctx.GetBuffer()[ctx.GetReadPosition() + 8] & 2) == 0 && ctx.GetAvailableBytes() < 13)
+                            {
+                                return 0;
+                            }
                             byte[] id = new byte[8];
                             ctx.ReadBytes(id, 0, 8);
                             for (int i = 0; i < 8; i++)
@@ -34,7 +38,7 @@ namespace Jbig2Callbacks
                             ctx.FileHeaderFlags = (ctx.ReadByte());
                             if ((ctx.FileHeaderFlags & 2) == 0)
                             {
-                                if (ctx.GetAvailableBytes() < 13)
+                                if (ctx.GetAvailableBytes() < 4)
                                 {
                                     return 0;
                                 }
@@ -117,7 +121,7 @@ namespace Jbig2Callbacks
                                 {
                                     ctx.FileState = JBIG2FileState.SEQUENTIAL_SEGMENT_HEADER;
                                 }
-                                if (ret < 0)
+                                if (ret != 0)
                                 {
                                     ctx.FileState = JBIG2FileState.END_OF_FILE;
                                     return ret;
@@ -159,7 +163,7 @@ namespace Jbig2Callbacks
                 UInt32 flags_refcnt;
                 flags_refcnt = BigEndianReader.ReadUInt32(dataArray, segLen + 5);
                 segment.yf = (int)(flags_refcnt & 0x1FFFFFFF);
-                segLen += 9 + (segment.yf + 1) / 8;
+                segLen += 9 + (segment.yf + 8) / 8;
             }
             else
             {
@@ -264,6 +268,8 @@ namespace Jbig2Callbacks
                     ctx.FileState = JBIG2FileState.END_OF_FILE;
                     break;
                 case 52:
+                    // A profiles segment does not change the decoding, so it is passed over.
+                    break;
                 case 53:
                     ret = 1;
                     break;
