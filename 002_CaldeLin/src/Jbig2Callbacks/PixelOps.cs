@@ -93,7 +93,7 @@ namespace Jbig2Callbacks
 				while (row < height) {
 					col = 0;
 					while (col < width) {
-						PixelOps.SetPixel (page, col + x, row + y, !(~(PixelOps.GetPixel (image, col + srcX, row + srcY) ^ PixelOps.GetPixel (page, col + x, row + y)) == 0));
+						PixelOps.SetPixel (page, col + x, row + y, ((PixelOps.GetPixel (image, col + srcX, row + srcY) ^ PixelOps.GetPixel (page, col + x, row + y)) == 0));
 						col++;
 					}
 					row++;
@@ -114,12 +114,12 @@ namespace Jbig2Callbacks
 			return 0;
 		}
 		/// <summary>
-		/// Only OR has a byte-wise path; every other operator falls back to the per-pixel Compose.
+		/// Only OR at a non-negative offset has a byte-wise path; the rest falls back to the per-pixel Compose.
 		/// This path only ever sets bits and never clears them.
 		/// </summary>
 		internal static int ComposeAligned(Jbig2Page page, Jbig2Page image, int x, int y, Jbig2ComposeOp op)
 		{
-			if (op != Jbig2ComposeOp.JBIG2_COMPOSE_OR) {
+			if (op != Jbig2ComposeOp.JBIG2_COMPOSE_OR || x < 0 || y < 0) {
 				return Compose (page, image, x, y, op);
 			}
 			int col;
