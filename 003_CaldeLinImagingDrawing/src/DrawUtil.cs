@@ -211,7 +211,7 @@ namespace CaldeLin.Imaging.Drawing
                 for (int j = beginX; j < width_; j++)
                 {
                     // Pixels past the right edge end the row.
-                    if (curBmpX + j >= target.Width)
+                    if (curBmpX + j - beginX >= target.Width)
                     {
                         break;
                     }
@@ -320,7 +320,7 @@ namespace CaldeLin.Imaging.Drawing
                 int rowd3 = (height_ - i - 1) * width_ * 4;
                 for (int j = beginX; j < width_; j++)
                 {
-                    if (curBmpX + j >= target.Width)
+                    if (curBmpX + j - beginX >= target.Width)
                     {
                         break;
                     }
