@@ -161,9 +161,8 @@ namespace CaldeLin.Imaging.Drawing
                 green = (byte)(255.0 * HueRGB(t1, t2, t3));
                 blue = (byte)(255.0 * HueRGB(t1, t2, t3 - (1.0 / 3.0)));
             }
-            // Alpha is not passed on here, so the result is always opaque even when the HSL was
-            // built from a translucent colour.
-            return Color.FromArgb(red, green, blue);
+            // Alpha is passed on here, so a translucent source colour keeps its transparency.
+            return Color.FromArgb((int)a, red, green, blue);
         }
 
         /// <summary>
