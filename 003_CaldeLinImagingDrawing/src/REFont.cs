@@ -152,6 +152,11 @@ namespace CaldeLin.Imaging.Drawing
         REGlyphInfo glyphInfo;
 
         /// <summary>
+        /// the char size that glyphInfo was queried at.
+        /// </summary>
+        float glyphInfoSize;
+
+        /// <summary>
         /// the descent of Font.
         /// </summary>
         int descent;
@@ -564,9 +569,11 @@ namespace CaldeLin.Imaging.Drawing
                 face = null;
             }
 
-            // A new face is created on every call, so any char size set earlier on the old face is
-            // lost and the new face starts at its own defaults.
+            // A new face is created on every call, so the char size kept in the size field is
+            // applied to it again.
             face = new CoreFont(stream, stream.Length);
+            if (size != 0)
+                face.SetCharSize((int)size, DefaultDpi, DefaultDpi);
 
             // The encoding value packs two numbers: 301 selects platform 3, encoding 1.
             int ret = face.SelectCharmap((int)enc / 100, (int)enc % 100);
@@ -586,6 +593,7 @@ namespace CaldeLin.Imaging.Drawing
 
         #region Private method
          bool isLocked = false;
+         readonly object lockSync = new object();
 
          /// <summary>
          /// Busy flag used by LoadGlyphBitmaps to run one batch at a time; it is a plain bool, so
@@ -677,12 +685,20 @@ namespace CaldeLin.Imaging.Drawing
         /// </summary>
         internal List<GlyphBitmap> LoadGlyphBitmaps(int[] unicodeArray,int[] indexArray, float fontSize, float[] lsbArray, float[] topArray, Color c)
         {
-            // Spins until another batch clears Lock, then claims it; finally always releases it,
-            // even on early return.
-            while (Lock)
+            // Spins until another batch clears Lock, then claims it under lockSync so the check
+            // and the set happen together; finally always releases it, even on early return.
+            while (true)
+            {
+                lock (lockSync)
+                {
+                    if (!Lock)
+                    {
+                        Lock = true;
+                        break;
+                    }
+                }
                 Thread.Sleep(1);
-
-            Lock = true;
+            }
 
             List<byte[,]> newBytes;
             List<GlyphBitmap> newBitmaps=new List<GlyphBitmap>();
@@ -1083,8 +1099,8 @@ namespace CaldeLin.Imaging.Drawing
         ///</exception>
         public int GetGID(int charCode, MapEncoding enc)
         {
-            // Switching encodings rebuilds the face through RESelectCharMap, which drops the char
-            // size set earlier.
+            // Switching encodings rebuilds the face through RESelectCharMap, which applies the
+            // stored char size again.
             if (dpiDefaultEncoding != enc)
             {
                 if (Encodings.Contains(enc))
@@ -1439,8 +1455,8 @@ namespace CaldeLin.Imaging.Drawing
 
         public GlyphBitmap[] GetGlyphBitmap(float fontSize, int[] codeValue, MapEncoding enc)//unicode
         {
-            // enc is dropped and UNDEF is passed, so no char map is selected.
-            return GetGlyphBitmap(fontSize, codeValue, MapEncoding.UNDEF, Color.Black);
+            // enc is passed on, so its char map is selected when the font has it.
+            return GetGlyphBitmap(fontSize, codeValue, enc, Color.Black);
         }
         /// <summary>
         /// Gets the glyph bitmap.
@@ -1678,7 +1694,7 @@ namespace CaldeLin.Imaging.Drawing
             try
             {
                 // When the conversion throws, the input temp file stays on disk and the error is
-                // swallowed.
+                // passed to the caller.
                 string tempSrcPath = AppDomain.CurrentDomain.BaseDirectory + System.DateTime.Now.Second.ToString() + ".in";
 
                 File.WriteAllBytes(tempSrcPath, fontStream );
@@ -1693,6 +1709,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch(Exception ex)
             {
+                throw;
             }
         }
 
@@ -1968,8 +1985,12 @@ namespace CaldeLin.Imaging.Drawing
         public int GetIndex(float charSize, int charCode, bool isIndex)
         {
             // glyphInfo holds only the last queried glyph, and the checks below refresh it when
-            // the code or index differs; the charSize is not compared, so a cached entry at
-            // another size is returned.
+            // the code, index or charSize differs.
+            if (glyphInfoSize != charSize)
+            {
+                glyphInfo = null;
+                glyphInfoSize = charSize;
+            }
             if (glyphInfo==null)
                 glyphInfo = face.getGlyphInfo(charSize,charCode,isIndex);
 
@@ -1996,6 +2017,11 @@ namespace CaldeLin.Imaging.Drawing
         ///</exception>
         public float GetLSB(float charSize, int charCode, bool isIndex)
         {
+            if (glyphInfoSize != charSize)
+            {
+                glyphInfo = null;
+                glyphInfoSize = charSize;
+            }
             if (glyphInfo == null)
                 glyphInfo = face.getGlyphInfo(charSize, charCode, isIndex);
 
@@ -2020,6 +2046,11 @@ namespace CaldeLin.Imaging.Drawing
         ///</exception>
         public float GetRSB(float charSize, int charCode, bool isIndex)
         {
+            if (glyphInfoSize != charSize)
+            {
+                glyphInfo = null;
+                glyphInfoSize = charSize;
+            }
             if (glyphInfo == null)
                 glyphInfo = face.getGlyphInfo(charSize, charCode, isIndex);
 
@@ -2045,6 +2076,11 @@ namespace CaldeLin.Imaging.Drawing
         ///</exception>
         public float getAdvanceWidth(float charSize, int charCode, bool isIndex)
         {
+            if (glyphInfoSize != charSize)
+            {
+                glyphInfo = null;
+                glyphInfoSize = charSize;
+            }
             if (glyphInfo == null)
                 glyphInfo = face.getGlyphInfo(charSize, charCode, isIndex);
 
@@ -2069,6 +2105,11 @@ namespace CaldeLin.Imaging.Drawing
         ///</exception>
         public RectangleF getBoundary(float charSize, int charCode, bool isIndex)
         {
+            if (glyphInfoSize != charSize)
+            {
+                glyphInfo = null;
+                glyphInfoSize = charSize;
+            }
 
             if (glyphInfo == null)
                 glyphInfo = face.getGlyphInfo(charSize, charCode, isIndex);
