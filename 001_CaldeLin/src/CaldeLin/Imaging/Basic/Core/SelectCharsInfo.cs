@@ -86,7 +86,7 @@ namespace CaldeLin.Imaging.Basic.Core
             styleLst.Add(title);
             foreach (SelectFontStyle tem1 in temList)
             {
-                object[] styleNode = new object[] { tem1.FontName, tem1.Size, tem1.Color, tem1.Bold, tem1.Italic, tem1.Underline, tem1.Strikeout };
+                object[] styleNode = tem1 == null ? new object[title.Length] : new object[] { tem1.FontName, tem1.Size, tem1.Color, tem1.Bold, tem1.Italic, tem1.Underline, tem1.Strikeout };
                 styleLst.Add(styleNode);
             }
             retList.Add(styleLst);
