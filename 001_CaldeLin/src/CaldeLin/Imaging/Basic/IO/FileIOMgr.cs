@@ -752,13 +752,14 @@ namespace CaldeLin.Imaging.Basic.IO
         {
             try
             {
-                // Exceptions are swallowed here. Offset, length and resultByteCount advance by len
-                // whether or not the write succeeded, and len is always returned.
+                // Offset, length and resultByteCount advance by len only when the write succeeded.
                 this.imgStream.Seek(fileOffset, SeekOrigin.Begin);
                 this.imgStream.Write(buf, off, len);
 			}
             catch (Exception e)
             {
+                this.resultByteCount = -1;
+                return 0;
             }
             this.resultByteCount = len;
             this.fileOffset += len;
