@@ -913,10 +913,11 @@ namespace CaldeLin.Imaging.Basic.IO
 			try
 			{
 				FileInfo xFile = new FileInfo(filePath);
-				// The attribute change runs on a missing file too; that throws, so in practice
-				// this opens only existing files despite FileMode.OpenOrCreate.
-				xFile.Attributes = xFile.Attributes & ~FileAttributes.ReadOnly & ~FileAttributes.Hidden;
-				fileLen = xFile.Length;
+				// The attributes and length are read only from a file that exists; a missing file
+				// is created with length 0.
+				if (xFile.Exists)
+					xFile.Attributes = xFile.Attributes & ~FileAttributes.ReadOnly & ~FileAttributes.Hidden;
+				fileLen = xFile.Exists ? xFile.Length : 0;
 				// Unlike OpenFile, no FileShare is passed, so other handles get read sharing only.
 				this.imgStream = new System.IO.FileStream(filePath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
 				this.filePath = filePath;
