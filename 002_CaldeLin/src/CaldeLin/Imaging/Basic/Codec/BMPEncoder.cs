@@ -39,12 +39,12 @@ namespace CaldeLin.Imaging.Basic.Codec
                     bitmap = ImageConversion.ImageConverter.FromRasterImage((REImage)image);
                 }
 
-                // Anything thrown here, this included, is swallowed by the empty catch below. A
-                // failed encode gives no signal and may leave the output partly written.
+                // Anything thrown here, this included, reaches the caller. A failed encode may
+                // leave the output partly written.
                 if (bitmap == null) { throw new Exception("Unsupported Image Mode"); }
 				Wire.Layout.BmpWriter.Write(bitmap, fileIOMgr);
 			}
-			catch (Exception ex) { }
+			catch (Exception ex) { throw; }
 		}
         /// <summary>
         /// Builds a raw image from a Bitmap-mode REImage, with a 256-entry grey palette and the

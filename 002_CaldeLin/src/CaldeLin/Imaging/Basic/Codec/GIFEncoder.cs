@@ -26,8 +26,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 			try
 			{
 				ImageMode format = ((REImage)image).GetImageMode();
-				// Only these four modes are accepted. Others throw, and the throw is swallowed by
-				// the empty catch below.
+				// Only these four modes are accepted. Others throw to the caller.
 				if (format != ImageMode.Grayscale &&
 					format != ImageMode.Indexed &&
 					format != ImageMode.Palette8 &&
@@ -39,7 +38,7 @@ namespace CaldeLin.Imaging.Basic.Codec
 				if (bitmap == null) { throw new Exception("Unsupported Image Mode"); }
 				GifCodec.GifEncoder.WriteImage(bitmap, fileIOMgr);
 			}
-			catch (Exception ex) { }
+			catch (Exception ex) { throw; }
 		}
 		private static ImageModel.PixelImage ConvertToRawBitmap(REImage image)
 		{

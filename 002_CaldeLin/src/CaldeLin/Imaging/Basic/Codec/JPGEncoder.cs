@@ -38,12 +38,13 @@ namespace CaldeLin.Imaging.Basic.Codec
                     throw new Exception("Unsupported Image Mode");
                 }
 
-                // Every failure in this method is swallowed, including the unsupported-mode
-                // exception above. Nothing is written and the caller is not told.
+                // Every failure in this method, the unsupported-mode exception above included,
+                // reaches the caller.
                 JpegWriter.EncodeImage(iImage, fileIOMgr);
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
