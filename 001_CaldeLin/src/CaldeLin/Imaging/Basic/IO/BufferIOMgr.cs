@@ -685,9 +685,9 @@ namespace CaldeLin.Imaging.Basic.IO
 			}
 			catch(System.Exception) 
 			{
+				m_result_state = -1;
+				return 0;
 			}
-			// Errors in the copy are swallowed, so len is reported even when only part was
-			// written.
 			m_result_state = len;
 			m_offset += len;
 			if(m_offset > m_buffer_length) m_buffer_length = m_offset;
