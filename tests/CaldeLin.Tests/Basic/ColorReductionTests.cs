@@ -41,6 +41,16 @@ namespace CaldeLin.Tests.Basic
         }
 
         [Fact]
+        public void LargeOneColourImageKeepsItsColour()
+        {
+            // 2950 x 2950 white pixels fall in one cluster: 255 times their count passes int.MaxValue.
+            Bitmap white = new Bitmap(2950, 2950, PixelFormat.Format24bppRgb);
+            using (Graphics g = Graphics.FromImage(white))
+                g.Clear(Color.White);
+            AssertNear(Color.White, new ColorReduction().GetBitmap(white, 16).GetPixel(0, 0));
+        }
+
+        [Fact]
         public void TwoColoursAndREImage()
         {
             Bitmap twoTone = new Bitmap(16, 8, PixelFormat.Format32bppArgb);

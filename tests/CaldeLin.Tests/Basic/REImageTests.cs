@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Drawing.Imaging;
+using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Core;
 using CaldeLin.Imaging.Raster;
 using CaldeLin.Imaging.Raster.Core;
@@ -32,6 +33,15 @@ namespace CaldeLin.Tests.Basic
                     Assert.Equal(source.GetPixel(x, y).ToArgb(), back.GetPixel(x, y).ToArgb());
             Assert.Equal(150f, image.GetResolutionHori());
             Assert.Equal(75f, back.VerticalResolution);
+        }
+
+        [Fact]
+        public void CloneBitmapKeepsTranslucentPixels()
+        {
+            Bitmap source = Drawn(PixelFormat.Format32bppArgb);
+            Bitmap clone = CloneUtil.CloneBitmap(source);
+            Assert.Equal(PixelFormat.Format32bppArgb, clone.PixelFormat);
+            Assert.Equal(source.GetPixel(1, 2).ToArgb(), clone.GetPixel(1, 2).ToArgb());
         }
 
         [Fact]

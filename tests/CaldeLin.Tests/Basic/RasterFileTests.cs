@@ -117,6 +117,14 @@ namespace CaldeLin.Tests.Basic
             Assert.Empty(REFile.GetByteArrayFromImage(Decode(ImageType.PGM, Pgm), null));
             Assert.Throws<ImageFormatNotSupportedException>(() => REFile.OpenImageFile(Write("notes.abc", Pgm), new ExtensionSelector()));
             Assert.Throws<NullReferenceException>(() => REFile.SaveImageFile(Decode(ImageType.PGM, Pgm), input, (BaseCodecSelector)null));
+
+            // The opened file is closed again; a save that fails reaches the caller.
+            string opened = Write("opened.ppm", Ppm);
+            Assert.NotNull(REFile.OpenImageFile(opened, WorkRegistry.GetImageDecoder(ImageType.PPM)));
+            using (new FileStream(opened, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+            REImage colour = Decode(ImageType.PPM, Ppm);
+            Assert.ThrowsAny<Exception>(() => REFile.SaveImageFile(colour, Path.Combine(Dir, "no-such-folder", "x.ppm"), WorkRegistry.GetImageEncoder(ImageType.PPM)));
+            Assert.Throws<RECodecException>(() => REFile.SaveImageFile(colour, Path.Combine(Dir, "colour.jbig"), WorkRegistry.GetImageEncoder(ImageType.JBIG)));
         }
 
         [Fact]

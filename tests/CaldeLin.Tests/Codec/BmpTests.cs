@@ -95,6 +95,45 @@ namespace CaldeLin.Tests.Codec
                 Assert.Equal(Color.FromArgb(255, 200, 30, 10).ToArgb(), decoded.GetPixel(0, 0).ToArgb());
         }
 
+        /// <summary>
+        /// A 1-row BITMAPINFOHEADER file of the given width, depth and compression, whose last
+        /// pixelBytes bytes are the pixels.
+        /// </summary>
+        private static byte[] InfoHeaderFile(int width, int bits, int compression, byte[] afterHeader, int pixelBytes)
+        {
+            byte[] bmp = new byte[54 + afterHeader.Length];
+            bmp[0] = (byte)'B';
+            bmp[1] = (byte)'M';
+            System.BitConverter.GetBytes(bmp.Length).CopyTo(bmp, 2);
+            System.BitConverter.GetBytes(bmp.Length - pixelBytes).CopyTo(bmp, 10);
+            bmp[14] = 40;
+            bmp[18] = (byte)width;
+            bmp[22] = 1;
+            bmp[26] = 1;
+            bmp[28] = (byte)bits;
+            bmp[30] = (byte)compression;
+            afterHeader.CopyTo(bmp, 54);
+            return bmp;
+        }
+
+        [Fact]
+        public void ReadsPlainBitFieldsAndRefusesRunLengthCoding()
+        {
+            // 32 bits with the masks of B,G,R bytes, then the pixel: it reads as a plain row.
+            byte[] bitFields = { 0, 0, 0xFF, 0, 0, 0xFF, 0, 0, 0xFF, 0, 0, 0, 10, 30, 200, 0 };
+            using (Bitmap decoded = CodecImages.Decode(new BMPDecoder(), InfoHeaderFile(1, 32, 3, bitFields, 4)).ToBitmap())
+                Assert.Equal(Color.FromArgb(255, 200, 30, 10).ToArgb(), decoded.GetPixel(0, 0).ToArgb());
+
+            // 8-bit run-length coding: a run of two pixels of entry 1, end of line, end of file.
+            byte[] rle = new byte[1024 + 6];
+            rle[4] = 10;
+            rle[5] = 30;
+            rle[6] = 200;
+            new byte[] { 2, 1, 0, 0, 0, 1 }.CopyTo(rle, 1024);
+            RECodecException error = Assert.Throws<RECodecException>(() => CodecImages.Decode(new BMPDecoder(), InfoHeaderFile(2, 8, 1, rle, 6)));
+            Assert.Contains("Compression", error.Message);
+        }
+
         [Fact]
         public void RejectsAFileThatIsNoBitmap()
         {

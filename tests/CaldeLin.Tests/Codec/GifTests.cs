@@ -142,6 +142,21 @@ namespace CaldeLin.Tests.Codec
         }
 
         [Fact]
+        public void DecodesDataWithoutALeadingClearCodeAndRefusesDataWithoutPixels()
+        {
+            // The codes 1, end, with no clear code first: the one pixel takes colour 1 of the table.
+            byte[] gif = Gif89a(null);
+            gif[31] = 0x29;
+            gif[32] = 0;
+            using (Bitmap decoded = CodecImages.Decode(new GIFDecoder(), gif).ToBitmap())
+                Assert.Equal(Color.FromArgb(200, 210, 220).ToArgb(), decoded.GetPixel(0, 0).ToArgb());
+
+            // The codes clear, end carry no pixel.
+            gif[31] = 0x2C;
+            Assert.Null(CodecImages.Decode(new GIFDecoder(), gif));
+        }
+
+        [Fact]
         public void RefusesWhatIsNoGifAndImagesItCannotWrite()
         {
             byte[] text = Encoding.ASCII.GetBytes("GIF89a but nothing after that is a GIF");
@@ -150,6 +165,7 @@ namespace CaldeLin.Tests.Codec
             // GIF takes palette and grey images; a colour image is left unwritten.
             REImage colour = new REImage(CodecImages.Draw(8, 8, System.Drawing.Imaging.PixelFormat.Format24bppRgb));
             Assert.Empty(REFile.GetByteArrayFromImage(colour, new GIFEncoder()));
+            Assert.ThrowsAny<Exception>(() => CodecImages.Encode(new GIFEncoder(), colour));
             Assert.Throws<RECodecException>(() => new GIFDecoder().GetMetadata(new FileIOMgr(new MemoryStream(Gif89a(null)))));
         }
     }

@@ -163,6 +163,7 @@ namespace CaldeLin.Tests.Drawing
             Assert.InRange(back.G, 126, 128);
             Assert.Equal(0, back.B);
             Assert.Equal(Color.FromArgb(127, 127, 127).ToArgb(), new HSL(0, 0, 0.5).ToRGB().ToArgb());
+            Assert.Equal(128, new HSL(Color.FromArgb(128, 255, 0, 0)).ToRGB().A);
         }
 
         [Fact]

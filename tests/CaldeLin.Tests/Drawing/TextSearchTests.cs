@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Threading;
 using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Core;
+using CaldeLin.Imaging.Basic.Fonts;
 using CaldeLin.Imaging.Basic.TextSearch;
 using Xunit;
 
@@ -14,6 +16,27 @@ namespace CaldeLin.Tests.Drawing
         private static string CacheFile()
         {
             return Path.Combine(Path.GetTempPath(), "caldelin-search-" + Guid.NewGuid() + ".txt");
+        }
+
+        [Fact]
+        public void CharacterStylesGetIdsAndPackWhenSomeCharactersHaveNone()
+        {
+            CharItemBoundary plain = new CharItemBoundary(0, 0, 5, 10);
+            CharItemBoundary styled = new CharItemBoundary(5, 0, 5, 10);
+            styled.Style = new SelectFontStyle("Serif", "#000000", 12, false, false, false, false);
+            LineCharBoundary line = new LineCharBoundary { StringVale = "ab", CharBoundaryLst = new List<CharItemBoundary> { plain, styled } };
+            SelectCharsInfo info = new SelectCharsInfo
+            {
+                CharStyleLst = new List<SelectFontStyle>(),
+                Lines = new List<LineCharBoundary> { line },
+            };
+            info.SetAllStyleIdByStyle();
+            Assert.Equal(0, plain.StyleId);
+            Assert.Equal(1, styled.StyleId);
+            // The style table: its header, the empty row of the unstyled character, then Serif.
+            List<object> styles = (List<object>)SelectCharsInfo.PackList(info)[2];
+            Assert.Equal(3, styles.Count);
+            Assert.Equal("Serif", ((object[])styles[2])[0]);
         }
 
         private static SearchResult Search(string cache, string word, bool ignoreCase = false, bool wholeWord = false)

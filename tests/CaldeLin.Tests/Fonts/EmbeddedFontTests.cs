@@ -53,6 +53,19 @@ namespace CaldeLin.Tests.Fonts
         }
 
         [Fact]
+        public void FontWithoutAWindowsCharacterMapStillParses()
+        {
+            // Every Windows (platform 3) cmap record is relabelled Unicode (platform 0).
+            byte[] font = TestFonts.Make("DejaVuSans.ttf", "NoWinV", 1000, 0, 1500, -548);
+            int cmap = TestFonts.TableOffset(font, "cmap");
+            for (int record = cmap + 4; record < cmap + 4 + 8 * font[cmap + 3]; record += 8)
+                if (font[record + 1] == 3)
+                    font[record + 1] = 0;
+            FontMgr.ParseEmbedFontFile(font);
+            Assert.Equal(0f, FontMgr.GetCharWidth('A', "NoWinV Sans", false, false));
+        }
+
+        [Fact]
         public void AddEmbedFontTakesOnlyTheStyleAskedForFromAKnownPart()
         {
             Dictionary<string, byte[]> parts = new Dictionary<string, byte[]>

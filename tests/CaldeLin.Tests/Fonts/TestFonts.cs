@@ -83,7 +83,7 @@ namespace CaldeLin.Tests.Fonts
             return path;
         }
 
-        private static int TableOffset(byte[] font, string tag)
+        internal static int TableOffset(byte[] font, string tag)
         {
             int record = 12;
             while (Encoding.ASCII.GetString(font, record, 4) != tag)
