@@ -88,7 +88,7 @@ namespace Imaging.Resampling
                 img2.dataPerRow = new byte[img2.bytesPerRow];
             }
             REImage destination = new REImage(img2.imageWidth, img2.imagHeight, cropImage.GetImageMode(),null,cropImage.GetColorPalette());
-            List<byte[]> destByteList= ImageBilateralInterpolation(img1,img2);
+            List<byte[]> destByteList= ImageBilinearInterpolation(img1,img2);
             for (int i = 0; i < destination.Height; i++)
             {
                 destination.SetImageData(destByteList[i], i, destByteList[i].Length);
@@ -127,14 +127,14 @@ namespace Imaging.Resampling
             return result;
         }
         #endregion
-        #region ImageBilateralInterpolation getDestinationImgBaseWinImg the parameter will be applied to the target-set
+        #region ImageBilinearInterpolation getDestinationImgBaseWinImg the parameter will be applied to the target-set
         /// <summary>
         /// The match operation between target-set and win-traffic-area,the Font-end process of the final target-set storeage.
         /// </summary>
         /// <param name="winImage"></param>
         /// <param name="destinationImgInfo"></param>
         /// <returns></returns>
-        private static List<byte[]> ImageBilateralInterpolation(ImageRegion winImage, ImageRegion destinationImgInfo)
+        private static List<byte[]> ImageBilinearInterpolation(ImageRegion winImage, ImageRegion destinationImgInfo)
         {
             if(winImage.imagHeight == 0 || winImage.imageWidth == 0 || destinationImgInfo.imageWidth == 0 || destinationImgInfo.imagHeight == 0)
             {
@@ -160,7 +160,7 @@ namespace Imaging.Resampling
                        || winImage.pixelFormat == ImageMode.ARGB8888
                        || winImage.pixelFormat == ImageMode.RGB0888)
                     {
-                        ARGB32 rgba = ImageBilateralInterpolationGetPixel32(winImage, winX, winY);
+                        ARGB32 rgba = ImageBilinearInterpolationGetPixel32(winImage, winX, winY);
                         destinationImgInfo.dataPerRow[destinationByteIndex++] = (byte)rgba.Blue;
                         destinationImgInfo.dataPerRow[destinationByteIndex++] = (byte)rgba.Green;
                         destinationImgInfo.dataPerRow[destinationByteIndex++] = (byte)rgba.Red;
@@ -170,7 +170,7 @@ namespace Imaging.Resampling
                     #region Indexed 24
                     else if (winImage.pixelFormat == ImageMode.BGR888 || winImage.pixelFormat == ImageMode.RGB888)
                     {
-                        RGB24 rgb = ImageBilateralInterpolationGetPixel24(winImage, winX, winY);
+                        RGB24 rgb = ImageBilinearInterpolationGetPixel24(winImage, winX, winY);
                         destinationImgInfo.dataPerRow[destinationByteIndex++] = (byte)rgb.Blue;
                         destinationImgInfo.dataPerRow[destinationByteIndex++] = (byte)rgb.Green;
                         destinationImgInfo.dataPerRow[destinationByteIndex++] = (byte)rgb.Red;
@@ -179,14 +179,14 @@ namespace Imaging.Resampling
                     #region Indexed 8
                     else if (winImage.pixelFormat == ImageMode.Indexed8bpp)
                     {
-                        int ix3 = ImageBilateralInterpolationGetPixelIndex8(winImage, winX, winY);
+                        int ix3 = ImageBilinearInterpolationGetPixelIndex8(winImage, winX, winY);
                         destinationImgInfo.dataPerRow[destinationByteIndex++] = (byte)winImage.palleteTable[ix3];
                     }
                     #endregion
                     #region Indexed 4
                     else if (winImage.pixelFormat == ImageMode.Indexed4bpp)
                     {
-                        int ix3 = ImageBilateralInterpolationGetPixelIndex4(winImage, winX, winY);
+                        int ix3 = ImageBilinearInterpolationGetPixelIndex4(winImage, winX, winY);
                         if (pixelOneRow % 2 == 0)
                         {
                             destPixeData[0] = winImage.palleteTable[ix3] << 4;
@@ -202,7 +202,7 @@ namespace Imaging.Resampling
                     #region Indexed 1
                     else if (winImage.pixelFormat == ImageMode.Indexed1bpp)
                     {
-                        int ix3 = ImageBilateralInterpolationGetPixelIndex1(winImage, winX, winY);//get target pixel
+                        int ix3 = ImageBilinearInterpolationGetPixelIndex1(winImage, winX, winY);//get target pixel
                         destPixeData[pixelOneRow++] = winImage.palleteTable[ix3];//set the every pixel in target byte
                         if ((pixelOneRow & 0x7) == 0)//if collect eight pixel,store it
                         {
@@ -255,13 +255,13 @@ namespace Imaging.Resampling
             return destinationBytePerRow;
         }
         /// <summary>
-        /// bilateral intepolation get the mapping value of the target point in win image 
+        /// bilinear intepolation get the mapping value of the target point in win image 
         /// </summary>
         /// <param name="winImage"></param>
         /// <param name="iX1"></param>
         /// <param name="iY1"></param>
         /// <returns></returns>
-        private static int ImageBilateralInterpolationGetPixelIndex1(ImageRegion winImage, float iX1, float iY1)//获取最靠近(iX1 iY1)的像素点
+        private static int ImageBilinearInterpolationGetPixelIndex1(ImageRegion winImage, float iX1, float iY1)//获取最靠近(iX1 iY1)的像素点
         {
             int iX2 = (int)iX1;
             int iY2 = (int)iY1;
@@ -271,14 +271,14 @@ namespace Imaging.Resampling
             float p2 = u * (1 - v);
             float p3 = v * (1 - u);
             float p4 = (1 - u) * (1 - v);
-            int ix1 = ImageBilateralInterpolationGetPixelIndex1Safe(winImage, iX2, iY2);
-            int ix2 = ImageBilateralInterpolationGetPixelIndex1Safe(winImage, iX2 + 1, iY2);
-            int ix3 = ImageBilateralInterpolationGetPixelIndex1Safe(winImage, iX2, iY2 + 1);
-            int ix4 = ImageBilateralInterpolationGetPixelIndex1Safe(winImage, iX2 + 1, iY2 + 1);
+            int ix1 = ImageBilinearInterpolationGetPixelIndex1Safe(winImage, iX2, iY2);
+            int ix2 = ImageBilinearInterpolationGetPixelIndex1Safe(winImage, iX2 + 1, iY2);
+            int ix3 = ImageBilinearInterpolationGetPixelIndex1Safe(winImage, iX2, iY2 + 1);
+            int ix4 = ImageBilinearInterpolationGetPixelIndex1Safe(winImage, iX2 + 1, iY2 + 1);
             int val = (int)(p4 * ix1 + p3 * ix2 + p2 * ix3 + p1 * ix4);
             return val;
         }
-        private static int ImageBilateralInterpolationGetPixelIndex8(ImageRegion winImage, float x, float y)//使用双线性插值计算出某点的真彩色
+        private static int ImageBilinearInterpolationGetPixelIndex8(ImageRegion winImage, float x, float y)//使用双线性插值计算出某点的真彩色
         {
             int x1 = (int)x;
             int y1 = (int)y;
@@ -288,14 +288,14 @@ namespace Imaging.Resampling
             float p2 = u * (1 - v);
             float p3 = v * (1 - u);
             float p4 = (1 - u) * (1 - v);
-            int ix1 = ImageBilateralInterpolationGetPixelIndex8Safe(winImage, x1, y1);
-            int ix2 = ImageBilateralInterpolationGetPixelIndex8Safe(winImage, x1 + 1, y1);
-            int ix3 = ImageBilateralInterpolationGetPixelIndex8Safe(winImage, x1, y1 + 1);
-            int ix4 = ImageBilateralInterpolationGetPixelIndex8Safe(winImage, x1 + 1, y1 + 1);
+            int ix1 = ImageBilinearInterpolationGetPixelIndex8Safe(winImage, x1, y1);
+            int ix2 = ImageBilinearInterpolationGetPixelIndex8Safe(winImage, x1 + 1, y1);
+            int ix3 = ImageBilinearInterpolationGetPixelIndex8Safe(winImage, x1, y1 + 1);
+            int ix4 = ImageBilinearInterpolationGetPixelIndex8Safe(winImage, x1 + 1, y1 + 1);
             int val = (int)(p4 * ix1 + p3 * ix2 + p2 * ix3 + p1 * ix4);
             return val;
         }
-        private static int ImageBilateralInterpolationGetPixelIndex1(ImageRegion winImage, int iX1, int iY1)//获取最靠近(iX1 iY1)的像素点
+        private static int ImageBilinearInterpolationGetPixelIndex1(ImageRegion winImage, int iX1, int iY1)//获取最靠近(iX1 iY1)的像素点
         {
             byte[] bitMap = { 0x80, 0x40, 0x20, 0x10, 0x08, 0x04, 0x02, 0x01 };
             byte[] data = winImage.iamgeData;
@@ -312,7 +312,7 @@ namespace Imaging.Resampling
                 return winImage.colorPallete[1].R;
             }
         }
-        private static int ImageBilateralInterpolationGetPixelIndex1Safe(ImageRegion winImage, int iX1, int iY1)
+        private static int ImageBilinearInterpolationGetPixelIndex1Safe(ImageRegion winImage, int iX1, int iY1)
         {
             bool safeFlag = true;
             if (iX1 < 0)
@@ -335,14 +335,14 @@ namespace Imaging.Resampling
                 iY1 = winImage.imagHeight - 1;
                 safeFlag = false;
             }
-            int pixelIndex = ImageBilateralInterpolationGetPixelIndex1(winImage, iX1, iY1);
+            int pixelIndex = ImageBilinearInterpolationGetPixelIndex1(winImage, iX1, iY1);
             if (!safeFlag)
             {
                 pixelIndex = 0;
             }
             return pixelIndex;
         }
-        private static int ImageBilateralInterpolationGetPixelIndex4(ImageRegion winImage, int iX1, int iY1)
+        private static int ImageBilinearInterpolationGetPixelIndex4(ImageRegion winImage, int iX1, int iY1)
         {
             byte[] data = winImage.iamgeData;
             int bytedPerRow = winImage.bytesPerRow;
@@ -351,7 +351,7 @@ namespace Imaging.Resampling
             int indexPixel = (iX1 % 2 == 0) ? ((dta & 0xF0) >> 4) : (dta & 0x0F);
             return winImage.colorPallete[indexPixel].R;
         }
-        private static int ImageBilateralInterpolationGetPixelIndex4Safe(ImageRegion winImage, int iX1, int iY1)
+        private static int ImageBilinearInterpolationGetPixelIndex4Safe(ImageRegion winImage, int iX1, int iY1)
         {
             bool safeFlag = true;
             if (iX1 < 0)
@@ -374,14 +374,14 @@ namespace Imaging.Resampling
                 iY1 = winImage.imagHeight - 1;
                 safeFlag = false;
             }
-            int pixelIndex = ImageBilateralInterpolationGetPixelIndex4(winImage, iX1, iY1);
+            int pixelIndex = ImageBilinearInterpolationGetPixelIndex4(winImage, iX1, iY1);
             if (!safeFlag)
             {
                 pixelIndex = 0;
             }
             return pixelIndex;
         }
-        private static int ImageBilateralInterpolationGetPixelIndex4(ImageRegion winImage, float iX1, float iY1)//使用双线性插值计算出某点的真彩色
+        private static int ImageBilinearInterpolationGetPixelIndex4(ImageRegion winImage, float iX1, float iY1)//使用双线性插值计算出某点的真彩色
         {
             int x1 = (int)iX1;
             int y1 = (int)iY1;
@@ -391,19 +391,19 @@ namespace Imaging.Resampling
             float p2 = u * (1 - v);
             float p3 = v * (1 - u);
             float p4 = (1 - u) * (1 - v);
-            int ix1 = ImageBilateralInterpolationGetPixelIndex4Safe(winImage, x1, y1);
-            int ix2 = ImageBilateralInterpolationGetPixelIndex4Safe(winImage, x1 + 1, y1);
-            int ix3 = ImageBilateralInterpolationGetPixelIndex4Safe(winImage, x1, y1 + 1);
-            int ix4 = ImageBilateralInterpolationGetPixelIndex4Safe(winImage, x1 + 1, y1 + 1);
+            int ix1 = ImageBilinearInterpolationGetPixelIndex4Safe(winImage, x1, y1);
+            int ix2 = ImageBilinearInterpolationGetPixelIndex4Safe(winImage, x1 + 1, y1);
+            int ix3 = ImageBilinearInterpolationGetPixelIndex4Safe(winImage, x1, y1 + 1);
+            int ix4 = ImageBilinearInterpolationGetPixelIndex4Safe(winImage, x1 + 1, y1 + 1);
             int val = (int)(p4 * ix1 + p3 * ix2 + p2 * ix3 + p1 * ix4);
             return val;
         }
-        private static int ImageBilateralInterpolationGetPixelIndex8(ImageRegion winImage, int x1, int y1)
+        private static int ImageBilinearInterpolationGetPixelIndex8(ImageRegion winImage, int x1, int y1)
         {
             int index = winImage.iamgeData[y1 * winImage.bytesPerRow + x1];
             return winImage.colorPallete[index].R;
         }
-        private static int ImageBilateralInterpolationGetPixelIndex8Safe(ImageRegion winImage, int iX1, int iY1)
+        private static int ImageBilinearInterpolationGetPixelIndex8Safe(ImageRegion winImage, int iX1, int iY1)
         {
             bool safeFlag = true;
             if (iX1 < 0)
@@ -426,7 +426,7 @@ namespace Imaging.Resampling
                 iY1 = winImage.imagHeight - 1;
                 safeFlag = false;
             }
-            int pixelIndex = ImageBilateralInterpolationGetPixelIndex8(winImage, iX1, iY1);
+            int pixelIndex = ImageBilinearInterpolationGetPixelIndex8(winImage, iX1, iY1);
             if (!safeFlag)
             {
                 pixelIndex = 0;
@@ -440,7 +440,7 @@ namespace Imaging.Resampling
         /// <param name="iX1"></param>
         /// <param name="iY1"></param>
         /// <returns></returns>
-        private static RGB24 ImageBilateralInterpolationGetPixelRGB24(ImageRegion winImage, int iX1, int iY1)
+        private static RGB24 ImageBilinearInterpolationGetPixelRGB24(ImageRegion winImage, int iX1, int iY1)
         {
             RGB24 rgb24 = new RGB24();
             rgb24.Blue = winImage.iamgeData[iY1 * winImage.bytesPerRow + iX1 * 3];
@@ -448,7 +448,7 @@ namespace Imaging.Resampling
             rgb24.Red = winImage.iamgeData[iY1 * winImage.bytesPerRow + iX1 * 3 + 2];
             return rgb24;
         }
-        private static RGB24 ImageBilateralInterpolationGetPixelRGB24Safe(ImageRegion winImage, int iX1, int iY1)
+        private static RGB24 ImageBilinearInterpolationGetPixelRGB24Safe(ImageRegion winImage, int iX1, int iY1)
         {
             bool safeFlag = true;
             if (iX1 < 0)
@@ -471,7 +471,7 @@ namespace Imaging.Resampling
                 iY1 = winImage.imagHeight - 1;
                 safeFlag = false;
             }
-            RGB24 rgb24 = ImageBilateralInterpolationGetPixelRGB24(winImage, iX1, iY1);
+            RGB24 rgb24 = ImageBilinearInterpolationGetPixelRGB24(winImage, iX1, iY1);
             if (!safeFlag)
             {
                 rgb24.Red = 0;
@@ -480,7 +480,7 @@ namespace Imaging.Resampling
             }
             return rgb24;
         }
-        private static RGB24 ImageBilateralInterpolationGetPixel24(ImageRegion winImage, float iX1, float iY1)//使用双线性插值计算出某点的真彩色
+        private static RGB24 ImageBilinearInterpolationGetPixel24(ImageRegion winImage, float iX1, float iY1)//使用双线性插值计算出某点的真彩色
         {
             RGB24 rgb24 = new RGB24();
             int x1 = (int)iX1;
@@ -491,10 +491,10 @@ namespace Imaging.Resampling
             float p2 = u * (1 - v);
             float p3 = v * (1 - u);
             float p4 = (1 - u) * (1 - v);
-            RGB24 Pixel1 = ImageBilateralInterpolationGetPixelRGB24Safe(winImage, x1, y1);
-            RGB24 Pixel2 = ImageBilateralInterpolationGetPixelRGB24Safe(winImage, x1 + 1, y1);
-            RGB24 Pixel3 = ImageBilateralInterpolationGetPixelRGB24Safe(winImage, x1, y1 + 1);
-            RGB24 Pixel4 = ImageBilateralInterpolationGetPixelRGB24Safe(winImage, x1 + 1, y1 + 1);
+            RGB24 Pixel1 = ImageBilinearInterpolationGetPixelRGB24Safe(winImage, x1, y1);
+            RGB24 Pixel2 = ImageBilinearInterpolationGetPixelRGB24Safe(winImage, x1 + 1, y1);
+            RGB24 Pixel3 = ImageBilinearInterpolationGetPixelRGB24Safe(winImage, x1, y1 + 1);
+            RGB24 Pixel4 = ImageBilinearInterpolationGetPixelRGB24Safe(winImage, x1 + 1, y1 + 1);
             rgb24.Red = (int)(p4 * Pixel1.Red + p3 * Pixel2.Red + p2 * Pixel3.Red + p1 * Pixel4.Red);
             rgb24.Green = (int)(p4 * Pixel1.Green + p3 * Pixel2.Green + p2 * Pixel3.Green + p1 * Pixel4.Green);
             rgb24.Blue = (int)(p4 * Pixel1.Blue + p3 * Pixel2.Blue + p2 * Pixel3.Blue + p1 * Pixel4.Blue);
@@ -507,7 +507,7 @@ namespace Imaging.Resampling
         /// <param name="iX1"></param>
         /// <param name="iY1"></param>
         /// <returns></returns>
-        private static ARGB32 ImageBilateralInterpolationGetPixelARGB(ImageRegion winImage, int iX1, int iY1)
+        private static ARGB32 ImageBilinearInterpolationGetPixelARGB(ImageRegion winImage, int iX1, int iY1)
         {
             ARGB32 argb32 = new ARGB32();
             argb32.Blue = winImage.iamgeData[iY1 * winImage.bytesPerRow + iX1 * 4];
@@ -516,7 +516,7 @@ namespace Imaging.Resampling
             argb32.Alpha = winImage.iamgeData[iY1 * winImage.bytesPerRow + iX1 * 4 + 3];
             return argb32;
         }
-        private static ARGB32 ImageBilateralInterpolationGetPixelARGBSafe(ImageRegion winImage, int iX1, int iY1)
+        private static ARGB32 ImageBilinearInterpolationGetPixelARGBSafe(ImageRegion winImage, int iX1, int iY1)
         {
             bool safeFlag = true;
             if (iX1 < 0)
@@ -539,14 +539,14 @@ namespace Imaging.Resampling
                 iY1 = winImage.imagHeight - 1;
                 safeFlag = false;
             }
-            ARGB32 argb = ImageBilateralInterpolationGetPixelARGB(winImage, iX1, iY1);
+            ARGB32 argb = ImageBilinearInterpolationGetPixelARGB(winImage, iX1, iY1);
             if (!safeFlag)
             {
                 argb.Alpha = 0;
             }
             return argb;
         }
-        private static ARGB32 ImageBilateralInterpolationGetPixel32(ImageRegion winImage, float iX1, float iY1)//使用双线性插值计算出某点的真彩色
+        private static ARGB32 ImageBilinearInterpolationGetPixel32(ImageRegion winImage, float iX1, float iY1)//使用双线性插值计算出某点的真彩色
         {
             ARGB32 argb = new ARGB32();
             int x1 = (int)iX1;
@@ -557,10 +557,10 @@ namespace Imaging.Resampling
             float p2 = u * (1 - v);
             float p3 = v * (1 - u);
             float p4 = (1 - u) * (1 - v);
-            ARGB32 Pixel1 = ImageBilateralInterpolationGetPixelARGBSafe(winImage, x1, y1);
-            ARGB32 Pixel2 = ImageBilateralInterpolationGetPixelARGBSafe(winImage, x1 + 1, y1);
-            ARGB32 Pixel3 = ImageBilateralInterpolationGetPixelARGBSafe(winImage, x1, y1 + 1);
-            ARGB32 Pixel4 = ImageBilateralInterpolationGetPixelARGBSafe(winImage, x1 + 1, y1 + 1);
+            ARGB32 Pixel1 = ImageBilinearInterpolationGetPixelARGBSafe(winImage, x1, y1);
+            ARGB32 Pixel2 = ImageBilinearInterpolationGetPixelARGBSafe(winImage, x1 + 1, y1);
+            ARGB32 Pixel3 = ImageBilinearInterpolationGetPixelARGBSafe(winImage, x1, y1 + 1);
+            ARGB32 Pixel4 = ImageBilinearInterpolationGetPixelARGBSafe(winImage, x1 + 1, y1 + 1);
             argb.Alpha = (int)(p4 * Pixel1.Alpha + p3 * Pixel2.Alpha + p2 * Pixel3.Alpha + p1 * Pixel4.Alpha);
             argb.Red = (int)(p4 * Pixel1.Red + p3 * Pixel2.Red + p2 * Pixel3.Red + p1 * Pixel4.Red);
             argb.Green = (int)(p4 * Pixel1.Green + p3 * Pixel2.Green + p2 * Pixel3.Green + p1 * Pixel4.Green);
