@@ -406,10 +406,10 @@ namespace Codecs
         }
     }
 
-    // BWMP
-    internal class MultiByteHeaderReader
+    // WBMP
+    internal class WbmpReader
     {
-        internal MultiByteHeaderReader()
+        internal WbmpReader()
         {
         }
 
@@ -504,10 +504,10 @@ namespace Codecs
         }
     }
 
-    // BWMP
-    internal class BwmpWriter
+    // WBMP
+    internal class WbmpWriter
     {
-        internal BwmpWriter()
+        internal WbmpWriter()
         {
         }
 
