@@ -98,7 +98,7 @@ namespace Codecs
         {
         }
 
-        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        internal static void Write(BaseImage image, FileIOMgr fileIoMgr)
         {
             byte[] comment = new byte[] { 35, 83, 97, 109, 112, 108, 101, 32, 67, 114, 101, 97, 116, 101, 0x0A };
             fileIoMgr.SeekBegin(0);
@@ -106,8 +106,8 @@ namespace Codecs
             fileIoMgr.WriteByte(0x34);
             fileIoMgr.WriteByte(0x0A);
             fileIoMgr.WriteBytes(comment, 0, comment.Length);
-            int width = cvtBmp.GetWidth();
-            int height = cvtBmp.GetHeight();
+            int width = image.GetWidth();
+            int height = image.GetHeight();
             int b1 = (width + 7) / 8;
             int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
 
@@ -115,8 +115,8 @@ namespace Codecs
             byte[] b1Buffer = Encoding.Default.GetBytes(str);
             fileIoMgr.WriteBytes(b1Buffer, 0, b1Buffer.Length);
 
-            byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
-            int mask = ZeroIsDarker(cvtBmp) ? 0xFF : 0x00;
+            byte[] imgBuffer = (image as REImage).GetBottomUpPaddedBytes();
+            int mask = ZeroIsDarker(image) ? 0xFF : 0x00;
             for (int i = 0; i < imgBuffer.Length; i++)
             {
                 imgBuffer[i] = (byte)(imgBuffer[i] ^ mask);
@@ -141,9 +141,9 @@ namespace Codecs
         }
 
         // A file's 1 is black, so the index bits are inverted where palette entry 0 is the darker colour.
-        internal static bool ZeroIsDarker(BaseImage cvtBmp)
+        internal static bool ZeroIsDarker(BaseImage image)
         {
-            RColor[] palette = (cvtBmp as REImage).GetColorPalette();
+            RColor[] palette = (image as REImage).GetColorPalette();
             return palette[0].R + palette[0].G + palette[0].B < palette[1].R + palette[1].G + palette[1].B;
         }
     }
@@ -247,7 +247,7 @@ namespace Codecs
         {
         }
 
-        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        internal static void Write(BaseImage image, FileIOMgr fileIoMgr)
         {
             byte[] comment = new byte[] { 35, 83, 97, 109, 112, 108, 101, 32, 67, 114, 101, 97, 116, 101, 0x0A };
             fileIoMgr.SeekBegin(0);
@@ -255,10 +255,10 @@ namespace Codecs
             fileIoMgr.WriteByte(0x35);
             fileIoMgr.WriteByte(0x0A);
             fileIoMgr.WriteBytes(comment, 0, comment.Length);
-            int width = cvtBmp.GetWidth();
-            int height = cvtBmp.GetHeight();
+            int width = image.GetWidth();
+            int height = image.GetHeight();
             // a 16-bit image keeps its two bytes a sample
-            bool deep = (cvtBmp as REImage).GetImageMode() == ImageMode.GrayScale16bpp;
+            bool deep = (image as REImage).GetImageMode() == ImageMode.GrayScale16bpp;
             int b1 = deep ? width * 2 : width;
             int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
 
@@ -266,7 +266,7 @@ namespace Codecs
             byte[] widAndHeiBuffer = Encoding.Default.GetBytes(str);
             fileIoMgr.WriteBytes(widAndHeiBuffer, 0, widAndHeiBuffer.Length);
 
-            byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
+            byte[] imgBuffer = (image as REImage).GetBottomUpPaddedBytes();
             byte[] tempBuffer = new byte[imgBuffer.Length];
             for (int iRow = 0; iRow < height; iRow++)
             {
@@ -366,7 +366,7 @@ namespace Codecs
         {
         }
 
-        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        internal static void Write(BaseImage image, FileIOMgr fileIoMgr)
         {
             byte[] comment = new byte[] { 35, 83, 97, 109, 112, 108, 101, 32, 67, 114, 101, 97, 116, 101, 0x0A };
             fileIoMgr.SeekBegin(0);
@@ -374,8 +374,8 @@ namespace Codecs
             fileIoMgr.WriteByte(0x36);
             fileIoMgr.WriteByte(0x0A);
             fileIoMgr.WriteBytes(comment, 0, comment.Length);
-            int width = cvtBmp.GetWidth();
-            int height = cvtBmp.GetHeight();
+            int width = image.GetWidth();
+            int height = image.GetHeight();
             int b1 = width * 3;
             int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
 
@@ -383,7 +383,7 @@ namespace Codecs
             byte[] b1Buffer = Encoding.Default.GetBytes(str);
             fileIoMgr.WriteBytes(b1Buffer, 0, b1Buffer.Length);
 
-            byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
+            byte[] imgBuffer = (image as REImage).GetBottomUpPaddedBytes();
             byte[] tempBuffer = new byte[imgBuffer.Length];
             for (int iRow = 0; iRow < height; iRow++)
             {
@@ -511,24 +511,24 @@ namespace Codecs
         {
         }
 
-        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        internal static void Write(BaseImage image, FileIOMgr fileIoMgr)
         {
-            if ((cvtBmp as REImage).GetImageMode() != ImageMode.Indexed1bpp)
+            if ((image as REImage).GetImageMode() != ImageMode.Indexed1bpp)
             {
                 throw new Exception("BWMP Format just support 1bpp image ");
             }
 
-            (cvtBmp as REImage).UpsideDown = false;
+            (image as REImage).UpsideDown = false;
             fileIoMgr.SeekBegin(0);
 
-            byte[] pMyArray = (cvtBmp as REImage).GetImageDataBytes();
+            byte[] pMyArray = (image as REImage).GetImageDataBytes();
 
             byte x1 = 0x00;
             fileIoMgr.WriteByte(x1);
             byte x2 = 0x00;
             fileIoMgr.WriteByte(x2);
 
-            int width = cvtBmp.GetWidth();
+            int width = image.GetWidth();
             int stride = (width % 8) == 0 ? (width / 8) : (width / 8 + 1);
             MultiBytesTypeData xWidth = new MultiBytesTypeData(width);
 
@@ -539,7 +539,7 @@ namespace Codecs
             }
             fileIoMgr.WriteBytes(temData, 0, temData.Length);
 
-            int height = cvtBmp.GetHeight();
+            int height = image.GetHeight();
             MultiBytesTypeData xHeight = new MultiBytesTypeData(height);
 
             temData = new byte[xHeight.Value.Count];
@@ -634,16 +634,16 @@ namespace Codecs
         }
 
         // the function is used to save 1bpp image as XBM
-        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        internal static void Write(BaseImage image, FileIOMgr fileIoMgr)
         {
-            int width = cvtBmp.GetWidth(), height = cvtBmp.GetHeight();
+            int width = image.GetWidth(), height = image.GetHeight();
             byte[] temp = Encoding.Default.GetBytes(XbmWidthPrefix);
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
-            temp = Encoding.Default.GetBytes(cvtBmp.GetWidth().ToString() + "\n");
+            temp = Encoding.Default.GetBytes(image.GetWidth().ToString() + "\n");
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
             temp = Encoding.Default.GetBytes(XbmHeightPrefix);
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
-            temp = Encoding.Default.GetBytes(cvtBmp.GetHeight().ToString() + "\n");
+            temp = Encoding.Default.GetBytes(image.GetHeight().ToString() + "\n");
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
             temp = Encoding.Default.GetBytes(XbmXHotLine + "\n" + XbmYHotLine + "\n");
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
@@ -652,8 +652,8 @@ namespace Codecs
             int wid = (width + 7) / 8;
             int widPad = (wid % 4) == 0 ? wid : (wid / 4) * 4 + 4;
 
-            byte[] imageBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
-            int mask = PbmBitWriter.ZeroIsDarker(cvtBmp) ? 0xFF : 0x00;
+            byte[] imageBuffer = (image as REImage).GetBottomUpPaddedBytes();
+            int mask = PbmBitWriter.ZeroIsDarker(image) ? 0xFF : 0x00;
             byte[] buf = new byte[imageBuffer.Length];
             for (int iRow = 0; iRow < height; iRow++)
             {
@@ -774,17 +774,17 @@ namespace Codecs
         }
 
         // the function is used to save image as XPM
-        internal static void Write(BaseImage cvtBmp, FileIOMgr fileIoMgr)
+        internal static void Write(BaseImage image, FileIOMgr fileIoMgr)
         {
             byte[] temp;
             temp = Encoding.Default.GetBytes(XpmArrayHeader);
             fileIoMgr.WriteBytes(temp, 0, temp.Length);
 
             // got the width,height
-            int width = cvtBmp.GetWidth(), height = cvtBmp.GetHeight();
-            RColor[] pColors = (cvtBmp as REImage).GetColorPalette();
+            int width = image.GetWidth(), height = image.GetHeight();
+            RColor[] pColors = (image as REImage).GetColorPalette();
             int widPad = (width % 4) == 0 ? width : (width / 4) * 4 + 4;
-            byte[] imgBuffer = (cvtBmp as REImage).GetBottomUpPaddedBytes();
+            byte[] imgBuffer = (image as REImage).GetBottomUpPaddedBytes();
             // each palette colour that a pixel uses gets the next number, which names its code
             int a = 0;
             int[] ch = new int[pColors.Length];
