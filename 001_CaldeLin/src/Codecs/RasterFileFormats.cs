@@ -263,8 +263,8 @@ namespace Codecs
             int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
 
             string str = width.ToString() + " " + height.ToString() + "\n" + (deep ? 65535 : 255).ToString() + "\n";
-            byte[] widAndHeiBuffer = Encoding.Default.GetBytes(str);
-            fileIoMgr.WriteBytes(widAndHeiBuffer, 0, widAndHeiBuffer.Length);
+            byte[] headerBuffer = Encoding.Default.GetBytes(str);
+            fileIoMgr.WriteBytes(headerBuffer, 0, headerBuffer.Length);
 
             byte[] imgBuffer = (image as REImage).GetBottomUpPaddedBytes();
             byte[] tempBuffer = new byte[imgBuffer.Length];
@@ -331,22 +331,22 @@ namespace Codecs
                 }
                 int b1 = width * 3;
                 int b2 = (b1 % 4) == 0 ? b1 : (b1 / 4) * 4 + 4;
-                byte[] oneBMPline = new byte[height * b2];
+                byte[] topDownBuffer = new byte[height * b2];
                 for (int i = 0; i < height; i++)
                 {
                     for (int j = 0; j < b1; j = j + 3)
                     {
-                        oneBMPline[i * b2 + j + 2] = ioMgr.ReadByte();
-                        oneBMPline[i * b2 + j + 1] = ioMgr.ReadByte();
-                        oneBMPline[i * b2 + j + 0] = ioMgr.ReadByte();
+                        topDownBuffer[i * b2 + j + 2] = ioMgr.ReadByte();
+                        topDownBuffer[i * b2 + j + 1] = ioMgr.ReadByte();
+                        topDownBuffer[i * b2 + j + 0] = ioMgr.ReadByte();
                     }
                 }
-                byte[] tmpBuffer = new byte[oneBMPline.Length];
+                byte[] tmpBuffer = new byte[topDownBuffer.Length];
                 for (int i = 0; i < height; i++)
                 {
                     for (int j = 0; j < b2; j++)
                     {
-                        tmpBuffer[(height - i - 1) * b2 + j] = oneBMPline[i * b2 + j];
+                        tmpBuffer[(height - i - 1) * b2 + j] = topDownBuffer[i * b2 + j];
                     }
                 }
                 REImage RGBBMP = new REImage(width, height, ImageMode.BGR888, tmpBuffer);
@@ -521,7 +521,7 @@ namespace Codecs
             (image as REImage).UpsideDown = false;
             fileIoMgr.SeekBegin(0);
 
-            byte[] pMyArray = (image as REImage).GetImageDataBytes();
+            byte[] imageData = (image as REImage).GetImageDataBytes();
 
             byte x1 = 0x00;
             fileIoMgr.WriteByte(x1);
@@ -549,13 +549,13 @@ namespace Codecs
             }
             fileIoMgr.WriteBytes(temData, 0, temData.Length);
             int strideFix = (stride) % 4 == 0 ? stride : stride + 4 - (stride) % 4;
-            int pMypos = 0;
+            int rowOffset = 0;
             for (int row = 0; row < height; row++)
             {
                 byte[] oneRowBuffer = new byte[stride];
-                Array.Copy(pMyArray, pMypos, oneRowBuffer, 0, oneRowBuffer.Length);
+                Array.Copy(imageData, rowOffset, oneRowBuffer, 0, oneRowBuffer.Length);
                 fileIoMgr.WriteBytes(oneRowBuffer, 0, oneRowBuffer.Length);
-                pMypos = (row + 1) * strideFix;
+                rowOffset = (row + 1) * strideFix;
             }
         }
     }
@@ -577,10 +577,10 @@ namespace Codecs
                 throw new REException(REException.UnvalidateData);
             }
             int width = 0, height = 0;
-            Match widthMa = Regex.Match(data, "_width\\s+([0-9]+)");
-            int.TryParse(widthMa.Groups[1].Value, out width);
-            Match heightMa = Regex.Match(data, "_height\\s+([0-9]+)");
-            int.TryParse(heightMa.Groups[1].Value, out height);
+            Match widthMatch = Regex.Match(data, "_width\\s+([0-9]+)");
+            int.TryParse(widthMatch.Groups[1].Value, out width);
+            Match heightMatch = Regex.Match(data, "_height\\s+([0-9]+)");
+            int.TryParse(heightMatch.Groups[1].Value, out height);
             Regex reg = new Regex("0x[0-9|A-F|a-f][0-9|A-F|a-f]");
             MatchCollection mat = reg.Matches(data);
             if (width < 0 || height < 0 || ((long)width + 7) / 8 * height > mat.Count)
@@ -757,8 +757,8 @@ namespace Codecs
             byte B = (byte)(int.Parse(RGB.Substring(2 * digits, digits), System.Globalization.NumberStyles.HexNumber) * 255 / max);
             byte G = (byte)(int.Parse(RGB.Substring(digits, digits), System.Globalization.NumberStyles.HexNumber) * 255 / max);
             byte R = (byte)(int.Parse(RGB.Substring(0, digits), System.Globalization.NumberStyles.HexNumber) * 255 / max);
-            RColor sonPalette = new RColor(R, G, B);
-            return sonPalette;
+            RColor color = new RColor(R, G, B);
+            return color;
         }
     }
 
