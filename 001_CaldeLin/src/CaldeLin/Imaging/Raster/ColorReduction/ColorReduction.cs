@@ -363,7 +363,7 @@ namespace CaldeLin.Imaging.Raster.ColorReduction
                         double  TempDistance = 257;
                         for (int m = 0; m < clusters.Length; m++)
                         {                                           
-                            double  dis = RangeCalculate3(PixelColor, clusters[m].CentroSuperColor);
+                            double  dis = ChebyshevDistance(PixelColor, clusters[m].CentroSuperColor);
                             if (dis <= TempDistance)
                             {
                                 TempDistance = dis;                              
@@ -646,7 +646,7 @@ namespace CaldeLin.Imaging.Raster.ColorReduction
             }
         }
 
-        private int RangeCalculate2(Pixel PixelColor, Pixel CentroSuperColor) {
+        private int EuclideanDistance(Pixel PixelColor, Pixel CentroSuperColor) {
             int sum = (PixelColor.R - CentroSuperColor.R)*(PixelColor.R - CentroSuperColor.R) + (PixelColor.G - CentroSuperColor.G)*(PixelColor.G - CentroSuperColor.G) + (PixelColor.B - CentroSuperColor.B)*(PixelColor.B - CentroSuperColor.B);
             int dis = (int)Math.Sqrt(sum );
             return dis;            
@@ -656,7 +656,7 @@ namespace CaldeLin.Imaging.Raster.ColorReduction
         /// Chebyshev distance, the largest single channel difference. For example, (10,200,30)
         /// against (0,190,90) gives 60.
         /// </summary>
-        private int RangeCalculate3(Pixel PixelColor, Pixel CentroSuperColor)
+        private int ChebyshevDistance(Pixel PixelColor, Pixel CentroSuperColor)
         {
             int disB = Math.Abs(PixelColor.B - CentroSuperColor.B);
             int disG = Math.Abs(PixelColor.G - CentroSuperColor.G);
