@@ -55,7 +55,7 @@ namespace CaldeLin.Imaging.Basic
                 {
                     if (assemblyForType != null)
                     {
-                        string className = GetClintClassFromContext(type);
+                        string className = GetClientClassFromContext(type);
 
                         Type type1 = assemblyForType.GetType(className);
 
@@ -111,7 +111,7 @@ namespace CaldeLin.Imaging.Basic
                 {
                     if (assemblyForType != null)
                     {
-                        string className = GetClintClassFromImage(type);
+                        string className = GetClientClassFromImage(type);
 
                         Type type1 = assemblyForType.GetType(className);
 
@@ -161,7 +161,7 @@ namespace CaldeLin.Imaging.Basic
                 {
                     if (assemblyForType != null)
                     {
-                        string className = GetEncoderClintClassFromImage(type);
+                        string className = GetEncoderClientClassFromImage(type);
 
                         Type type1 = assemblyForType.GetType(className);
 
@@ -213,7 +213,7 @@ namespace CaldeLin.Imaging.Basic
                 {
                     if (assemblyForType != null)
                     {
-                        string className = GetClintClassFromDocument(type);
+                        string className = GetClientClassFromDocument(type);
 
                         Type type1 = assemblyForType.GetType(className);
 
@@ -262,7 +262,7 @@ namespace CaldeLin.Imaging.Basic
                 {
                     if (assemblyForType != null)
                     {
-                        string className = GetEncoderClintClassFromDocument(type);
+                        string className = GetEncoderClientClassFromDocument(type);
 
                         Type type1 = assemblyForType.GetType(className);
 
@@ -293,7 +293,7 @@ namespace CaldeLin.Imaging.Basic
         /// Assembly.GetType is case-sensitive. A null return sends the caller into its generic
         /// error path.
         /// </summary>
-        static string GetClintClassFromContext(ContextType contextType)
+        static string GetClientClassFromContext(ContextType contextType)
         {
             switch (contextType)
             {
@@ -319,7 +319,7 @@ namespace CaldeLin.Imaging.Basic
         /// JBIG2, DICOM and TIFF share their decoder classes with the document table, but the image
         /// and document caches each create their own instance.
         /// </summary>
-        static string GetClintClassFromImage(ImageType imageType)
+        static string GetClientClassFromImage(ImageType imageType)
         {
             switch (imageType)
             {
@@ -356,7 +356,7 @@ namespace CaldeLin.Imaging.Basic
             }
         }
 
-        static string GetEncoderClintClassFromImage(ImageType ImageType)
+        static string GetEncoderClientClassFromImage(ImageType ImageType)
         {
             switch (ImageType)
             {
@@ -388,7 +388,7 @@ namespace CaldeLin.Imaging.Basic
                     return null;
             }
         }
-        static string GetClintClassFromDocument(DocumentType DocumentType)
+        static string GetClientClassFromDocument(DocumentType DocumentType)
         {
             switch (DocumentType)
             {
@@ -410,7 +410,7 @@ namespace CaldeLin.Imaging.Basic
                     return null;
             }
         }
-        static string GetEncoderClintClassFromDocument(DocumentType DocumentType)
+        static string GetEncoderClientClassFromDocument(DocumentType DocumentType)
         {
             switch (DocumentType)
             {
