@@ -153,14 +153,14 @@ namespace App.Build
                     // Under ASP.NET the assembly is then looked up in the Bin folder of the web
                     // application; outside a web application this path is unavailable and the call
                     // ends in the final exception.
-                    string pyhPath = HttpRuntime.AppDomainAppPath.Replace(@"\", "/") + @"/Bin/";
+                    string binPath = HttpRuntime.AppDomainAppPath.Replace(@"\", "/") + @"/Bin/";
                     try
                     {
-                        assembly = Assembly.LoadFrom(pyhPath + name);
+                        assembly = Assembly.LoadFrom(binPath + name);
                     }
                     catch (Exception)
                     {
-                        assembly = SandBoxer.GetAssembly(name, pyhPath);
+                        assembly = SandBoxer.GetAssembly(name, binPath);
                     }
                 }
                 catch (Exception)
