@@ -30,10 +30,10 @@ namespace CaldeLin.Imaging.Raster
             // WebException on failure outside any try block, so network errors reach the caller
             // while decode errors become null.
             WebRequest WebR = WebRequest.Create(url);
-            WebResponse WebRep = WebR.GetResponse();
+            WebResponse response = WebR.GetResponse();
             // The response body is copied fully into memory before decoding, so the decoder never
             // reads from the network directly.
-            using (Stream istm = WebRep.GetResponseStream())
+            using (Stream istm = response.GetResponseStream())
                 return GetImageFromStream(istm, dec);
         }
 
@@ -44,8 +44,8 @@ namespace CaldeLin.Imaging.Raster
         public static BaseDocument GetDocumentFromURL(string url, BaseDecoder dec)
         {
             HttpWebRequest WebR = (HttpWebRequest)WebRequest.Create(url);
-            WebResponse WebRep = WebR.GetResponse();
-            using (Stream istm = WebRep.GetResponseStream())
+            WebResponse response = WebR.GetResponse();
+            using (Stream istm = response.GetResponseStream())
                 return GetDocumentFromStream(istm, dec);
         }
         /// <summary>
@@ -87,7 +87,7 @@ namespace CaldeLin.Imaging.Raster
         public static BaseDocument GetDocumentFromStream(System.IO.Stream stream, BaseDecoder dec)
         {
             // Every failure returns null rather than throwing, the same as GetImageFromStream.
-            BaseDocument bdRet = null;
+            BaseDocument document = null;
             try
             {
                 System.IO.MemoryStream is1 = FromStream(stream);
@@ -99,16 +99,16 @@ namespace CaldeLin.Imaging.Raster
                 if (!(dec is DocumentDecoder))
                     ErrorCodes.Throw(ErrorCodes.UnsupportedCodec);
                 FileIOMgr inputStream1 = new FileIOMgr(is1);
-                bdRet = ((DocumentDecoder)dec).DecodeDocument(inputStream1);
-                if (bdRet == null)
+                document = ((DocumentDecoder)dec).DecodeDocument(inputStream1);
+                if (document == null)
                     ErrorCodes.Throw(ErrorCodes.UnknownError);
             }
             catch (Exception e)
             {
-                bdRet = null;
+                document = null;
             }
 
-            return bdRet;
+            return document;
         }
 
         /// <summary>
@@ -144,10 +144,10 @@ namespace CaldeLin.Imaging.Raster
         {
             // A null result means encoding failed; the message has already been written to the
             // trace log.
-            System.IO.MemoryStream ostRet = null;
+            System.IO.MemoryStream output = null;
             try
             {
-                ostRet = new System.IO.MemoryStream();
+                output = new System.IO.MemoryStream();
                 if (enc == null)
                     ErrorCodes.Throw(ErrorCodes.UnsupportedCodec);
 
@@ -155,17 +155,17 @@ namespace CaldeLin.Imaging.Raster
                 if (!(enc is ImageEncoder))
                     ErrorCodes.Throw(ErrorCodes.UnsupportedCodec);
 
-                FileIOMgr re = new FileIOMgr(ostRet);
+                FileIOMgr re = new FileIOMgr(output);
                 ((ImageEncoder)enc).EncodeImage(image, re);
                 re.Close();
             }
             catch (Exception ex)
             {
                 Logging.Logger.WriteTrace(ex.Message);
-                ostRet = null;
+                output = null;
             }
 
-            return ostRet;
+            return output;
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace CaldeLin.Imaging.Raster
 		/// <returns>The opened BaseDocument instance.</returns>
 		public static BaseDocument OpenDocumentFile(string filePath, BaseDecoder dec)
         {
-            BaseDocument bdRet = null;
+            BaseDocument document = null;
             try
             {
                 //In case unexpected thing.
@@ -292,16 +292,16 @@ namespace CaldeLin.Imaging.Raster
                     ErrorCodes.Throw(ErrorCodes.UnsupportedCodec);
                 // Document decoders receive the path itself and open the file on their own, unlike
                 // image decoders, which receive a FileIOMgr.
-                bdRet = ((DocumentDecoder)dec).DecodeDocument(filePath);
-                if (bdRet == null)
+                document = ((DocumentDecoder)dec).DecodeDocument(filePath);
+                if (document == null)
                     ErrorCodes.Throw(ErrorCodes.UnknownError);
             }
             catch (Exception e)
             {
-                bdRet = null;
+                document = null;
             }
 
-            return bdRet;
+            return document;
         }
 
         /// <summary>
