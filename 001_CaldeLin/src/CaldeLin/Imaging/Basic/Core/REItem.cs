@@ -188,7 +188,7 @@ namespace CaldeLin.Imaging.Basic.Core
         /// <returns>a copy of the item</returns>
         public override BaseItem Clone()
         {
-            REItem item = (REItem)new REItem(this);
+            REItem item = new REItem(this);
             item.IsLock = IsLock;
             foreach (BaseOperator oper in this.operators)
             {

@@ -560,7 +560,7 @@ namespace CaldeLin.Imaging.Basic.IO
 			m_result_state = 2;
 			m_offset += 2;
 			if(m_offset > m_buffer_length) m_buffer_length = m_offset;
-			return (int) 2;
+			return 2;
 		}
 
         /// <summary>
@@ -611,7 +611,7 @@ namespace CaldeLin.Imaging.Basic.IO
 			m_result_state = 4;
 			m_offset += 4;
 			if(m_offset > m_buffer_length) m_buffer_length = m_offset;
-			return (int)4;
+			return 4;
 		}
 
         /// <summary>

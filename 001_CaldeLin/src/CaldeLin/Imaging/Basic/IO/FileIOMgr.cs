@@ -187,7 +187,7 @@ namespace CaldeLin.Imaging.Basic.IO
                 int tmpval = this.imgStream.ReadByte();
                 // At end of stream this returns 0 without advancing the offset or touching
                 // resultByteCount, so a stored zero byte and end of data look the same.
-                if (tmpval == (int)-1)
+                if (tmpval == -1)
                 {
                     return 0;
                 }
@@ -235,7 +235,7 @@ namespace CaldeLin.Imaging.Basic.IO
                 for (int i = 0; i < 2; i++)
                 {
                     int tmpval = this.imgStream.ReadByte();
-                    if (tmpval == (int)-1)
+                    if (tmpval == -1)
                     {
                         break;
                     }
@@ -288,7 +288,7 @@ namespace CaldeLin.Imaging.Basic.IO
                 for (int i = 0; i < 2; i++)
                 {
                     int tmpval = this.imgStream.ReadByte();
-                    if (tmpval == (int)-1)
+                    if (tmpval == -1)
                     {
                         break;
                     }
@@ -344,7 +344,7 @@ namespace CaldeLin.Imaging.Basic.IO
                 for (int i = 0; i < 4; i++)
                 {
                     int tmpval = this.imgStream.ReadByte();
-                    if (tmpval == (int)-1)
+                    if (tmpval == -1)
                     {
                         break;
                     }
@@ -406,7 +406,7 @@ namespace CaldeLin.Imaging.Basic.IO
                 for (int i = 0; i < 4; i++)
                 {
                     int tmpval = this.imgStream.ReadByte();
-                    if (tmpval == (int)-1)
+                    if (tmpval == -1)
                     {
                         break;
                     }
