@@ -8,29 +8,29 @@ namespace FontParsing
 {
     class FontTableReader
     {
-        internal static int FindFontIndex(FontReader B, string fontName)
+        internal static int FindFontIndex(FontReader reader, string fontName)
         {
-            if (B.IsTtcFile == false)
+            if (reader.IsTtcFile == false)
             {
                 return -1;
             }
             // Name ID 1 is the family name. The index that comes back counts fonts from 1, not
             // from 0.
-            Dictionary<string, int> dict = GetTtcNameIndex(B, 1);
+            Dictionary<string, int> dict = GetTtcNameIndex(reader, 1);
             if (dict.ContainsKey(fontName))
             { return dict[fontName]; }
             // Returns -1 both for a single-font file and for a name that is not found.
             return -1;
         }
 
-        internal static string[] GetFamilyNames(FontReader B)
+        internal static string[] GetFamilyNames(FontReader reader)
         {
             List<string> name_list = new List<string>();
-            if (B.IsTtcFile == false)
+            if (reader.IsTtcFile == false)
             {
                 // The platformID argument is ignored here. GetNames keeps only Windows-platform
                 // records.
-                string[] names = GetNames(B, 1, 0);
+                string[] names = GetNames(reader, 1, 0);
                 foreach (var item in names)
                 {
                     try
@@ -45,7 +45,7 @@ namespace FontParsing
             }
             else
             {
-                Dictionary<string, int> dict = GetTtcNameIndex(B, 1);
+                Dictionary<string, int> dict = GetTtcNameIndex(reader, 1);
                 foreach (var item in dict.Keys)
                 {
                     try
@@ -69,27 +69,27 @@ namespace FontParsing
         /// Get The FontName
         /// </summary>
         /// <returns>The English FontFamily</returns>
-        internal static string GetFamilyName(FontReader B)
+        internal static string GetFamilyName(FontReader reader)
         {
-            return GetName(B, 1);
+            return GetName(reader, 1);
         }
 
         /// <summary>
         /// Get The FontStyle
         /// </summary>
         /// <returns>The English FontStyle</returns> 
-        internal static string GetSubfamilyName(FontReader B)
+        internal static string GetSubfamilyName(FontReader reader)
         {
-            return GetName(B, 2);
+            return GetName(reader, 2);
         }
 
         /// <summary>
         /// Get The PostScript FontName
         /// </summary>
         /// <returns>The English PostScript FontStyle</returns>  
-        internal static string GetPostScriptName(FontReader B)
+        internal static string GetPostScriptName(FontReader reader)
         {
-            return GetName(B, 6);
+            return GetName(reader, 6);
         }
 
         /// <summary>
@@ -97,31 +97,31 @@ namespace FontParsing
         /// </summary>
         /// <param name="nameID">nameID = 1 family name：必须；nameID = 2 style/subfamily name：必须；nameID = 4 full name：非必须；nameID = 6 PostScript name：非必须</param>
         /// <param name="platformID">not used</param>
-        private static string[] GetNames(FontReader B, int nameID, int platformID)
+        private static string[] GetNames(FontReader reader, int nameID, int platformID)
         {
-            tRecordEntry recordName = GetTable(B, "name");//find the name table
+            tRecordEntry recordName = GetTable(reader, "name");//find the name table
 
             // String offsets are relative to the start of the name table plus its stringOffset
             // field, so this base has to be kept.
             double tableOffset = recordName.offset;
-            B.SeekTo((int)recordName.offset);
+            reader.SeekTo((int)recordName.offset);
             //read table info about name
-            int format = B.ReadUInt16();
+            int format = reader.ReadUInt16();
             // Only format 0 is handled. Format 1 throws; any other value goes on as if it were
             // format 0.
             if (format == 1)
             {
                 throw new Exception("this name table format hasn't been implemented");
             }
-            int count = B.ReadUInt16();
-            int stringOffset = B.ReadUInt16();
+            int count = reader.ReadUInt16();
+            int stringOffset = reader.ReadUInt16();
             NameRecord[] nameRecords = new NameRecord[count];
             int i; 
             // All records are read before any string is fetched. Fetching a string moves the
             // reader, which would break a sequential read of the records.
             for (i = 0; i < count; i++)
             {
-                B.ReadNameRecord(ref nameRecords[i]);
+                reader.ReadNameRecord(ref nameRecords[i]);
             }
 
             List<string> list = new List<string>();
@@ -129,7 +129,7 @@ namespace FontParsing
             {
                 if (nameID == nameRecords[i].nameID && nameRecords[i].plantformID == PlatformID.Windows)
                 {
-                    ReadStringFromRecord(ref nameRecords[i], (int)(tableOffset + stringOffset + nameRecords[i].offset), B);
+                    ReadStringFromRecord(ref nameRecords[i], (int)(tableOffset + stringOffset + nameRecords[i].offset), reader);
                     // Duplicates are removed, so the same name stored under several language IDs
                     // appears only once.
                     if (!list.Contains(nameRecords[i].nameIDValue))
@@ -195,24 +195,24 @@ namespace FontParsing
         /// decodes it as ASCII, or with its own encoding for a Windows record. If nothing matches,
         /// the last record read is used.
         /// </summary>
-        private static string GetName(FontReader B, int nameID)
+        private static string GetName(FontReader reader, int nameID)
         {
-            tRecordEntry recordName = GetTable(B, "name");
+            tRecordEntry recordName = GetTable(reader, "name");
             double tableOffset = recordName.offset;
-            B.SeekTo((int)recordName.offset);
+            reader.SeekTo((int)recordName.offset);
             //read table info about name
-            int format = B.ReadUInt16();
+            int format = reader.ReadUInt16();
             if (format == 1)
             {
                 throw new Exception("this name table format hasn't been implemented");
             }
-            int count = B.ReadUInt16();
-            int stringOffset = B.ReadUInt16();
+            int count = reader.ReadUInt16();
+            int stringOffset = reader.ReadUInt16();
             NameRecord nameRecord = new NameRecord();
             int i;
             for (i = 0; i < count; i++)
             {
-                B.ReadNameRecord(ref nameRecord);
+                reader.ReadNameRecord(ref nameRecord);
                 // Stops at the first match. The name-ID check ignores platform and language.
                 if (nameID == nameRecord.nameID)
                 {
@@ -220,8 +220,8 @@ namespace FontParsing
                 }
             }
             int offset = nameRecord.offset;
-            B.SeekTo((int)(tableOffset + stringOffset + offset));
-            byte[] strbyte = B.ReadBytes(nameRecord.length);
+            reader.SeekTo((int)(tableOffset + stringOffset + offset));
+            byte[] strbyte = reader.ReadBytes(nameRecord.length);
             if (nameRecord.plantformID == PlatformID.Windows)
             {
                 return System.Text.Encoding.GetEncoding(GetEncodingName(nameRecord.encodingID)).GetString(strbyte);
@@ -233,32 +233,32 @@ namespace FontParsing
         /// Get Macintosh TTF cmap (format 0)
         /// </summary>
         /// <returns></returns>
-        internal static Dictionary<int, int> ReadMacCmap(FontReader B)
+        internal static Dictionary<int, int> ReadMacCmap(FontReader reader)
         {
-            tRecordEntry cmap = GetTable(B, "cmap");
-            B.SeekTo((int)cmap.offset);
-            int version = B.ReadUInt16();
-            int nrSubTable = B.ReadUInt16();
+            tRecordEntry cmap = GetTable(reader, "cmap");
+            reader.SeekTo((int)cmap.offset);
+            int version = reader.ReadUInt16();
+            int nrSubTable = reader.ReadUInt16();
             EncodingRecord nameRecord = new EncodingRecord();
             for (int i = 0; i < nrSubTable; i++)
             {
-                B.ReadEncodingRecord(out nameRecord);
+                reader.ReadEncodingRecord(out nameRecord);
                 // Only a Macintosh subtable in format 0 is accepted. Other formats restore the
                 // position and move on to the next encoding record.
                 if (nameRecord.platformID == PlatformID.Macintosh)
                 {
-                    int pos = B.DataReader.Curr;
-                    B.SeekTo((int)(cmap.offset + nameRecord.offset));
-                    int format = B.ReadUInt16();
+                    int pos = reader.DataReader.Curr;
+                    reader.SeekTo((int)(cmap.offset + nameRecord.offset));
+                    int format = reader.ReadUInt16();
                     if (format == 0)
                     {
                         // Steps back over the format field, because readCmap0 reads the subtable
                         // from its start.
-                        B.Skip(-2);//reset the pos
-                        return (B.readCmap0());
+                        reader.Skip(-2);//reset the pos
+                        return (reader.readCmap0());
                     }
                     else
-                        B.SeekTo(pos);//reset the pos
+                        reader.SeekTo(pos);//reset the pos
                 }
             }
             // Null when there is no suitable subtable. Callers that enumerate the result must
@@ -270,50 +270,50 @@ namespace FontParsing
         /// Get Windows TTF cmap
         /// </summary>
         /// <returns></returns>
-        internal static Dictionary<int, int> ReadWindowsCmap(FontReader B)
+        internal static Dictionary<int, int> ReadWindowsCmap(FontReader reader)
         {
             cmap4 cmap4;
 
-            tRecordEntry cmapRecord = GetTable(B, "cmap");
-            B.SeekTo((int)cmapRecord.offset);
-            int version = B.ReadUInt16();
-            int subTableCount = B.ReadUInt16();
+            tRecordEntry cmapRecord = GetTable(reader, "cmap");
+            reader.SeekTo((int)cmapRecord.offset);
+            int version = reader.ReadUInt16();
+            int subTableCount = reader.ReadUInt16();
             EncodingRecord nameRecord = new EncodingRecord();
             for (int i = 0; i < subTableCount; i++)//countEntriesInCMap
             {
-                B.ReadEncodingRecord(out nameRecord);
+                reader.ReadEncodingRecord(out nameRecord);
                 if (nameRecord.platformID == PlatformID.Windows)//platform is microsoft
                 {
-                    int pos = B.DataReader.Curr;
-                    B.SeekTo((int)(cmapRecord.offset + nameRecord.offset));
-                    int format = B.ReadUInt16();
+                    int pos = reader.DataReader.Curr;
+                    reader.SeekTo((int)(cmapRecord.offset + nameRecord.offset));
+                    int format = reader.ReadUInt16();
                     // Only Windows format 4 is read, so characters beyond U+FFFF have no entry.
                     if (format == 4)
                     {
-                        B.Skip(-2);//reset the pos 
-                        return (B.ReadCmap4(out cmap4));
+                        reader.Skip(-2);//reset the pos 
+                        return (reader.ReadCmap4(out cmap4));
                     }
                     else
-                        B.SeekTo(pos);//reset the pos
+                        reader.SeekTo(pos);//reset the pos
                 }
             }
             return null;
         }
 
-        internal static OS2_PANOSE ReadPanose(FontReader B)
+        internal static OS2_PANOSE ReadPanose(FontReader reader)
         {
             // A collection's table directory is found at its first font.
-            if (B.IsTtcFile)
+            if (reader.IsTtcFile)
             {
-                B.SeekToTtcFont(1);
+                reader.SeekToTtcFont(1);
             }
-            tRecordEntry OSLRecord = GetTable(B, "OS/2");
-            B.SeekTo((int)OSLRecord.offset);
-            int pos = B.DataReader.Curr;
+            tRecordEntry OSLRecord = GetTable(reader, "OS/2");
+            reader.SeekTo((int)OSLRecord.offset);
+            int pos = reader.DataReader.Curr;
 
             // Passes 32, read by ReadPanose as the offset inside the OS/2 table where the ten
             // style bytes start.
-            OS2_PANOSE os2Panose = B.ReadPanose(32);
+            OS2_PANOSE os2Panose = reader.ReadPanose(32);
             return os2Panose;
         }
 
@@ -332,9 +332,9 @@ namespace FontParsing
             }
             
         }
-        internal static string BuildPanoseString(FontReader B)
+        internal static string BuildPanoseString(FontReader reader)
         {
-            OS2_PANOSE os2Panose = ReadPanose(B);
+            OS2_PANOSE os2Panose = ReadPanose(reader);
             if (os2Panose == null)
             {
                 return null;
@@ -355,33 +355,33 @@ namespace FontParsing
             return str;
         }
 
-        internal static Dictionary<string, int> GetFontNameIndex(FontReader B)
+        internal static Dictionary<string, int> GetFontNameIndex(FontReader reader)
         {
-            return GetTtcNameIndex(B, 1);
+            return GetTtcNameIndex(reader, 1);
         }
 
-        internal static string GetSubfamilyNameAt(FontReader B, int index)
+        internal static string GetSubfamilyNameAt(FontReader reader, int index)
         {
-            B.SeekToTtcFont(index);
-            return GetName(B, 2);
+            reader.SeekToTtcFont(index);
+            return GetName(reader, 2);
         }
 
-        internal static Dictionary<string, int> GetTtcNameIndex(FontReader B, int nameID)
+        internal static Dictionary<string, int> GetTtcNameIndex(FontReader reader, int nameID)
         {
-            if (B.IsTtcFile == false)
+            if (reader.IsTtcFile == false)
             {
                 throw new Exception("this is not a ttc file");
             }
             Dictionary<string, int> result = new Dictionary<string, int>();
-            B.SeekTo(0);
-            TTCHeader header = B.ReadTtcHeader();
+            reader.SeekTo(0);
+            TTCHeader header = reader.ReadTtcHeader();
             int count = (int)header.numFonts;
             // Fonts are counted from 1, and SeekToTtcFont takes this same index. Each name is
             // mapped to the first font that carries it.
             for (int i = 1; i <= count; i++)
             {
-                B.SeekToTtcFont(i);
-                string[] names = GetNames(B, nameID, 0);
+                reader.SeekToTtcFont(i);
+                string[] names = GetNames(reader, nameID, 0);
                 for (int j = 0; j < names.Length; j++)
                 {
                     if (!result.ContainsKey(names[j]))
@@ -394,30 +394,30 @@ namespace FontParsing
             return result;
         }
 
-        internal static Dictionary<int, GlyphMetrics> GetGlyphMetricsAt(FontReader B, int index)
+        internal static Dictionary<int, GlyphMetrics> GetGlyphMetricsAt(FontReader reader, int index)
         {
             // Each table lookup moves the reader, so it goes back to the chosen font before every
             // step. Without this, later lookups would search the wrong font.
-            B.SeekToTtcFont(index);
-            int curr = B.DataReader.Curr;
-            Dictionary<int, int> c_g = ReadWindowsCmap(B);
+            reader.SeekToTtcFont(index);
+            int curr = reader.DataReader.Curr;
+            Dictionary<int, int> c_g = ReadWindowsCmap(reader);
             Dictionary<int, GlyphMetrics> c_h = new Dictionary<int, GlyphMetrics>();
             if (c_g == null)
             {
                 return c_h;
             }
-            B.SeekToTtcFont(index);
-            tRecordEntry eentry = GetTable(B, "hmtx");
-            B.SeekToTtcFont(index);
-            int num_glyph = GetNumGlyphs(B);//glyphNum
-            B.SeekToTtcFont(index);
-            int num_hmetric = GetNumberOfHMetrics(B);//hr
+            reader.SeekToTtcFont(index);
+            tRecordEntry eentry = GetTable(reader, "hmtx");
+            reader.SeekToTtcFont(index);
+            int num_glyph = GetNumGlyphs(reader);//glyphNum
+            reader.SeekToTtcFont(index);
+            int num_hmetric = GetNumberOfHMetrics(reader);//hr
 
-            B.SeekTo((int)eentry.offset);
+            reader.SeekTo((int)eentry.offset);
             hmtxTable hmtxTable = new hmtxTable();
             hmtxTable.hMetrics = new List<longHorMetric>();
             hmtxTable.leftSideBearings = new List<int>();
-            B.ReadHmtxTable(num_glyph, num_hmetric, hmtxTable);
+            reader.ReadHmtxTable(num_glyph, num_hmetric, hmtxTable);
             foreach (int item in c_g.Keys)
             {
                 int curr1 = c_g[item];
@@ -449,14 +449,14 @@ namespace FontParsing
         /// Reads the offset table from wherever the reader currently stands, which is the chosen
         /// collection font. Returns the last record read if no tag matches, without any error.
         /// </summary>
-        internal static tRecordEntry LocateTableRecord(FontReader B, string str)
+        internal static tRecordEntry LocateTableRecord(FontReader reader, string str)
         {
             offsetTable offsetTable;
-            B.ReadOffsetTable(out offsetTable);
+            reader.ReadOffsetTable(out offsetTable);
             tRecordEntry recordEntry = new tRecordEntry();
             for (int i = 0; i < offsetTable.numTables; i++)
             {
-                B.ReadTableRecord(out recordEntry);
+                reader.ReadTableRecord(out recordEntry);
                 if (recordEntry.tag.Equals(str))
                 {
                     break;
@@ -466,19 +466,19 @@ namespace FontParsing
             return recordEntry;
         }
 
-        internal static headTable ReadHeadTable(FontReader B)
+        internal static headTable ReadHeadTable(FontReader reader)
         {
-            tRecordEntry record = GetTable(B, "head");
+            tRecordEntry record = GetTable(reader, "head");
             double tableOffset = record.offset;
-            B.SeekTo((int)tableOffset);
+            reader.SeekTo((int)tableOffset);
             headTable headTable = new headTable();
-            B.ReadHeadTable(out headTable);
+            reader.ReadHeadTable(out headTable);
             return headTable;
         }
 
-        internal static int GetUnitsPerEm(FontReader B)
+        internal static int GetUnitsPerEm(FontReader reader)
         {
-            int virtualofEm = ReadHeadTable(B).unitsPerEm;
+            int virtualofEm = ReadHeadTable(reader).unitsPerEm;
             if (virtualofEm != 0)
             {
                 return virtualofEm;
@@ -488,57 +488,57 @@ namespace FontParsing
             return 2048;
         }
 
-        internal static hheaTable ReadHheaTable(FontReader B)
+        internal static hheaTable ReadHheaTable(FontReader reader)
         {
-            tRecordEntry record = GetTable(B, "hhea");
+            tRecordEntry record = GetTable(reader, "hhea");
             double tableOffset = record.offset;
-            B.SeekTo((int)tableOffset);
+            reader.SeekTo((int)tableOffset);
             hheaTable table = new hheaTable();
-            B.ReadHheaTable(out table);
+            reader.ReadHheaTable(out table);
             return table;
         }
 
-        internal static int GetNumberOfHMetrics(FontReader B)
+        internal static int GetNumberOfHMetrics(FontReader reader)
         {
-            return ReadHheaTable(B).numberOfHmerics;
+            return ReadHheaTable(reader).numberOfHmerics;
         }
 
-        internal static int GetAscender(FontReader B)
+        internal static int GetAscender(FontReader reader)
         {
-            return ReadHheaTable(B).ascender;
+            return ReadHheaTable(reader).ascender;
         }
 
-        internal static int GetDescender(FontReader B)
+        internal static int GetDescender(FontReader reader)
         {
-            return ReadHheaTable(B).descender;
+            return ReadHheaTable(reader).descender;
         }
 
-        internal static int GetNumGlyphs(FontReader B)
+        internal static int GetNumGlyphs(FontReader reader)
         {
-            tRecordEntry record = GetTable(B, "maxp");
-            B.SeekTo((int)record.offset);
+            tRecordEntry record = GetTable(reader, "maxp");
+            reader.SeekTo((int)record.offset);
             // Skips the 4-byte version field. numGlyphs is the next uint16.
-            B.ReadFixed();//Skip version
-            return B.ReadUInt16();
+            reader.ReadFixed();//Skip version
+            return reader.ReadUInt16();
         }
 
         /// <summary>
         /// Keys are glyph indices, not characters, and only the entries with full metrics are
         /// included.
         /// </summary>
-        internal static Dictionary<int, GlyphMetrics> ReadAllGlyphMetrics(FontReader B)
+        internal static Dictionary<int, GlyphMetrics> ReadAllGlyphMetrics(FontReader reader)
         {
             Dictionary<int, GlyphMetrics> dictionary = new Dictionary<int, GlyphMetrics>();
-            tRecordEntry eentry = GetTable(B, "hmtx");
+            tRecordEntry eentry = GetTable(reader, "hmtx");
 
-            int glyphNum = GetNumGlyphs(B);
-            int hmetricNum = GetNumberOfHMetrics(B);
+            int glyphNum = GetNumGlyphs(reader);
+            int hmetricNum = GetNumberOfHMetrics(reader);
 
-            B.SeekTo((int)eentry.offset);
+            reader.SeekTo((int)eentry.offset);
             hmtxTable table = new hmtxTable();
             table.hMetrics = new List<longHorMetric>();
             table.leftSideBearings = new List<int>();
-            B.ReadHmtxTable(glyphNum, hmetricNum, table);
+            reader.ReadHmtxTable(glyphNum, hmetricNum, table);
             for (int i = 0; i < table.hMetrics.Count; i++)
             {
                 GlyphMetrics metric = new GlyphMetrics();
@@ -556,25 +556,25 @@ namespace FontParsing
         /// extracts Glyph Widths From a TTF file
         /// </summary>
         /// <returns></returns>
-        internal static Dictionary<int, GlyphMetrics> GetGlyphMetricsByCmap(FontReader B)
+        internal static Dictionary<int, GlyphMetrics> GetGlyphMetricsByCmap(FontReader reader)
         {
-            Dictionary<int, int> c_g = ReadWindowsCmap(B);//indexFlags
+            Dictionary<int, int> c_g = ReadWindowsCmap(reader);//indexFlags
             Dictionary<int, GlyphMetrics> c_h = new Dictionary<int, GlyphMetrics>();
             if (c_g == null)
             {
                 return c_h;
             }
-            tRecordEntry eentry = GetTable(B, "hmtx");
+            tRecordEntry eentry = GetTable(reader, "hmtx");
 
-            int glyphNum = GetNumGlyphs(B);
+            int glyphNum = GetNumGlyphs(reader);
             //hr:Number of horizontal metrics in 'hmtx' table.
-            int hmetricNum = GetNumberOfHMetrics(B);
+            int hmetricNum = GetNumberOfHMetrics(reader);
 
-            B.SeekTo((int)eentry.offset);
+            reader.SeekTo((int)eentry.offset);
             hmtxTable table = new hmtxTable();
             table.hMetrics = new List<longHorMetric>();
             table.leftSideBearings = new List<int>();
-            B.ReadHmtxTable(glyphNum, hmetricNum, table);
+            reader.ReadHmtxTable(glyphNum, hmetricNum, table);
             foreach (int item in c_g.Keys)
             {
                 int curr1 = c_g[item];
@@ -603,22 +603,22 @@ namespace FontParsing
         /// <summary>
         /// get Table
         /// </summary>
-        /// <param name="B"></param>
+        /// <param name="reader"></param>
         /// <param name="str"></param>
         /// <returns></returns>
-        private static tRecordEntry GetTable(FontReader B, string str)
+        private static tRecordEntry GetTable(FontReader reader, string str)
         {
             // A single-font file is searched from offset 0, and an unknown tag throws. A
             // collection is searched from the current position, and an unknown tag does not throw.
-            if (B.IsTtcFile == false)
+            if (reader.IsTtcFile == false)
             {
-                B.SeekTo(0);
+                reader.SeekTo(0);
                 offsetTable offsetTable;
-                B.ReadOffsetTable(out offsetTable);
+                reader.ReadOffsetTable(out offsetTable);
                 tRecordEntry recordEntry = new tRecordEntry();
                 for (int i = 0; i < offsetTable.numTables; i++)
                 {
-                    B.ReadTableRecord(out recordEntry);
+                    reader.ReadTableRecord(out recordEntry);
                     if (recordEntry.tag.Equals(str))
                     {
                         break;
@@ -630,22 +630,22 @@ namespace FontParsing
                 }
                 return recordEntry;
             }
-            return LocateTableRecord(B, str);
+            return LocateTableRecord(reader, str);
         }
 
-        internal static float GetLineHeightRatio(FontReader B)
+        internal static float GetLineHeightRatio(FontReader reader)
         {
             // The descender is negative in hhea, so its absolute value is taken. For example,
             // (1854 + 434) / 2048 ≈ 1.117.
-            float value = (GetAscender(B) + Math.Abs(GetDescender(B)));
-            return value / GetUnitsPerEm(B);
+            float value = (GetAscender(reader) + Math.Abs(GetDescender(reader)));
+            return value / GetUnitsPerEm(reader);
         }
 
-        internal static float ScaleByEmRatio(FontReader B, float fontsize)
+        internal static float ScaleByEmRatio(FontReader reader, float fontsize)
         {
             // Scales the line-height ratio to the given size. For example, a ratio of 1.117 at 12
             // gives about 13.4.
-            return GetLineHeightRatio(B) * fontsize;
+            return GetLineHeightRatio(reader) * fontsize;
         }
     }
 }
