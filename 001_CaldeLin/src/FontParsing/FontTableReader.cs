@@ -307,8 +307,8 @@ namespace FontParsing
             {
                 reader.SeekToTtcFont(1);
             }
-            tRecordEntry OSLRecord = GetTable(reader, "OS/2");
-            reader.SeekTo((int)OSLRecord.offset);
+            tRecordEntry os2Record = GetTable(reader, "OS/2");
+            reader.SeekTo((int)os2Record.offset);
             int pos = reader.DataReader.Curr;
 
             // Passes 32, read by ReadPanose as the offset inside the OS/2 table where the ten
@@ -400,11 +400,11 @@ namespace FontParsing
             // step. Without this, later lookups would search the wrong font.
             reader.SeekToTtcFont(index);
             int curr = reader.DataReader.Curr;
-            Dictionary<int, int> c_g = ReadWindowsCmap(reader);
-            Dictionary<int, GlyphMetrics> c_h = new Dictionary<int, GlyphMetrics>();
-            if (c_g == null)
+            Dictionary<int, int> charToGlyph = ReadWindowsCmap(reader);
+            Dictionary<int, GlyphMetrics> charToMetrics = new Dictionary<int, GlyphMetrics>();
+            if (charToGlyph == null)
             {
-                return c_h;
+                return charToMetrics;
             }
             reader.SeekToTtcFont(index);
             tRecordEntry eentry = GetTable(reader, "hmtx");
@@ -418,31 +418,31 @@ namespace FontParsing
             hmtxTable.hMetrics = new List<longHorMetric>();
             hmtxTable.leftSideBearings = new List<int>();
             reader.ReadHmtxTable(num_glyph, num_hmetric, hmtxTable);
-            foreach (int item in c_g.Keys)
+            foreach (int item in charToGlyph.Keys)
             {
-                int curr1 = c_g[item];
+                int curr1 = charToGlyph[item];
                 // Glyph IDs below numberOfHMetrics have their own advance and lsb. Higher IDs take
                 // the last advance width and an lsb from the leftSideBearings list.
-                if (c_g[item] <= num_hmetric - 1)
+                if (charToGlyph[item] <= num_hmetric - 1)
                 {
                     GlyphMetrics metric = new GlyphMetrics();
-                    longHorMetric longHorMetric = hmtxTable.hMetrics[c_g[item]];
+                    longHorMetric longHorMetric = hmtxTable.hMetrics[charToGlyph[item]];
                     metric.AdvanceWidth = longHorMetric.advanceWidth;
                     metric.Lsb = longHorMetric.lsb;
-                    c_h.Add(item, metric);
+                    charToMetrics.Add(item, metric);
                 }
-                else if (c_g[item] <= num_glyph)
+                else if (charToGlyph[item] <= num_glyph)
                 {
                     GlyphMetrics metric = new GlyphMetrics();
                     metric.AdvanceWidth = hmtxTable.hMetrics[num_hmetric - 1].advanceWidth;
                     // For example, with 100 hMetrics, glyph 105 uses leftSideBearings[5] and the
                     // width of hMetrics[99].
-                    metric.Lsb = hmtxTable.leftSideBearings[c_g[item] - num_hmetric];
-                    c_h.Add(item, metric);
+                    metric.Lsb = hmtxTable.leftSideBearings[charToGlyph[item] - num_hmetric];
+                    charToMetrics.Add(item, metric);
                 }
 
             }
-            return c_h;
+            return charToMetrics;
         }
 
         /// <summary>
@@ -558,11 +558,11 @@ namespace FontParsing
         /// <returns></returns>
         internal static Dictionary<int, GlyphMetrics> GetGlyphMetricsByCmap(FontReader reader)
         {
-            Dictionary<int, int> c_g = ReadWindowsCmap(reader);//indexFlags
-            Dictionary<int, GlyphMetrics> c_h = new Dictionary<int, GlyphMetrics>();
-            if (c_g == null)
+            Dictionary<int, int> charToGlyph = ReadWindowsCmap(reader);//indexFlags
+            Dictionary<int, GlyphMetrics> charToMetrics = new Dictionary<int, GlyphMetrics>();
+            if (charToGlyph == null)
             {
-                return c_h;
+                return charToMetrics;
             }
             tRecordEntry eentry = GetTable(reader, "hmtx");
 
@@ -575,27 +575,27 @@ namespace FontParsing
             table.hMetrics = new List<longHorMetric>();
             table.leftSideBearings = new List<int>();
             reader.ReadHmtxTable(glyphNum, hmetricNum, table);
-            foreach (int item in c_g.Keys)
+            foreach (int item in charToGlyph.Keys)
             {
-                int curr1 = c_g[item];
-                if (c_g[item] <= hmetricNum - 1)
+                int curr1 = charToGlyph[item];
+                if (charToGlyph[item] <= hmetricNum - 1)
                 {
                     GlyphMetrics metric = new GlyphMetrics();
-                    longHorMetric longHorMetric = table.hMetrics[c_g[item]];
+                    longHorMetric longHorMetric = table.hMetrics[charToGlyph[item]];
                     metric.AdvanceWidth = longHorMetric.advanceWidth;
                     metric.Lsb = longHorMetric.lsb;
-                    c_h.Add(item, metric);
+                    charToMetrics.Add(item, metric);
                 }
-                else if (c_g[item] <= glyphNum)
+                else if (charToGlyph[item] <= glyphNum)
                 {
                     GlyphMetrics metric = new GlyphMetrics();
                     metric.AdvanceWidth = table.hMetrics[hmetricNum - 1].advanceWidth;
-                    metric.Lsb = table.leftSideBearings[c_g[item] - hmetricNum];
-                    c_h.Add(item, metric);
+                    metric.Lsb = table.leftSideBearings[charToGlyph[item] - hmetricNum];
+                    charToMetrics.Add(item, metric);
                 }
 
             }
-            return c_h;
+            return charToMetrics;
         }
 
         #endregion
