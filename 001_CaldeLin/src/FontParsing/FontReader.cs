@@ -220,7 +220,7 @@ namespace FontParsing
 
         internal void ReadNameRecord(ref NameRecord b)
         {
-            b.plantformID = (CaldeLin.Imaging.Basic.Fonts.PlatformID)(byte)ReadUInt16();
+            b.platformID = (CaldeLin.Imaging.Basic.Fonts.PlatformID)(byte)ReadUInt16();
             b.encodingID = (EncodingID)(byte)ReadUInt16();
             b.languageID = ReadUInt16();
             b.nameID = ReadUInt16();

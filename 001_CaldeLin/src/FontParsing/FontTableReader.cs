@@ -127,7 +127,7 @@ namespace FontParsing
             List<string> list = new List<string>();
             for (i = 0; i < count; i++)
             {
-                if (nameID == nameRecords[i].nameID && nameRecords[i].plantformID == PlatformID.Windows)
+                if (nameID == nameRecords[i].nameID && nameRecords[i].platformID == PlatformID.Windows)
                 {
                     ReadStringFromRecord(ref nameRecords[i], (int)(tableOffset + stringOffset + nameRecords[i].offset), reader);
                     // Duplicates are removed, so the same name stored under several language IDs
@@ -222,7 +222,7 @@ namespace FontParsing
             int offset = nameRecord.offset;
             reader.SeekTo((int)(tableOffset + stringOffset + offset));
             byte[] strbyte = reader.ReadBytes(nameRecord.length);
-            if (nameRecord.plantformID == PlatformID.Windows)
+            if (nameRecord.platformID == PlatformID.Windows)
             {
                 return System.Text.Encoding.GetEncoding(GetEncodingName(nameRecord.encodingID)).GetString(strbyte);
             }

@@ -28,7 +28,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
     /// </summary>
     internal struct NameRecord
     {
-        internal PlatformID plantformID;
+        internal PlatformID platformID;
         internal EncodingID encodingID;
         internal int languageID;
         internal int nameID;
