@@ -82,7 +82,7 @@ namespace FontParsing
             DataReader.Advance(b);
         }
 
-        internal void Jump(int b)
+        internal void SeekFromEnd(int b)
         {
             DataReader.SeekFromEnd(b);
         }
