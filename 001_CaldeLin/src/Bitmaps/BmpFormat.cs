@@ -148,45 +148,45 @@ namespace Bitmaps
 
         internal const uint FlagNone = 0;
 
-        internal const uint Flag10000 = 0x00010000;
+        internal const uint Indexed = 0x00010000;
 
-        internal const uint Flag20000 = 0x00020000;
+        internal const uint Gdi = 0x00020000;
         
-        internal const uint Flag40000 = 0x00040000;
+        internal const uint Alpha = 0x00040000;
 
-        internal const uint Flag80000 = 0x00080000;
+        internal const uint PAlpha = 0x00080000;
 
-        internal const uint Flag100000 = 0x00100000;
+        internal const uint Extended = 0x00100000;
 
-        internal const uint Flag200000 = 0x00200000;
+        internal const uint Canonical = 0x00200000;
 
-        internal const uint Combo30101 = 0x00030101;
+        internal const uint Format1bppIndexed = 0x00030101;
 
-        internal const uint Combo30302 = 0x00030402;
+        internal const uint Format4bppIndexed = 0x00030402;
 
-        internal const uint Combo30503 = 0x00030803;
+        internal const uint Format8bppIndexed = 0x00030803;
 
-        internal const uint Combo101004 = 0x00101004;
+        internal const uint Format16bppGrayScale = 0x00101004;
 
-        internal const uint Combo21005 = 0x00021005;
+        internal const uint Format16bppRgb555 = 0x00021005;
 
-        internal const uint Combo21006 = 0x00021006;
+        internal const uint Format16bppRgb565 = 0x00021006;
 
-        internal const uint Combo61007 = 0x00061007;
+        internal const uint Format16bppArgb1555 = 0x00061007;
 
-        internal const uint Combo21808 = 0x00021808;
+        internal const uint Format24bppRgb = 0x00021808;
 
-        internal const uint Combo22009 = 0x00022009;
+        internal const uint Format32bppRgb = 0x00022009;
 
-        internal const uint Combo261002 = 0x0026200A;
+        internal const uint Format32bppArgb = 0x0026200A;
 
-        internal const uint ComboE200B = 0x000E200B;
+        internal const uint Format32bppPArgb = 0x000E200B;
 
-        internal const uint Combo103E0C = 0x0010300C;
+        internal const uint Format48bppRgb = 0x0010300C;
 
-        internal const uint Combo340F0D = 0x0034400D;
+        internal const uint Format64bppArgb = 0x0034400D;
 
-        internal const uint Combo1C340E = 0x001C400E;
+        internal const uint Format64bppPArgb = 0x001C400E;
 
         /// <summary>
         /// This value decides how many header bytes follow and which header variant applies.
