@@ -23,22 +23,22 @@ namespace Bitmaps
         }
         
         // RasterImage convert to Bitmap
-        internal static Bitmap ToBitmap(RasterImage aouObj)
+        internal static Bitmap ToBitmap(RasterImage image)
         {
             // A null image is rejected before any bitmap is allocated.
-            if (aouObj == null)
+            if (image == null)
                 throw new ImageFormatException(6);
 
-            int iWidth = (int)aouObj.Width;
-            int iHeight = (int)aouObj.Height;
+            int iWidth = (int)image.Width;
+            int iHeight = (int)image.Height;
             Rectangle rect = new Rectangle(0, 0, iWidth, iHeight);
-            byte[] buffer = aouObj.GetData();
+            byte[] buffer = image.GetData();
             // The source row stride may differ from the destination row length. Each copy loop
             // therefore uses the smaller of the two, so it stays inside both rows.
-            int stride = (int)aouObj.GetRowStride();
+            int stride = (int)image.GetRowStride();
             Bitmap loadedImage = null;
 
-            if (aouObj.ImageMode == ImageMode.RGB888 || aouObj.ImageMode == ImageMode.BGR888)
+            if (image.ImageMode == ImageMode.RGB888 || image.ImageMode == ImageMode.BGR888)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format24bppRgb);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -48,13 +48,13 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 24);
                 // GDI+ 24 bpp stores each pixel in memory as B,G,R, so BGR888 rows can be copied
                 // byte for byte.
-                if (aouObj.ImageMode == ImageMode.BGR888)
+                if (image.ImageMode == ImageMode.BGR888)
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
                         // When UpsideDown is set, source row i lands on destination row
                         // height-1-i. Otherwise the rows keep their order.
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < Math.Min(stride, dataLength); j++)
                         {
                             Marshal.WriteByte(scan0, index + j, buffer[i * stride + j]);
@@ -65,7 +65,7 @@ namespace Bitmaps
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < iWidth; j++)
                         {
                             // Swaps bytes 0 and 2 of each pixel to turn R,G,B into the B,G,R
@@ -84,10 +84,10 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.ABGR8888 ||
-                     aouObj.ImageMode == ImageMode.ARGB8888 ||
-                     aouObj.ImageMode == ImageMode.BGRA8888 ||
-                     aouObj.ImageMode == ImageMode.RGBA8888)
+            else if (image.ImageMode == ImageMode.ABGR8888 ||
+                     image.ImageMode == ImageMode.ARGB8888 ||
+                     image.ImageMode == ImageMode.BGRA8888 ||
+                     image.ImageMode == ImageMode.RGBA8888)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format32bppArgb);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -95,11 +95,11 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 32);
                 // GDI+ 32 bpp ARGB is stored in memory as B,G,R,A. Each branch below rearranges
                 // the four source bytes into that order.
-                if (aouObj.ImageMode == ImageMode.ABGR8888)// Bitmap argb
+                if (image.ImageMode == ImageMode.ABGR8888)// Bitmap argb
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < iWidth; j++)
                         {
                             // Source bytes 1,2,3 become destination bytes 0,1,2, and source byte 0
@@ -115,11 +115,11 @@ namespace Bitmaps
                         }
                     }
                 }
-                else if (aouObj.ImageMode == ImageMode.ARGB8888)//Bitmap bgra
+                else if (image.ImageMode == ImageMode.ARGB8888)//Bitmap bgra
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < iWidth; j++)
                         {
                             // The four bytes of each pixel are reversed, so source byte 0 ends up
@@ -135,11 +135,11 @@ namespace Bitmaps
                         }
                     }
                 }
-                else if (aouObj.ImageMode == ImageMode.BGRA8888)
+                else if (image.ImageMode == ImageMode.BGRA8888)
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         // BGRA8888 already matches the GDI+ memory order, so whole rows are copied
                         // without reordering.
                         for (int j = 0; j < Math.Min(stride, dataLength); j++)
@@ -152,7 +152,7 @@ namespace Bitmaps
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < iWidth; j++)
                         {
                             // Swaps bytes 0 and 2 of each pixel and leaves byte 1 and byte 3 in
@@ -170,24 +170,24 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.Indexed1bpp ||
-                     aouObj.ImageMode == ImageMode.Indexed4bpp ||
-                     aouObj.ImageMode == ImageMode.Indexed8bpp)
+            else if (image.ImageMode == ImageMode.Indexed1bpp ||
+                     image.ImageMode == ImageMode.Indexed4bpp ||
+                     image.ImageMode == ImageMode.Indexed8bpp)
             {
                 int dataLength = 0;
-                if (aouObj.ImageMode == ImageMode.Indexed1bpp)
+                if (image.ImageMode == ImageMode.Indexed1bpp)
                 {
                     loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format1bppIndexed);
                     // At 1 bpp, 8 pixels share a byte. For example, width 33 gives ((33 + 31) /
                     // 32) * 4 = 8 bytes per row.
                     dataLength = GetAlignedLineBytes(iWidth, 1);
                 }
-                else if (aouObj.ImageMode == ImageMode.Indexed4bpp)
+                else if (image.ImageMode == ImageMode.Indexed4bpp)
                 {
                     loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format4bppIndexed);
                     dataLength = GetAlignedLineBytes(iWidth, 4);
                 }
-                else if (aouObj.ImageMode == ImageMode.Indexed8bpp)
+                else if (image.ImageMode == ImageMode.Indexed8bpp)
                 {
                     loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format8bppIndexed);
                     dataLength = GetAlignedLineBytes(iWidth, 8);
@@ -201,9 +201,9 @@ namespace Bitmaps
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
                 IntPtr scan0 = data.Scan0;
                 int index, ptr_index;
-                for (index = 0; index < aouObj.Height; index++)
+                for (index = 0; index < image.Height; index++)
                 {
-                    ptr_index = (aouObj.UpsideDown ? (int)aouObj.Height - index - 1 : index) * dataLength;
+                    ptr_index = (image.UpsideDown ? (int)image.Height - index - 1 : index) * dataLength;
                     // Index bits are copied as raw bytes. The packing of pixels within a byte is
                     // taken unchanged from the source.
                     for (int j = 0; j < Math.Min(stride, dataLength); j++)
@@ -215,8 +215,8 @@ namespace Bitmaps
 
                 // Entries are written up to colors.Length. The palette must therefore not hold
                 // more colors than the format allows: 2, 16 or 256.
-                RColor[] colors = aouObj.GetPaletteColors();
-                if (aouObj.Palette.NumberOfColors > 0)
+                RColor[] colors = image.GetPaletteColors();
+                if (image.Palette.NumberOfColors > 0)
                 {
                     // Bitmap.Palette returns a copy. It must be edited and then assigned back, or
                     // the changes are lost.
@@ -229,7 +229,7 @@ namespace Bitmaps
                     loadedImage.Palette = colorPalette;
                 }    
             }
-            else if (aouObj.ImageMode == ImageMode.GrayScale8bpp)
+            else if (image.ImageMode == ImageMode.GrayScale8bpp)
             {
                 int dataLength = 0;
                 // GDI+ has no 8-bit grayscale format that can be drawn, so an indexed bitmap with
@@ -239,9 +239,9 @@ namespace Bitmaps
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
                 IntPtr scan0 = data.Scan0;
                 int index, ptr_index;
-                for (index = 0; index < aouObj.Height; index++)
+                for (index = 0; index < image.Height; index++)
                 {
-                    ptr_index = (aouObj.UpsideDown ? (int)aouObj.Height - index - 1 : index) * dataLength;
+                    ptr_index = (image.UpsideDown ? (int)image.Height - index - 1 : index) * dataLength;
                     for (int j = 0; j < Math.Min(stride, dataLength); j++)
                     {
                         Marshal.WriteByte(scan0, ptr_index + j, buffer[index * stride + j]);
@@ -258,9 +258,9 @@ namespace Bitmaps
                 }// build gray palette
                 loadedImage.Palette = colorPalette;
             }
-            else if (aouObj.ImageMode == ImageMode.XRGB8888 ||
-                     aouObj.ImageMode == ImageMode.XBGR8888 ||
-                     aouObj.ImageMode == ImageMode.RGB0888)
+            else if (image.ImageMode == ImageMode.XRGB8888 ||
+                     image.ImageMode == ImageMode.XBGR8888 ||
+                     image.ImageMode == ImageMode.RGB0888)
             {
                 // Format32bppRgb ignores the fourth byte, so whatever value ends up there does not
                 // affect how the image is drawn.
@@ -268,11 +268,11 @@ namespace Bitmaps
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
                 IntPtr scan0 = data.Scan0;
                 int dataLength = GetAlignedLineBytes(iWidth, 32);
-                if (aouObj.ImageMode == ImageMode.XBGR8888)// Bitmap argb
+                if (image.ImageMode == ImageMode.XBGR8888)// Bitmap argb
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < iWidth; j++)
                         {
                             // Same byte reordering as the ABGR8888 case: source byte 0 moves to
@@ -292,7 +292,7 @@ namespace Bitmaps
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < iWidth; j++)
                         {
                             // The four bytes are reversed, as for ARGB8888. RGB0888 also takes
@@ -310,17 +310,17 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.RGB565 || aouObj.ImageMode == ImageMode.BGR565)
+            else if (image.ImageMode == ImageMode.RGB565 || image.ImageMode == ImageMode.BGR565)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format16bppRgb565);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
                 IntPtr scan0 = data.Scan0;
                 int dataLength = GetAlignedLineBytes(iWidth, 16);
-                if (aouObj.ImageMode == ImageMode.BGR565)
+                if (image.ImageMode == ImageMode.BGR565)
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < iWidth; j++)
                         {
                             // Bits of the two source bytes are redistributed into the RGB565
@@ -341,7 +341,7 @@ namespace Bitmaps
                 {
                     for (int i = 0; i < iHeight; i++)
                     {
-                        int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                        int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                         for (int j = 0; j < iWidth; j++)
                         {
                             // The two bytes of each pixel are swapped. This turns a
@@ -358,7 +358,7 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.RGB555)
+            else if (image.ImageMode == ImageMode.RGB555)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format16bppRgb555);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -366,7 +366,7 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 16);
                 for (int i = 0; i < iHeight; i++)
                 {
-                    int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                    int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                     for (int j = 0; j < iWidth; j++)
                     {
                         // Same two-byte swap as the 565 case. The bit layout within the 16-bit
@@ -381,7 +381,7 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.ARGB1555)
+            else if (image.ImageMode == ImageMode.ARGB1555)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format16bppArgb1555);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -389,7 +389,7 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 16);
                 for (int i = 0; i < iHeight; i++)
                 {
-                    int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                    int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                     for (int j = 0; j < iWidth; j++)
                     {
                         Marshal.WriteByte(scan0, index + j * 2, buffer[i * stride + j * 2 + 1]);
@@ -402,7 +402,7 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.GrayScale16bpp)
+            else if (image.ImageMode == ImageMode.GrayScale16bpp)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format16bppGrayScale);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -410,7 +410,7 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 16);
                 for (int i = 0; i < iHeight; i++)
                 {
-                    int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                    int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                     for (int j = 0; j < iWidth; j++)
                     {
                         // The byte pair of each 16-bit gray sample is swapped into low-byte-first
@@ -425,7 +425,7 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.ARGB4444)
+            else if (image.ImageMode == ImageMode.ARGB4444)
             {
                 // ARGB4444 has no GDI+ equivalent, so each pixel is widened to 32 bpp. The
                 // destination row is twice as long as the source pixel data.
@@ -435,7 +435,7 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 32);
                 for (int i = 0; i < iHeight; i++)
                 {
-                    int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                    int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                     for (int j = 0; j < iWidth; j++)
                     {
                         byte low = buffer[i * stride + j * 2];
@@ -451,7 +451,7 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.RGB48bpp)
+            else if (image.ImageMode == ImageMode.RGB48bpp)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format48bppRgb);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -461,7 +461,7 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 48);
                 for (int i = 0; i < iHeight; i++)
                 {
-                    int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                    int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                     for (int j = 0; j < iWidth; j++)
                     {
                         for (int k = 0; k < 6; k++)
@@ -478,7 +478,7 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.ARGB64bpp)
+            else if (image.ImageMode == ImageMode.ARGB64bpp)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format64bppArgb);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -486,7 +486,7 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 64);
                 for (int i = 0; i < iHeight; i++)
                 {
-                    int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                    int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                     for (int j = 0; j < iWidth; j++)
                     {
                         for (int k = 0; k < 8; k++)
@@ -503,7 +503,7 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.PARGB8888)
+            else if (image.ImageMode == ImageMode.PARGB8888)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format32bppPArgb);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -511,7 +511,7 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 32);
                 for (int i = 0; i < iHeight; i++)
                 {
-                    int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                    int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                     for (int j = 0; j < iWidth; j++)
                     {
                         for (int k = 0; k < 4; k++)
@@ -528,7 +528,7 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
             }
-            else if (aouObj.ImageMode == ImageMode.PARGB64bpp)
+            else if (image.ImageMode == ImageMode.PARGB64bpp)
             {
                 loadedImage = new Bitmap(iWidth, iHeight, PixelFormat.Format64bppPArgb);
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
@@ -536,7 +536,7 @@ namespace Bitmaps
                 int dataLength = GetAlignedLineBytes(iWidth, 64);
                 for (int i = 0; i < iHeight; i++)
                 {
-                    int index = (aouObj.UpsideDown ? iHeight - i - 1 : i) * dataLength;
+                    int index = (image.UpsideDown ? iHeight - i - 1 : i) * dataLength;
                     for (int j = 0; j < iWidth; j++)
                     {
                         for (int k = 0; k < 8; k++)
@@ -556,16 +556,16 @@ namespace Bitmaps
             {
                 // Any other mode gets its GDI+ format from PixelFormatMap, and its rows are copied
                 // as raw bytes without reordering.
-                loadedImage = new Bitmap(iWidth, iHeight, (PixelFormat)(PixelFormatMap.PixelFormats[aouObj.ImageMode]));
+                loadedImage = new Bitmap(iWidth, iHeight, (PixelFormat)(PixelFormatMap.PixelFormats[image.ImageMode]));
                 BitmapData data = loadedImage.LockBits(rect, ImageLockMode.ReadWrite, loadedImage.PixelFormat);
                 IntPtr scan0 = data.Scan0;
                 // Here the row length comes from the locked bitmap itself instead of being
                 // computed, so any pixel format's stride is honored.
                 int dataLength = data.Stride;
                 int index, ptr_index;
-                for (index = 0; index < aouObj.Height; index++)
+                for (index = 0; index < image.Height; index++)
                 {
-                    ptr_index = (aouObj.UpsideDown ? (int)aouObj.Height - index - 1 : index) * dataLength;
+                    ptr_index = (image.UpsideDown ? (int)image.Height - index - 1 : index) * dataLength;
                     for (int j = 0; j < Math.Min(stride, dataLength); j++)
                     {
                         Marshal.WriteByte(scan0, ptr_index + j, buffer[index * stride + j]);
@@ -573,10 +573,10 @@ namespace Bitmaps
                 }
                 loadedImage.UnlockBits(data);
 
-                RColor[] colors = aouObj.GetPaletteColors();
+                RColor[] colors = image.GetPaletteColors();
                 // Palette handling is the same as for the indexed modes. Formats without a palette
                 // report zero colors and skip this step.
-                if (aouObj.Palette.NumberOfColors > 0)
+                if (image.Palette.NumberOfColors > 0)
                 {
                     ColorPalette colorPalette = loadedImage.Palette;
                     for (int index1 = 0; index1 < colors.Length; index1++)
@@ -588,10 +588,10 @@ namespace Bitmaps
             }
             // The resolution is converted to per-inch values because Bitmap.SetResolution takes
             // DPI.
-            if (loadedImage != null && aouObj.Resolution != null)
+            if (loadedImage != null && image.Resolution != null)
             {
-                float horizontalRes = aouObj.Resolution.GetX(CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Inch);
-                float verticalRes = aouObj.Resolution.GetY(CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Inch);
+                float horizontalRes = image.Resolution.GetX(CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Inch);
+                float verticalRes = image.Resolution.GetY(CaldeLin.Imaging.Raster.Inner.Core.ResolutionUnit.Inch);
                 loadedImage.SetResolution(horizontalRes, verticalRes);
             }
 
