@@ -27,7 +27,7 @@ namespace Bitmaps
         {
             // A null image is rejected before any bitmap is allocated.
             if (image == null)
-                throw new ImageFormatException(6);
+                throw new ImageFormatException(ErrorCodes.NullObject);
 
             int iWidth = (int)image.Width;
             int iHeight = (int)image.Height;
