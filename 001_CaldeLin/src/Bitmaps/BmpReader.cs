@@ -65,7 +65,7 @@ namespace Bitmaps
 			{
 				throw new System.Exception("Feature Unsupported: Compression = " + bitmap.Header.Compression);
 			}
-			fileIO.SeekBegin((long)(14 + headerSize));
+			fileIO.SeekBegin((long)(FileHeader.HeaderSize + headerSize));
 			if (bitmap.Header.BitCount <= 8)
 			{
 				bitmap.ColorTable = new PaletteEntry[1 << (int)bitmap.Header.BitCount];
