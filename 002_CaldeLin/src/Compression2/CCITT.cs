@@ -1,4 +1,4 @@
-namespace Compression2
+namespace Lzw
 {
 	using System;
 	using System.Collections.Generic;

@@ -33,7 +33,7 @@ namespace CaldeLin.Imaging.Basic.Codec
                 // starting value is the input length.
                 int[] outlen = new int[1];
                 outlen[0] = buf.Length;
-                byte[] destBytes = Compression2.LzwCodec.DecodeLzw(buf, outlen);
+                byte[] destBytes = Lzw.LzwCodec.DecodeLzw(buf, outlen);
 
                 // A zero or negative reported length gives an empty result rather than null.
                 if (outlen[0] <= 0)
@@ -87,7 +87,7 @@ namespace CaldeLin.Imaging.Basic.Codec
                 int[] outlen = new int[1];
                 // The length passed in is that of the slice being decoded.
                 outlen[0] = length;
-                byte[] destBytes = Compression2.LzwCodec.DecodeLzw(src, outlen);
+                byte[] destBytes = Lzw.LzwCodec.DecodeLzw(src, outlen);
 
                 if (outlen[0] <= 0)
                 {

@@ -26,7 +26,7 @@ namespace CaldeLin.Imaging.Basic.Codec
             // failure throws to the caller, unlike the ranged overload, which returns null.
             int[] outlen = new int[1];
             outlen[0] = buf.Length;
-            byte[] destBytes = Compression2.LzwCodec.EncodeCore(buf, outlen);
+            byte[] destBytes = Lzw.LzwCodec.EncodeCore(buf, outlen);
 
             if (outlen[0] <= 0)
             {
@@ -71,7 +71,7 @@ namespace CaldeLin.Imaging.Basic.Codec
                 int[] outlen = new int[1];
                 // The slice length is passed in, not the whole buffer's length.
                 outlen[0] = src.Length;
-                byte[] destBytes = Compression2.LzwCodec.EncodeCore(src, outlen);
+                byte[] destBytes = Lzw.LzwCodec.EncodeCore(src, outlen);
 
                 if (outlen[0] <= 0)
                 {
