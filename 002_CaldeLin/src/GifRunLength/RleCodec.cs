@@ -1,4 +1,4 @@
-namespace GifRunLength
+namespace PackBits
 {
     using System;
     using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 
 using CaldeLin.Imaging.Basic.Codec.Inner.Core;
-using GifRunLength;
+using PackBits;
 
 namespace CaldeLin.Imaging.Basic.Codec
 {
