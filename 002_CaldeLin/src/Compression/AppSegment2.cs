@@ -7,9 +7,9 @@ namespace Compression
     /// <summary>
     /// Application marker
     /// </summary>
-    class AppSegment2 : MarkerSegment
+    class AppMarker : MarkerSegment
     {
-        internal AppSegment2(CaldeLin.Imaging.Basic.Codec.Inner.Spec.jpg.JPGMarker m) : base(m)
+        internal AppMarker(CaldeLin.Imaging.Basic.Codec.Inner.Spec.jpg.JPGMarker m) : base(m)
         {
         }
 

@@ -9,12 +9,12 @@ namespace Compression
     /// <summary>
     /// Huffman tables
     /// </summary>
-    class HuffmanSegment2 : MarkerSegment
+    class HuffmanMarker : MarkerSegment
     {
         /// <summary>
         /// Initialize
         /// </summary>
-        internal HuffmanSegment2()
+        internal HuffmanMarker()
             : base(CaldeLin.Imaging.Basic.Codec.Inner.Spec.jpg.JPGMarker.DHT)
         {
             Tables = null;

@@ -79,7 +79,7 @@ namespace Compression
                 }
                 else if (value == (ushort)JPGMarker.DHT)
                 {
-                    marker = new HuffmanSegment2();
+                    marker = new HuffmanMarker();
                     return marker;
                 }
                 else if (value == (ushort)JPGMarker.COM)
@@ -110,7 +110,7 @@ namespace Compression
                 }
                 else if (value >= (ushort)JPGMarker.APP0 && value <= (ushort)JPGMarker.APP15)
                 {
-                    marker = new AppSegment2((JPGMarker)value);
+                    marker = new AppMarker((JPGMarker)value);
                     return marker;
                 }
                 else
