@@ -5,30 +5,31 @@ using System.IO;
 namespace Compression
 {
     /// <summary>
-    /// Comment class
+    /// Restart interval (DRI) marker
     /// </summary>
-    internal class CommentMarker : MarkerSegment
+    internal class RestartIntervalMarker : MarkerSegment
     {
        
         /// <summary>
-        /// Lc – Comment field length
+        /// Lr – Restart interval segment length
         /// </summary>
-        internal ushort CommentLength;
+        internal ushort SegmentLength;
         /// <summary>
-        /// Ri – Comment value
+        /// Ri – Restart interval
         /// </summary>
-        internal ushort CommentParam; 
+        internal ushort RestartInterval; 
 
         /// <summary>
         /// Constructor
         /// </summary>
-        internal CommentMarker()
+        internal RestartIntervalMarker()
             : base(CaldeLin.Imaging.Basic.Codec.Inner.Spec.jpg.JPGMarker.COM)
         {
+            // The code given is COM, not DRI, so Describe and the scanner's messages show COM.
         }
 
         /// <summary>
-        /// Make a comment object with the data comming from the given iStrm
+        /// Make a restart interval object with the data comming from the given iStrm
         /// </summary>
         /// <param name="o">The given r/w stream</param>
         /// <returns>!0 - No data, 0 - Fine</returns>
@@ -38,14 +39,14 @@ namespace Compression
             // is expected to be exactly four bytes long.
             try
             {
-                // Read the length of comment
-                CommentLength = ReadUInt16Checked(o);
+                // Read the length of the segment
+                SegmentLength = ReadUInt16Checked(o);
 
-                // Read the comment value
-                CommentParam = ReadUInt16Checked(o);
+                // Read the restart interval
+                RestartInterval = ReadUInt16Checked(o);
 
                 // Assign to Lst the length of the Segment, plus two bytes holding the marker id
-                Length = CommentLength + 2;
+                Length = SegmentLength + 2;
             }
             catch (Exception)
             {
@@ -70,8 +71,8 @@ namespace Compression
 
             // Add values
             sBuf.Append("Marker:    " + Code.ToString() + "\n");
-            sBuf.Append("Lr:        " + CommentLength + "\n");
-            sBuf.Append("Ri:        " + CommentParam + "\n");
+            sBuf.Append("Lr:        " + SegmentLength + "\n");
+            sBuf.Append("Ri:        " + RestartInterval + "\n");
             return sBuf.ToString();
         }
     }

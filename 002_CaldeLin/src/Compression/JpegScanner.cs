@@ -74,7 +74,7 @@ namespace Compression
                 }
                 else if (value == (ushort)JPGMarker.DRI)
                 {
-                    marker = new CommentMarker();
+                    marker = new RestartIntervalMarker();
                     return marker;
                 }
                 else if (value == (ushort)JPGMarker.DHT)
