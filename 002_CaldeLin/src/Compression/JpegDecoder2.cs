@@ -760,8 +760,8 @@ namespace Compression
 								info = decoder.BlockStarted;
 								if (decoder.Context.ScanComponentCount == 1)
 								{
-									info.MinCode = 1;
-									info.MaxCode = 1;
+									info.HorizontalSampling = 1;
+									info.VerticalSampling = 1;
 								}
 							}
 							else if (component == 1)
@@ -780,9 +780,9 @@ namespace Compression
 							{
 								info = decoder.BlockStarted;
 							}
-							for (short blockRow = 0; blockRow < info.MaxCode; blockRow++)
+							for (short blockRow = 0; blockRow < info.VerticalSampling; blockRow++)
 							{
-								for (short blockColumn = 0; blockColumn < info.MinCode; blockColumn++)
+								for (short blockColumn = 0; blockColumn < info.HorizontalSampling; blockColumn++)
 								{
 									int index;
 									if ((decoder.Context.ApproxLow & 240) != 0)
@@ -886,8 +886,8 @@ namespace Compression
 				width++;
 			}
 			JpegDecoder2.SetupComponents(finalScan, decoder.BlockStarted, decoder.BlockEnded, decoder.ErrorOccurred, decoder.Completed, decoder);
-			decoder.BlockStarted.MinCode = (short)decoder.Reader.ComponentOneHorizontal;
-			decoder.BlockStarted.MaxCode = (short)decoder.Reader.ComponentOneVertical;
+			decoder.BlockStarted.HorizontalSampling = (short)decoder.Reader.ComponentOneHorizontal;
+			decoder.BlockStarted.VerticalSampling = (short)decoder.Reader.ComponentOneVertical;
 			int outputRow = 0;
 			while (outputRow < decoder.Reader.Width)
 			{
@@ -921,13 +921,13 @@ namespace Compression
 						{
 							info = decoder.BlockStarted;
 						}
-						for (short blockRow = 0; blockRow < info.MaxCode; blockRow++)
+						for (short blockRow = 0; blockRow < info.VerticalSampling; blockRow++)
 						{
 							if (blockRow != 0)
 							{
-								info.Width -= info.MinCode * 8;
+								info.Width -= info.HorizontalSampling * 8;
 							}
-							for (short blockColumn = 0; blockColumn < info.MinCode; blockColumn++)
+							for (short blockColumn = 0; blockColumn < info.HorizontalSampling; blockColumn++)
 							{
 								short[] quantization = info.Sizes;
 								int index = (outputRow + (int)blockRow * 8) * paddedWidth + (columnStart * 8 + (int)blockColumn * 64) + (int)component * paddedWidth * planeHeight;
@@ -935,7 +935,7 @@ namespace Compression
 								{
 									decoder.LengthCodes[(int)JpegDecoder2.ZigZagOrder[k]] = (short)(coefficients[index++] * quantization[k]);
 								}
-								JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + (int)blockRow * width * 8, width * (int)info.MinCode / decoder.Reader.ComponentOneHorizontal, decoder);
+								JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + (int)blockRow * width * 8, width * (int)info.HorizontalSampling / decoder.Reader.ComponentOneHorizontal, decoder);
 								info.Width += 8;
 							}
 						}
@@ -1354,8 +1354,8 @@ namespace Compression
 			{
 				first.Sizes = decoder.Model.ComponentOneQuantTable == 1 ? decoder.SymbolOffsets : decoder.Model.ComponentOneQuantTable == 2 ? decoder.SymbolCodes : decoder.SymbolLimits;
 			}
-			first.MinCode = (short)decoder.Reader.ComponentOneHorizontal;
-			first.MaxCode = (short)decoder.Reader.ComponentOneVertical;
+			first.HorizontalSampling = (short)decoder.Reader.ComponentOneHorizontal;
+			first.VerticalSampling = (short)decoder.Reader.ComponentOneVertical;
 			if ((decoder.Context.ComponentOneTables >> 4 & 15) == 0)
 			{
 				first.DcTable = decoder.MainTable;
@@ -1397,8 +1397,8 @@ namespace Compression
 			{
 				second.Sizes = decoder.Model.ComponentTwoQuantTable == 1 ? decoder.SymbolOffsets : decoder.Model.ComponentTwoQuantTable == 2 ? decoder.SymbolCodes : decoder.SymbolLimits;
 			}
-			second.MinCode = (short)decoder.Reader.ComponentTwoHorizontal;
-			second.MaxCode = (short)decoder.Reader.ComponentTwoVertical;
+			second.HorizontalSampling = (short)decoder.Reader.ComponentTwoHorizontal;
+			second.VerticalSampling = (short)decoder.Reader.ComponentTwoVertical;
 			if ((decoder.Context.ComponentTwoTables >> 4 & 15) == 0)
 			{
 				second.DcTable = decoder.MainTable;
@@ -1440,8 +1440,8 @@ namespace Compression
 			{
 				third.Sizes = decoder.Model.ComponentThreeQuantTable == 1 ? decoder.SymbolOffsets : decoder.Model.ComponentThreeQuantTable == 2 ? decoder.SymbolCodes : decoder.SymbolLimits;
 			}
-			third.MinCode = (short)decoder.Reader.ComponentThreeHorizontal;
-			third.MaxCode = (short)decoder.Reader.ComponentThreeVertical;
+			third.HorizontalSampling = (short)decoder.Reader.ComponentThreeHorizontal;
+			third.VerticalSampling = (short)decoder.Reader.ComponentThreeVertical;
 			if ((decoder.Context.ComponentThreeTables >> 4 & 15) == 0)
 			{
 				third.DcTable = decoder.MainTable;
@@ -1481,8 +1481,8 @@ namespace Compression
 			{
 				fourth.Sizes = decoder.Model.ComponentFourQuantTable == 1 ? decoder.SymbolOffsets : decoder.Model.ComponentFourQuantTable == 2 ? decoder.SymbolCodes : decoder.SymbolLimits;
 			}
-			fourth.MinCode = (short)decoder.Reader.ComponentFourHorizontal;
-			fourth.MaxCode = (short)decoder.Reader.ComponentFourVertical;
+			fourth.HorizontalSampling = (short)decoder.Reader.ComponentFourHorizontal;
+			fourth.VerticalSampling = (short)decoder.Reader.ComponentFourVertical;
 			if ((decoder.Context.SpectralEnd & 15) == 0)
 			{
 				fourth.DcTable = decoder.MainTable;
@@ -1997,8 +1997,8 @@ namespace Compression
 								info = decoder.BlockStarted;
 								if (decoder.Context.ScanComponentCount == 1)
 								{
-									info.MinCode = 1;
-									info.MaxCode = 1;
+									info.HorizontalSampling = 1;
+									info.VerticalSampling = 1;
 								}
 							}
 							else if (component == 1)
@@ -2017,16 +2017,16 @@ namespace Compression
 							{
 								info = decoder.BlockStarted;
 							}
-							for (short blockRow = 0; blockRow < info.MaxCode; blockRow++)
+							for (short blockRow = 0; blockRow < info.VerticalSampling; blockRow++)
 							{
 								if (blockRow != 0)
 								{
-									info.Width -= info.MinCode * 8;
+									info.Width -= info.HorizontalSampling * 8;
 								}
-								for (short blockColumn = 0; blockColumn < info.MinCode; blockColumn++)
+								for (short blockColumn = 0; blockColumn < info.HorizontalSampling; blockColumn++)
 								{
 									JpegDecoder2.DecodeBlock(info, decoder);
-									JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + (int)blockRow * width * 8, width * (int)info.MinCode / horizontalSampling, decoder);
+									JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + (int)blockRow * width * 8, width * (int)info.HorizontalSampling / horizontalSampling, decoder);
 									info.Width += 8;
 								}
 								if (decoder.Checksum + 400 >= bytesRead)
@@ -2211,19 +2211,19 @@ namespace Compression
 
 		private static int DecodeComponentBlocks(FrameInfo info, int width, FileIOMgr input, Decoder decoder)
 		{
-			for (int blockRow = 0; blockRow < (int)info.MaxCode; blockRow++)
+			for (int blockRow = 0; blockRow < (int)info.VerticalSampling; blockRow++)
 			{
 				if (blockRow != 0)
 				{
-					info.Width -= (int)(info.MinCode * 8);
+					info.Width -= (int)(info.HorizontalSampling * 8);
 				}
-				for (int blockColumn = 0; blockColumn < (int)info.MinCode; blockColumn++)
+				for (int blockColumn = 0; blockColumn < (int)info.HorizontalSampling; blockColumn++)
 				{
 					if (JpegDecoder2.DecodeBlock(info, decoder) < 0)
 					{
 						return -13;
 					}
-					JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + blockRow * width * 8, width * (int)info.MinCode / decoder.Reader.ComponentOneHorizontal, decoder);
+					JpegDecoder2.InverseDct(decoder.LengthCodes, info.Payload, info.Width + blockRow * width * 8, width * (int)info.HorizontalSampling / decoder.Reader.ComponentOneHorizontal, decoder);
 					info.Width += 8;
 					if (decoder.BitOffset != 0)
 					{

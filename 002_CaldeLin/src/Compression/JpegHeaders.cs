@@ -56,8 +56,8 @@ namespace Compression {
         internal byte[] Payload;
         internal short[] Codes;
         internal short[] Sizes;
-        internal short MinCode;
-        internal short MaxCode;
+        internal short HorizontalSampling;
+        internal short VerticalSampling;
         internal int Index;
         internal HuffmanCodeTable DcTable;
         internal HuffmanCodeTable AcTable;
