@@ -30,8 +30,8 @@ namespace Checksums
 		{
 			uint num = this.checksum & 65535u;
 			uint num2 = this.checksum >> 16;
-			num = (num + (uint)(value & 255)) % 65521u;
-			num2 = (num + num2) % 65521u;
+			num = (num + (uint)(value & 255)) % Modulus;
+			num2 = (num + num2) % Modulus;
 			this.checksum = (num2 << 16) + num;
 		}
 
@@ -81,8 +81,8 @@ namespace Checksums
 					num += (uint)(buffer[offset++] & 255);
 					num2 += num;
 				}
-				num %= 65521u;
-				num2 %= 65521u;
+				num %= Modulus;
+				num2 %= Modulus;
 			}
 			this.checksum = (num2 << 16 | num);
 		}

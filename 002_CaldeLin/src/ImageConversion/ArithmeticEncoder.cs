@@ -59,7 +59,7 @@ namespace ImageConversion
 					}
 				}
 				if (typicalPrediction) {
-					ArithmeticEncoder.EncodeBit (state, contexts, 39717u, sltp);
+					ArithmeticEncoder.EncodeBit (state, contexts, ContextBase, sltp);
 					if (ltp != 0) {
 						continue;
 					}
@@ -249,9 +249,9 @@ namespace ImageConversion
 		/// </summary>
 		internal static void PutByte(EncoderState state)
 		{
-			if (state.chunkPosition == 20480) {
+			if (state.chunkPosition == EncoderState.ChunkSize) {
 				state.chunks.Add (state.currentChunk);
-				state.currentChunk = new byte[20480];
+				state.currentChunk = new byte[EncoderState.ChunkSize];
 				state.chunkPosition = 0;
 			}
 			byte[] chunk = state.currentChunk;

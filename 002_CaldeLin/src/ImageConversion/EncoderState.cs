@@ -33,7 +33,7 @@ namespace ImageConversion
 			state.byteCount = -1;
 			state.pendingByte = 0;
 			state.chunkPosition = 0;
-			state.currentChunk = new byte[20480];
+			state.currentChunk = new byte[ChunkSize];
 			state.chunks = new List<byte[]> ();
 			state.output = null;
 		}

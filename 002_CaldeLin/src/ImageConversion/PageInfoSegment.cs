@@ -12,11 +12,11 @@ namespace ImageConversion
 		internal PageInfoSegment(uint segmentNumber) : base(segmentNumber, JB2SegmentType.PageInformation)
 		{
 			// The header records only the data part; ComputeDataLength adds the header's own size.
-			base.Header.DataLength = 19u;
+			base.Header.DataLength = DataSize;
 		}
 		internal override int ComputeDataLength()
 		{
-			return base.Header.GetSize() + 19;
+			return base.Header.GetSize() + DataSize;
 		}
 		/// <summary>
 		/// The field order here is the byte order on disk, and the fields must add up to the 19
