@@ -89,8 +89,8 @@ namespace ImageConversion
             pageInfo.Header.PageAssociation = 1;
             pageInfo.Width = (uint)intWidth;
             pageInfo.Height = (uint)intHeight;
-            pageInfo.XRes = xres != 0 ? (uint)(uint)(xres * 100.0 / 2.54 + 0.5) : Jbig2Compressor.DefaultXPixelsPerMeter;
-            pageInfo.YRes = yres != 0 ? (uint)(uint)(yres * 100.0 / 2.54 + 0.5) : Jbig2Compressor.DefaultYPixelsPerMeter;
+            pageInfo.XRes = xres != 0 ? (uint)(xres * 100.0 / 2.54 + 0.5) : Jbig2Compressor.DefaultXPixelsPerMeter;
+            pageInfo.YRes = yres != 0 ? (uint)(yres * 100.0 / 2.54 + 0.5) : Jbig2Compressor.DefaultYPixelsPerMeter;
             pageInfo.IsLossLess = true;
             segNum++;
             EncoderState arithCoder = new EncoderState();

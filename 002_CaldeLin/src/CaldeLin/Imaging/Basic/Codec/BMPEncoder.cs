@@ -57,7 +57,7 @@ namespace CaldeLin.Imaging.Basic.Codec
                 throw new Exception("Unmatched Image Mode: " + image.GetImageMode().ToString());
             }
             ImageMode mode = ImageMode.Bitmap;
-            REImage bitmap = (REImage)(image);
+            REImage bitmap = image;
             int width = bitmap.GetWidth();
             int height = bitmap.GetHeight();
             byte[] data = bitmap.GetImageDataBytes();
