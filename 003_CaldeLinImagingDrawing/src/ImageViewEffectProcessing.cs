@@ -64,7 +64,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing AlphToValue() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing AlphToValue() :" + ex.Message);
             }
         }
         /// <summary>
@@ -108,7 +108,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing AlphMultiValue() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing AlphMultiValue() :" + ex.Message);
             }
         }
         /// <summary>
@@ -137,7 +137,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing AlphAddValue() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing AlphAddValue() :" + ex.Message);
             }
         }
         /// <summary>
@@ -197,7 +197,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing AlphCelling() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing AlphCelling() :" + ex.Message);
             }
         }
         /// <summary>
@@ -225,7 +225,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing AlphFloor() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing AlphFloor() :" + ex.Message);
             }
         
         }
@@ -260,7 +260,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing AlphInvert() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing AlphInvert() :" + ex.Message);
             }
         }
         /// <summary>
@@ -307,7 +307,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing PictureTailor() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing PictureTailor() :" + ex.Message);
             }
         }
         /// <summary>
@@ -335,7 +335,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing PictureTailor() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing PictureTailor() :" + ex.Message);
             }
 
         }
@@ -399,7 +399,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing LumBrightness() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing LumBrightness() :" + ex.Message);
             }
          
         }
@@ -451,7 +451,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing LumContrast() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing LumContrast() :" + ex.Message);
             }
 
         }
@@ -501,7 +501,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing DuoTone() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing DuoTone() :" + ex.Message);
             }
            
         }
@@ -561,7 +561,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing BlackWhiteEffect() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing BlackWhiteEffect() :" + ex.Message);
             }
 
 
@@ -575,7 +575,7 @@ namespace CaldeLin.Imaging.Drawing
             if (bm == null)
                 return;
             // This method only records a message and leaves the bitmap unchanged.
-            Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing Tint() have not implemented");
+            Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing Tint() have not implemented");
         }
 
         /// <summary>
@@ -613,7 +613,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("ImageViewEffectProcessing HSL()" + ex.Message);
+                Support.ErrorReporter.Error("ImageViewEffectProcessing HSL()" + ex.Message);
             }
 
 
@@ -652,7 +652,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing ColorChange() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing ColorChange() :" + ex.Message);
             }
 
         }
@@ -713,7 +713,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("ImageViewEffectProcessing ChangeValueToTranspanrent(): " + ex.Message);
+                Support.ErrorReporter.Error("ImageViewEffectProcessing ChangeValueToTranspanrent(): " + ex.Message);
             }
         }
         /// <summary>
@@ -755,7 +755,7 @@ namespace CaldeLin.Imaging.Drawing
             }
             catch (Exception ex)
             {
-                Support.ErrorReporter.gf("Drawing ImageViewEffectProcessing GreyEffect() :" + ex.Message);
+                Support.ErrorReporter.Error("Drawing ImageViewEffectProcessing GreyEffect() :" + ex.Message);
             }
 
         }

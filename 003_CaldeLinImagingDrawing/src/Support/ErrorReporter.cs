@@ -7,7 +7,7 @@ namespace Support
     /// </summary>
     internal static class ErrorReporter
     {
-        internal static void gf(string message)
+        internal static void Error(string message)
         {
             LogWriter.WriteError(message);
         }
