@@ -55,7 +55,7 @@ namespace CaldeLin.Imaging.Drawing
         public HSL(Color color)
         {
             a = color.A;
-            H_L_S(color);
+            SetFromRgb(color);
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace CaldeLin.Imaging.Drawing
         /// <param name="color">
         /// color
         /// </param>
-        private void H_L_S(Color color)
+        private void SetFromRgb(Color color)
         {
             var red = color.R / 255.0;
             var green = color.G / 255.0;
