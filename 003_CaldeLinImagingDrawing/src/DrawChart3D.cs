@@ -344,10 +344,8 @@ namespace CaldeLin.Imaging.Drawing
 
             // xy2 and xy3 start at the same centres but are moved to the previous rim point on
             // every pass. Each slice therefore runs from the last rim point to the current one.
-            REPoint3 temppp = new REPoint3(((pts[1].X + pts[0].X) / 2), pts[1].Y, (pts[1].Z + pts[2].Z) / 2);
-            REPoint3 xy2 = temppp;
-            REPoint3 temppp1 = new REPoint3(((pts[5].X + pts[4].X) / 2), pts[5].Y, (pts[5].Z + pts[6].Z) / 2);
-            REPoint3 xy3 = temppp1;
+            REPoint3 xy2 = new REPoint3(((pts[1].X + pts[0].X) / 2), pts[1].Y, (pts[1].Z + pts[2].Z) / 2);
+            REPoint3 xy3 = new REPoint3(((pts[5].X + pts[4].X) / 2), pts[5].Y, (pts[5].Z + pts[6].Z) / 2);
 
             List<PointF> MidPts = new List<PointF>();
             List<PointF> MidPts1 = new List<PointF>();
@@ -566,10 +564,8 @@ namespace CaldeLin.Imaging.Drawing
             REPoint3 xy = new REPoint3(((pts[1].X + pts[0].X) / 2), pts[1].Y, (pts[1].Z + pts[2].Z) / 2);
             REPoint3 xy1 = new REPoint3(((pts[5].X + pts[4].X) / 2), pts[5].Y, (pts[5].Z + pts[6].Z) / 2);
 
-            REPoint3 temppp = new REPoint3(((pts[1].X + pts[0].X) / 2), pts[1].Y, (pts[1].Z + pts[2].Z) / 2);
-            REPoint3 xy2 = temppp;
-            REPoint3 temppp1 = new REPoint3(((pts[5].X + pts[4].X) / 2), pts[5].Y, (pts[5].Z + pts[6].Z) / 2);
-            REPoint3 xy3 = temppp1;
+            REPoint3 xy2 = new REPoint3(((pts[1].X + pts[0].X) / 2), pts[1].Y, (pts[1].Z + pts[2].Z) / 2);
+            REPoint3 xy3 = new REPoint3(((pts[5].X + pts[4].X) / 2), pts[5].Y, (pts[5].Z + pts[6].Z) / 2);
 
             List<PointF> MidPts = new List<PointF>();
             List<PointF> MidPts1 = new List<PointF>();
