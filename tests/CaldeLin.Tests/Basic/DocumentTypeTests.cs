@@ -21,6 +21,15 @@ namespace CaldeLin.Tests.Basic
             return stream.ToArray();
         }
 
+        // a compound file of 3000 bytes with the name where the probes look for it
+        private static MemoryStream CompoundFile(string name, int fromEnd)
+        {
+            byte[] file = new byte[3000];
+            new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0xA1, 0xB1, 0x1A, 0xE1 }.CopyTo(file, 0);
+            Encoding.ASCII.GetBytes(name).CopyTo(file, file.Length - fromEnd);
+            return new MemoryStream(file);
+        }
+
         [Fact]
         public void DetermineDocumentTypeBySignature()
         {
@@ -45,6 +54,14 @@ namespace CaldeLin.Tests.Basic
             Assert.Equal(DocumentType.XLSX, BaseDocument.DetermineDocumentType(xlsx));
             Assert.False(BaseDocument.IsPDFDocument(xlsx));
             Assert.False(BaseDocument.IsOfficeDocument(new MemoryStream(Encoding.ASCII.GetBytes("PK"))));
+
+            Assert.Equal(DocumentType.XLS, BaseDocument.DetermineDocumentType(CompoundFile("Microsoft Office Excel 2003 Worksheet", 672)));
+            MemoryStream doc = CompoundFile("Microsoft Word 97-2003", 480);
+            doc.Position = 5;
+            Assert.True(BaseDocument.IsDOCDocument(doc));
+            Assert.False(BaseDocument.IsXLSDocument(doc));
+            Assert.False(BaseDocument.IsPPTDocument(doc));
+            Assert.Equal(5, doc.Position);
         }
     }
 }

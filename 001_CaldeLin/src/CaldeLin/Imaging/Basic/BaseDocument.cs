@@ -512,10 +512,9 @@ namespace CaldeLin.Imaging.Basic
             {
                 if (IsOffice2003Document(stream))
                 {
-                    // The seek is relative to the current position, which is 8 after the signature
-                    // check, so the read starts at Length - 472. If the Word 97-2003 name is not
-                    // found there, a second name is checked at absolute offset 2080.
-                    stream.Seek(stream.Length - 480, SeekOrigin.Current);
+                    // The read starts at Length - 480. If the Word 97-2003 name is not found there,
+                    // a second name is checked at absolute offset 2080.
+                    stream.Seek(-480, SeekOrigin.End);
                     string docVersion = "Microsoft Word 97-2003";
                     for (int i = 0; i < docVersion.Length; i++)
                     {
@@ -526,8 +525,9 @@ namespace CaldeLin.Imaging.Basic
                             if (stream.Length <= 2080)
                             {
                                 // A stream too short to hold the second name at offset 2080 is
-                                // rejected. This early return skips restoring the stream position.
-                                return false;
+                                // rejected.
+                                check = false;
+                                break;
                             }
                             stream.Seek(2080, SeekOrigin.Begin);
                             for (i = 0; i < docVersion.Length; i++)
@@ -535,11 +535,12 @@ namespace CaldeLin.Imaging.Basic
                                 bit = stream.ReadByte();
                                 if (bit != docVersion[i])
                                 {
-                                    return false;
+                                    check = false;
+                                    break;
                                 }
                             }
-                            // The break also ends the outer loop, so a matched second name leaves
-                            // check true.
+                            // The break also ends the outer loop, so check tells whether the
+                            // second name matched.
                             break;
                         }
                     }
@@ -565,26 +566,24 @@ namespace CaldeLin.Imaging.Basic
             {
                 if (IsOffice2003Document(stream))
                 {
-                    // This seek is relative to the current position after the 8-byte signature.
-                    // The name is compared one character per two bytes, skipping each high byte as
-                    // in little-endian UTF-16 text.
-                    stream.Seek(stream.Length - 512, SeekOrigin.Current);
+                    // The read starts at Length - 512. The name is compared one character per two
+                    // bytes, skipping each high byte as in little-endian UTF-16 text.
+                    stream.Seek(-512, SeekOrigin.End);
                     string docVersion = "PowerPoint Document";
                     for (int i = 0; i < docVersion.Length; i++)
                     {
                         int bit = stream.ReadByte();
                         if (bit != docVersion[i])
                         {
-                            // Early returns here and in the else branch leave the stream at its
-                            // read position, not at the caller's original position.
-                            return false;
+                            check = false;
+                            break;
                         }
                         stream.ReadByte();
                     }
                 }
                 else
                 {
-                    return false;
+                    check = false;
                 }
             }
             catch (Exception)
@@ -604,22 +603,22 @@ namespace CaldeLin.Imaging.Basic
             {
                 if (IsOffice2003Document(stream))
                 {
-                    // As in the other compound-file checks, this seek is relative to the position
-                    // left by the signature check. It compares a single-byte name.
-                    stream.Seek(stream.Length - 672, SeekOrigin.Current);
+                    // The read starts at Length - 672. It compares a single-byte name.
+                    stream.Seek(-672, SeekOrigin.End);
                     string docVersion = "Microsoft Office Excel 2003 Worksheet";
                     for (int i = 0; i < docVersion.Length; i++)
                     {
                         int bit = stream.ReadByte();
                         if (bit != docVersion[i])
                         {
-                            return false;
+                            check = false;
+                            break;
                         }
                     }
                 }
                 else
                 {
-                    return false;
+                    check = false;
                 }
             }
             catch (Exception)
