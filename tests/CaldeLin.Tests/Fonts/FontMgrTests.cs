@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using CaldeLin.Imaging.Basic.Fonts;
 using Xunit;
@@ -91,7 +93,11 @@ namespace CaldeLin.Tests.Fonts
             Assert.Equal("020b0609030804020204", panose);
             OS2_PANOSE query = new OS2_PANOSE(2, 11, 6, 9, 3, 8, 4, 2, 2, 4);
 
+            // The font files read for the first match are closed again.
+            typeof(MatchFont).GetField("map_fontname_panose", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            int open = Directory.GetFiles("/proc/self/fd").Length;
             Assert.Equal("DejaVuSansMono.ttf", MatchFont.MatchingFont(query));
+            Assert.InRange(Directory.GetFiles("/proc/self/fd").Length, 0, open + 2);
             Assert.Equal("DejaVu Sans Mono", MatchFont.MatchingFont(query, 0).Name);
             Assert.Equal("Times New Roman", MatchFont.MatchingFont(17));
             Assert.Equal("Arial", MatchFont.MatchingFont(7));
@@ -109,6 +115,30 @@ namespace CaldeLin.Tests.Fonts
             Assert.False(FontMgr.isCJKFont("DejaVu Serif"));
             Assert.True(FontMgr.IsSystemFont("Arial"));
             Assert.False(FontMgr.IsSystemFont("DejaVu Serif"));
+        }
+
+        [Fact]
+        public void MissingFontsAndCharactersAreMeasuredWithoutFailing()
+        {
+            // Before any font is parsed there is no descent to look up.
+            Dictionary<string, Dictionary<string, int>> descents = FontMgr.DescentCache;
+            FontMgr.DescentCache = null;
+            try
+            {
+                Assert.Equal(0, FontMgr.GetFontDesent("No Such Font", false, false));
+            }
+            finally
+            {
+                FontMgr.DescentCache = descents;
+            }
+            // A symbol font that is not installed has no character map to convert through.
+            Assert.Equal(0f, FontMgr.GetCharWidth('a', "Wingdings", false, false));
+
+            // A character the family lacks is measured in the default font; the family's own
+            // characters are still divided by its own em (1000 units).
+            const string family = "DejaVu Math TeX Gyre";
+            FontMgr.GetCharWidthInEM('\u4E00', family, false, false);
+            Assert.Equal(FontMgr.GetCharWidth('A', family, false, false) / new FontFamily(family).GetEmHeight(FontStyle.Regular), FontMgr.GetCharWidthInEM('A', family, false, false));
         }
 
         [Fact]

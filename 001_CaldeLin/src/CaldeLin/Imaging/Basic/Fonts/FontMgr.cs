@@ -772,7 +772,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
                 fontStyle = ITALIC;
             }
             // Loads the font's files before DescentCache is read. With no readable fonts at all,
-            // DescentCache stays null and the lookup below throws.
+            // DescentCache stays null and the descent is 0.
             thisFont.checkTTFNew(fontName);
 
             if (FontNameReplace != null && FontNameReplace.ContainsKey(fontName))
@@ -780,7 +780,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
                 fontName = FontNameReplace[fontName];
             }
 
-            if (DescentCache.ContainsKey(fontName))
+            if (DescentCache != null && DescentCache.ContainsKey(fontName))
             {
                 if (fontStyle.Equals(REGULAR))
                 {
@@ -1281,15 +1281,14 @@ namespace CaldeLin.Imaging.Basic.Fonts
             {
                 if (isTrustSystemFont)
                 {
-                    // The default font's em height is stored under the requested family's name
-                    // too. Later calls for that family then reuse it even when Replace is false.
-                    if (Replace && !emSizeCache.ContainsKey(fontFamily))
+                    // A width taken from the default font is divided by the default font's em
+                    // height; the requested family keeps its own.
+                    if (Replace)
                     {
                         if (!emSizeCache.ContainsKey(_defaultFont))
                         {
                             emSizeCache[_defaultFont] = new FontFamily(_defaultFont).GetEmHeight(FontStyle.Regular);
                         }
-                        emSizeCache[fontFamily] = emSizeCache[_defaultFont];
                         emSize = emSizeCache[_defaultFont];
                     }
                     else
@@ -1394,13 +1393,13 @@ namespace CaldeLin.Imaging.Basic.Fonts
             {
                 Dictionary<int, int> symbolDic = null;
                 thisFont.checkTTFNew(fontFamily);
-                // ConvertGIndix only adds an entry on success. If it fails, the indexer on the
-                // next line throws KeyNotFoundException.
+                // ConvertGIndix only adds an entry on success. If it fails, the character is
+                // measured as it is.
                 if (!gIndexCache.ContainsKey(fontFamily))
                 {
                     ConvertGIndix(fontFamily); //convert charcode to glyph index
                 }
-                symbolDic = gIndexCache[fontFamily];
+                gIndexCache.TryGetValue(fontFamily, out symbolDic);
                 if ((symbolDic != null) && symbolDic.ContainsKey(aChar))
                 {
                     aChar = (char)symbolDic[aChar];

@@ -144,6 +144,7 @@ namespace CaldeLin.Imaging.Basic.Fonts
                         FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read);
                         byte[] data = new byte[fs.Length];
                         fs.Read(data, 0, data.Length);
+                        fs.Close();
                         MemoryStream memoryStream = new MemoryStream(data);
                         BinaryStream binaryReader = new BinaryStream(memoryStream);
                         FontReader reader = new FontReader(binaryReader, data);
