@@ -1877,7 +1877,7 @@ namespace Compression
 			for (; scanCount > 0; scanCount--)
 			{
 				short marker = input.ReadInt16();
-				if (marker == -60)
+				while (marker == -60)
 				{
 					short tableLength = input.ReadInt16();
 					JpegDecoder2.ReadHuffmanTables(input, (int)tableLength & 65535, decoder);
@@ -2035,7 +2035,7 @@ namespace Compression
 									Array.Copy(decoder.ScratchBuffer, decoder.Checksum, decoder.ScratchBuffer, 0, (int)remaining);
 									int refilled = input.ReadBytes(decoder.ScratchBuffer, (int)remaining, bytesRead - (int)remaining);
 									decoder.Checksum = 0;
-									if (refilled != bytesRead - (int)remaining && refilled > 400)
+									if (refilled != bytesRead - (int)remaining)
 									{
 										bytesRead -= bytesRead - (int)remaining - refilled;
 									}
@@ -2080,7 +2080,7 @@ namespace Compression
 						{
 							chromaOffset = (line >> 2) * (width / horizontalSampling);
 						}
-						if (decoder.Model.Precision == 3)
+						if (decoder.Model.Precision >= 3)
 						{
 							if (firstComponent == 0)
 							{
@@ -2088,7 +2088,7 @@ namespace Compression
 								for (int x = 0; x < width; x++)
 								{
 									row[target] = decoder.InputBuffer[lumaOffset + x];
-									target += 3;
+									target += decoder.Model.Precision;
 								}
 							}
 							else
@@ -2111,7 +2111,8 @@ namespace Compression
 								}
 								else
 								{
-									Array.Copy(row, 0, output, outputRow * rowBytes, rowBytes);
+									if (outputRow < decoder.Reader.Width)
+										Array.Copy(output, outputRow * rowBytes, row, 0, rowBytes);
 								}
 								int channel;
 								if (firstComponent == 1)
@@ -2120,25 +2121,25 @@ namespace Compression
 								}
 								else
 								{
-									channel = 2;
+									channel = firstComponent;
 								}
 								for (int x = 0; x < width / horizontalSampling; x++)
 								{
 									row[channel] = info.Payload[chromaOffset + x];
-									channel += 3;
+									channel += decoder.Model.Precision;
 									if (horizontalSampling == 2)
 									{
 										row[channel] = info.Payload[chromaOffset + x];
-										channel += 3;
+										channel += decoder.Model.Precision;
 									}
 									else if (horizontalSampling == 4)
 									{
 										row[channel] = info.Payload[chromaOffset + x];
-										channel += 3;
+										channel += decoder.Model.Precision;
 										row[channel] = info.Payload[chromaOffset + x];
-										channel += 3;
+										channel += decoder.Model.Precision;
 										row[channel] = info.Payload[chromaOffset + x];
-										channel += 3;
+										channel += decoder.Model.Precision;
 									}
 								}
 							}
@@ -2169,6 +2170,14 @@ namespace Compression
 					back -= 1;
 				}
 				input.SeekCurrent((long)(-(long)back));
+			}
+			if (decoder.Model.Precision == 4)
+			{
+				// Four components are handed on inverted, as the interleaved decode gives them.
+				for (int i = 0; i < output.Length; i++)
+				{
+					output[i] ^= byte.MaxValue;
+				}
 			}
 			return 0;
 		}

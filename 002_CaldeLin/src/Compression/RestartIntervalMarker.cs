@@ -23,9 +23,8 @@ namespace Compression
         /// Constructor
         /// </summary>
         internal RestartIntervalMarker()
-            : base(CaldeLin.Imaging.Basic.Codec.Inner.Spec.jpg.JPGMarker.COM)
+            : base(CaldeLin.Imaging.Basic.Codec.Inner.Spec.jpg.JPGMarker.DRI)
         {
-            // The code given is COM, not DRI, so Describe and the scanner's messages show COM.
         }
 
         /// <summary>

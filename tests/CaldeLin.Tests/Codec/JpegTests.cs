@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Codec;
 using CaldeLin.Imaging.Basic.IO;
 using CaldeLin.Imaging.Raster;
@@ -57,6 +58,17 @@ namespace CaldeLin.Tests.Codec
         }
 
         /// <summary>
+        /// Recodes the JPEG with jpegtran into one scan for each of its components, each scan with
+        /// its own Huffman tables.
+        /// </summary>
+        private static byte[] ScanByComponent(byte[] jpeg, int components)
+        {
+            string script = CodecImages.TempFile("scans" + components + ".txt");
+            File.WriteAllText(script, string.Join("\n", Enumerable.Range(0, components).Select(c => c + ";")));
+            return Run("jpegtran", "-scans " + script, jpeg);
+        }
+
+        /// <summary>
         /// The test picture coded by cjpeg with its luminance in quantization table 2 and its
         /// chrominance in table 3.
         /// </summary>
@@ -101,10 +113,12 @@ namespace CaldeLin.Tests.Codec
         [InlineData("restart", "-restart 1")]
         [InlineData("progressive grey", "-grayscale -progressive")]
         [InlineData("tables 2 and 3", "")]
+        [InlineData("a scan for each component", "")]
         public void DecodesLikeSystemDrawing(string kind, string arguments)
         {
             byte[] jpeg = kind == "baseline" ? Jpeg(37, 29)
                 : kind == "tables 2 and 3" ? JpegWithTables2And3(37, 29)
+                : kind == "a scan for each component" ? ScanByComponent(Jpeg(32, 16), 3)
                 : Run("jpegtran", arguments, Jpeg(37, 29));
             using (Bitmap expected = new Bitmap(new MemoryStream(jpeg)))
             {
@@ -326,6 +340,13 @@ namespace CaldeLin.Tests.Codec
                 Assert.InRange(pixel.R, 189, 193);
                 Assert.InRange(pixel.G, 93, 97);
                 Assert.InRange(pixel.B, 0, 2);
+
+                // The same coefficients in a scan for each component give the same picture.
+                byte[] scans = ScanByComponent(FlatCmykJpeg(0, 128, 255, 64), 4);
+                System.Threading.Tasks.Task<BaseImage> decode = System.Threading.Tasks.Task.Run(() => JPGDecoder.DecodeImage(scans));
+                Assert.True(decode.Wait(10000), "the decode did not end");
+                using (Bitmap fromScans = decode.Result.ToBitmap())
+                    Assert.Equal(pixel, fromScans.GetPixel(3, 5));
             }
         }
 
