@@ -137,6 +137,11 @@ namespace CaldeLin.Imaging.Drawing
         Dictionary<int/*charCode*/, GlyphBitmap> glyphCache;
 
         /// <summary>
+        /// the bitmaps that LoadGlyphBitmaps rasterized, by glyph index
+        /// </summary>
+        Dictionary<int/*glyph index*/, GlyphBitmap> glyphIndexCache;
+
+        /// <summary>
         /// Unicode value and Index in the selected Map
         /// </summary>
         Dictionary<int, int> unicodeMap;
@@ -745,10 +750,11 @@ namespace CaldeLin.Imaging.Drawing
                 }
                 else//new way to render Glyph
                 {
-                    // Cache keys are glyph indices, not Unicode values.
+                    // Cache keys are glyph indices, not Unicode values, so these glyphs are kept
+                    // apart from glyphCache.
                     int[] newCharCodeValue = indexArray;
-                    if (glyphCache == null)
-                        glyphCache = new Dictionary<int, GlyphBitmap>();
+                    if (glyphIndexCache == null)
+                        glyphIndexCache = new Dictionary<int, GlyphBitmap>();
 
                     int charCodeValueLength;
                     
@@ -775,9 +781,9 @@ namespace CaldeLin.Imaging.Drawing
                         {
 
                             //if lut has content
-                            if (glyphCache.ContainsKey(newCharCodeValue[t]))
+                            if (glyphIndexCache.ContainsKey(newCharCodeValue[t]))
                             {
-                                var bm = glyphCache[newCharCodeValue[t]];
+                                var bm = glyphIndexCache[newCharCodeValue[t]];
 
                                 // A cached glyph is reused only when its size is within 5 percent
                                 // of the request: a glyph cached at 20 serves 19 to 21, but 22 is
@@ -843,7 +849,7 @@ namespace CaldeLin.Imaging.Drawing
                             // scans, so this loop is quadratic in batch length.
                             if (TheSameIndex.Contains(i))
                             {
-                                var aa = glyphCache[newCharCodeValue[i]];
+                                var aa = glyphIndexCache[newCharCodeValue[i]];
                                 newBitmaps.Add(aa);
                                 continue;
                             }
@@ -852,8 +858,8 @@ namespace CaldeLin.Imaging.Drawing
                                 Bitmap bmp = ToBitmap(newBytes[n], Color.Black);
 
                                 // Replaces the stale entry, so the cache then holds the new size.
-                                glyphCache[newCharCodeValue[i]] = new GlyphBitmap(bmp, hSetRe[n], vSetRe[n], Color.Black, newCharCodeValue[i], fontSize);
-                                newBitmaps.Add(glyphCache[newCharCodeValue[i]]);
+                                glyphIndexCache[newCharCodeValue[i]] = new GlyphBitmap(bmp, hSetRe[n], vSetRe[n], Color.Black, newCharCodeValue[i], fontSize);
+                                newBitmaps.Add(glyphIndexCache[newCharCodeValue[i]]);
                                 n++;
                             }
                             else if (reUnicode.Contains(i))
@@ -861,9 +867,9 @@ namespace CaldeLin.Imaging.Drawing
                                 // A glyph index repeated in the batch is cached by its first
                                 // occurrence; i2 still advances because its rendered slot was
                                 // already reserved.
-                                if (glyphCache.ContainsKey(newCharCodeValue[i]))
+                                if (glyphIndexCache.ContainsKey(newCharCodeValue[i]))
                                 {
-                                    newBitmaps.Add(glyphCache[newCharCodeValue[i]]);
+                                    newBitmaps.Add(glyphIndexCache[newCharCodeValue[i]]);
                                     i2++;
                                     continue;
                                 }
@@ -872,8 +878,8 @@ namespace CaldeLin.Imaging.Drawing
 
                                 // Add is safe only because ContainsKey was checked just above for
                                 // this key.
-                                glyphCache.Add(newCharCodeValue[i], new GlyphBitmap(bmp, hSetRe[i2], vSetRe[i2], Color.Black, newCharCodeValue[i], fontSize));
-                                newBitmaps.Add(glyphCache[newCharCodeValue[i]]);
+                                glyphIndexCache.Add(newCharCodeValue[i], new GlyphBitmap(bmp, hSetRe[i2], vSetRe[i2], Color.Black, newCharCodeValue[i], fontSize));
+                                newBitmaps.Add(glyphIndexCache[newCharCodeValue[i]]);
                                 i2++;
                             }
 
@@ -1179,7 +1185,7 @@ namespace CaldeLin.Imaging.Drawing
         public bool IsLoaded(int codeValue)
         {
             // The key is the Unicode value used by GetGlyphBitmap, not the glyph index used by
-            // LoadGlyphBitmaps, even though both paths share glyphCache.
+            // LoadGlyphBitmaps, which keeps its glyphs in glyphIndexCache.
             if (glyphCache.ContainsKey(codeValue))
             {
                 return true;

@@ -676,9 +676,7 @@ namespace CaldeLin.Imaging.Drawing
                 if (!BaseContextUtil.IsEqual(this._transform, brush._transform)) return false;
                 if (this._interpolationColors != null && brush._interpolationColors != null)
                 {
-                    // The loop runs over this brush's color count, so the other blend must have at
-                    // least as many entries. A longer other blend still compares equal on the
-                    // shared prefix.
+                    if (this._interpolationColors.Colors.Length != brush._interpolationColors.Colors.Length) return false;
                     for (int i = 0; i < this._interpolationColors.Colors.Length; i++)
                     {
                         if (this._interpolationColors.Colors[i].A != brush._interpolationColors.Colors[i].A ||

@@ -212,8 +212,7 @@ namespace CaldeLin.Imaging.Drawing
                 if (!BaseContextUtil.IsEqual(this._path, brush._path)) return false;
                 if (this._interpolationColors != null && brush._interpolationColors != null)
                 {
-                    // Indexes by this blend's length, so a shorter other blend throws
-                    // IndexOutOfRangeException.
+                    if (this._interpolationColors.Colors.Length != brush._interpolationColors.Colors.Length) return false;
                     for (int i = 0; i < this._interpolationColors.Colors.Length; i++)
                     {
                         if (this._interpolationColors.Colors[i].A != brush._interpolationColors.Colors[i].A ||

@@ -233,9 +233,9 @@ namespace CaldeLin.Imaging.Drawing
                 //根據圖像的寬度和高度判斷他們是否一致
                 RETextureBrush Brush = (RETextureBrush)obj;
                 // Images are compared only by width and height, not pixel content. Each
-                // GetBrushImage call builds or clones a bitmap, and a brush with no image makes
-                // this throw on null.
-                if (Brush.GetBrushImage().Width == this.GetBrushImage().Width && Brush.GetBrushImage().Height == this.GetBrushImage().Height
+                // GetBrushImage call builds or clones a bitmap; two brushes without an image match.
+                Bitmap image = this.GetBrushImage(), otherImage = Brush.GetBrushImage();
+                if ((image == null || otherImage == null ? image == otherImage : otherImage.Width == image.Width && otherImage.Height == image.Height)
                     && Brush.Rect.Equals(this.Rect) && object.Equals(Brush.m_matrix, this.m_matrix) && Brush.WarpMode == this.WarpMode)
                 {
                     return true;

@@ -94,6 +94,24 @@ namespace CaldeLin.Tests.Drawing
         }
 
         [Fact]
+        public void BlendsOfOtherLengthsAndMissingImagesAreNotEqual()
+        {
+            ColorBlend two = new ColorBlend(2) { Colors = new[] { Color.Red, Color.Blue }, Positions = new[] { 0f, 1f } };
+            ColorBlend three = new ColorBlend(3) { Colors = new[] { Color.Red, Color.Blue, Color.Green }, Positions = new[] { 0f, 1f, 1f } };
+            RELinearGradientBrush linearTwo = new RELinearGradientBrush { InterpolationColors = two }, linearThree = new RELinearGradientBrush { InterpolationColors = three };
+            Assert.False(linearTwo.Equals(linearThree));
+            Assert.False(linearThree.Equals(linearTwo));
+            REPathGradientBrush radialTwo = new REPathGradientBrush(null) { InterpolationColors = two }, radialThree = new REPathGradientBrush(null) { InterpolationColors = three };
+            Assert.False(radialTwo.Equals(radialThree));
+            Assert.False(radialThree.Equals(radialTwo));
+
+            RETextureBrush texture = new RETextureBrush(new Bitmap(3, 2), WrapMode.Tile);
+            Assert.True(new RETextureBrush().Equals(new RETextureBrush()));
+            Assert.False(new RETextureBrush().Equals(texture));
+            Assert.False(texture.Equals(new RETextureBrush()));
+        }
+
+        [Fact]
         public void GradientBrushesWithoutGeometryClone()
         {
             RELinearGradientBrush linear = new RELinearGradientBrush { StartColor = new REColor(Color.Red), EndColor = new REColor(Color.Blue) };
