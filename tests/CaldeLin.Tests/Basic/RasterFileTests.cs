@@ -128,6 +128,24 @@ namespace CaldeLin.Tests.Basic
         }
 
         [Fact]
+        public void IOManagersCountAFailedWriteAsNothingAndCreateMissingFiles()
+        {
+            FileIOMgr readOnly = new FileIOMgr(new MemoryStream(new byte[4], false));
+            Assert.Equal(0, readOnly.WriteBytes(new byte[] { 1, 2 }, 0, 2));
+            Assert.Equal(0, readOnly.Offset);
+            BufferIOMgr buffer = new BufferIOMgr(new byte[2]);
+            Assert.Equal(0, buffer.writeBytes(new byte[] { 1, 2, 3 }, 0, 3));
+            Assert.Equal(0, buffer.Offset);
+
+            string path = Path.Combine(Dir, "created.bin");
+            File.Delete(path);
+            FileIOMgr created = new FileIOMgr();
+            Assert.Equal(0, created.OpenOrCreateFile(path));
+            created.Close();
+            Assert.True(File.Exists(path));
+        }
+
+        [Fact]
         public void RegistryLoadsRasterCodecsAndNamesMissingAssemblies()
         {
             foreach (ImageType type in new[] { ImageType.PBM, ImageType.PGM, ImageType.PPM, ImageType.XBM, ImageType.XPM })

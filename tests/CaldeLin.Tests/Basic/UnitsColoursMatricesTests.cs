@@ -37,6 +37,7 @@ namespace CaldeLin.Tests.Basic
 
             // colours made either way read the same channels
             Assert.Equal("ff0000", new RColor(255, 0, 0).toHex6String());
+            Assert.Equal(Color.Red.ToArgb(), new RColor(255, 0, 0).toColor().ToArgb());
             Assert.Equal(255, new RColor(Color.Red).R);
             REImage image = new REImage(1, 1, ImageMode.Indexed8bpp, new byte[4], new[] { new RColor(Color.Lime) });
             Assert.Equal(Color.Lime.ToArgb(), image.ToBitmap().GetPixel(0, 0).ToArgb());

@@ -241,6 +241,7 @@ namespace CaldeLin.Tests.Codec
         [Theory]
         [InlineData("rgb")]
         [InlineData("argb")]
+        [InlineData("abgr")]
         [InlineData("grey")]
         [InlineData("palette16")]
         [InlineData("palette256")]
@@ -251,6 +252,8 @@ namespace CaldeLin.Tests.Codec
             {
                 case "rgb": source = new REImage(Picture(64, 45, PixelFormat.Format24bppRgb)); break;
                 case "argb": source = new REImage(Picture(64, 45, PixelFormat.Format32bppArgb)); break;
+                // red 200, green 30, blue 10 stored A, B, G, R
+                case "abgr": source = new REImage(16, 16, ImageMode.ABGR8888, Enumerable.Repeat(new byte[] { 255, 10, 30, 200 }, 256).SelectMany(p => p).ToArray()); break;
                 case "grey": source = CodecImages.Grey(64, 45); break;
                 case "palette16": source = CodecImages.Indexed(ImageMode.Indexed4bpp, 4, 64, 45, (x, y) => (x / 8 + y / 8 * 5) % 16); break;
                 default: source = CodecImages.Indexed(ImageMode.Indexed8bpp, 8, 64, 45, (x, y) => x / 8 * 30 + y / 8); break;
@@ -343,9 +346,7 @@ namespace CaldeLin.Tests.Codec
 
                 // The same coefficients in a scan for each component give the same picture.
                 byte[] scans = ScanByComponent(FlatCmykJpeg(0, 128, 255, 64), 4);
-                System.Threading.Tasks.Task<BaseImage> decode = System.Threading.Tasks.Task.Run(() => JPGDecoder.DecodeImage(scans));
-                Assert.True(decode.Wait(10000), "the decode did not end");
-                using (Bitmap fromScans = decode.Result.ToBitmap())
+                using (Bitmap fromScans = ((BaseImage)CodecImages.WithinTime(() => JPGDecoder.DecodeImage(scans))).ToBitmap())
                     Assert.Equal(pixel, fromScans.GetPixel(3, 5));
             }
         }
