@@ -2114,15 +2114,7 @@ namespace Compression
 									if (outputRow < decoder.Reader.Width)
 										Array.Copy(output, outputRow * rowBytes, row, 0, rowBytes);
 								}
-								int channel;
-								if (firstComponent == 1)
-								{
-									channel = 1;
-								}
-								else
-								{
-									channel = firstComponent;
-								}
+								int channel = firstComponent;
 								for (int x = 0; x < width / horizontalSampling; x++)
 								{
 									row[channel] = info.Payload[chromaOffset + x];
