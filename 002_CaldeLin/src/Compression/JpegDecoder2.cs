@@ -1483,15 +1483,15 @@ namespace Compression
 			}
 			fourth.HorizontalSampling = (short)decoder.Reader.ComponentFourHorizontal;
 			fourth.VerticalSampling = (short)decoder.Reader.ComponentFourVertical;
-			if ((decoder.Context.SpectralEnd & 15) == 0)
+			if ((decoder.Context.SpectralEnd >> 4 & 15) == 0)
 			{
 				fourth.DcTable = decoder.MainTable;
 			}
-			else if ((decoder.Context.SpectralEnd & 15) == 1)
+			else if ((decoder.Context.SpectralEnd >> 4 & 15) == 1)
 			{
 				fourth.DcTable = decoder.DistanceTable;
 			}
-			else if ((decoder.Context.SpectralEnd & 15) == 2)
+			else if ((decoder.Context.SpectralEnd >> 4 & 15) == 2)
 			{
 				fourth.DcTable = decoder.LowDistanceTable;
 			}
@@ -1860,7 +1860,7 @@ namespace Compression
 			decoder.OutputBuffer = new byte[bufferSize];
 			decoder.WindowBuffer = new byte[bufferSize];
 			decoder.SpareBuffer = new byte[bufferSize];
-			int rowBytes = width * decoder.Model.Precision;
+			int rowBytes = decoder.Reader.Height * decoder.Model.Precision;
 			byte[] row = new byte[rowBytes * decoder.Reader.ComponentOneVertical * decoder.Model.Precision + 2000];
 			decoder.ScratchBuffer = new byte[10500];
 			input.SeekCurrent(-4L);
@@ -2095,12 +2095,15 @@ namespace Compression
 							{
 								if (width != decoder.Reader.Height)
 								{
-									int step = (width << 16) / decoder.Reader.Height;
+									// The padded columns past the image width are not copied back, so the
+									// row is loaded as it stands.
+									int step = 1 << 16;
 									int sourceRow = height * outputRow / decoder.Reader.Width;
-									Array.Copy(decoder.InputBuffer, 0, output, sourceRow * rowBytes, rowBytes);
+									if (outputRow < decoder.Reader.Width)
+										Array.Copy(output, sourceRow * rowBytes, decoder.InputBuffer, 0, rowBytes);
 									int position = 0;
 									int target = 0;
-									while (target < width * 3)
+									while (target < rowBytes)
 									{
 										int source = (position >> 16) * 3;
 										row[target++] = decoder.InputBuffer[source];

@@ -118,7 +118,7 @@ namespace CaldeLin.Tests.Codec
         {
             byte[] jpeg = kind == "baseline" ? Jpeg(37, 29)
                 : kind == "tables 2 and 3" ? JpegWithTables2And3(37, 29)
-                : kind == "a scan for each component" ? ScanByComponent(Jpeg(32, 16), 3)
+                : kind == "a scan for each component" ? ScanByComponent(Jpeg(37, 29), 3)
                 : Run("jpegtran", arguments, Jpeg(37, 29));
             using (Bitmap expected = new Bitmap(new MemoryStream(jpeg)))
             {
@@ -299,7 +299,8 @@ namespace CaldeLin.Tests.Codec
         /// <summary>
         /// An 8x8 JPEG of one flat colour in four components, stored inverted as Adobe writes CMYK
         /// (APP14, transform 0). Each block holds only its DC value: a 4-bit code per magnitude
-        /// category, the value's bits, then the one-bit end-of-block code.
+        /// category, the value's bits, then the one-bit end-of-block code. The fourth component
+        /// takes that code from AC table 1, a copy of table 0.
         /// </summary>
         private static byte[] FlatCmykJpeg(params int[] ink)
         {
@@ -331,7 +332,8 @@ namespace CaldeLin.Tests.Codec
                 new byte[] { 0xFF, 0xC0, 0, 20, 8, 0, 8, 0, 8, 4, 1, 0x11, 0, 2, 0x11, 0, 3, 0x11, 0, 4, 0x11, 0 },
                 new byte[] { 0xFF, 0xC4, 0, 31, 0x00 }, dcCounts, Enumerable.Range(0, 12).Select(i => (byte)i).ToArray(),
                 new byte[] { 0xFF, 0xC4, 0, 20, 0x10 }, acCounts, new byte[] { 0 },
-                new byte[] { 0xFF, 0xDA, 0, 14, 4, 1, 0, 2, 0, 3, 0, 4, 0, 0, 63, 0 }, scan.ToArray(), new byte[] { 0xFF, 0xD9 });
+                new byte[] { 0xFF, 0xC4, 0, 20, 0x11 }, acCounts, new byte[] { 0 },
+                new byte[] { 0xFF, 0xDA, 0, 14, 4, 1, 0, 2, 0, 3, 0, 4, 1, 0, 63, 0 }, scan.ToArray(), new byte[] { 0xFF, 0xD9 });
         }
 
         [Fact]
