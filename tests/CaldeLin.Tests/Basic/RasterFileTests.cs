@@ -143,6 +143,21 @@ namespace CaldeLin.Tests.Basic
             Assert.Equal(0, created.OpenOrCreateFile(path));
             created.Close();
             Assert.True(File.Exists(path));
+
+            // A file created after another was read starts empty, and stays writable when reopened.
+            File.WriteAllBytes(path, new byte[10]);
+            FileIOMgr reused = new FileIOMgr();
+            reused.OpenFile(path);
+            Assert.Equal(10, reused.ReadBytes(new byte[10], 0, 10));
+            reused.Close();
+            string second = Path.Combine(Dir, "second.bin");
+            Assert.Equal(0, reused.CreateFile(second));
+            Assert.Equal(2, reused.WriteBytes(new byte[] { 1, 2 }, 0, 2));
+            reused.Close();
+            Assert.Equal(0, reused.Open());
+            Assert.Equal(1, reused.WriteByte(3));
+            reused.Close();
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(second));
         }
 
         [Fact]

@@ -19,6 +19,8 @@ namespace CaldeLin.Imaging.Basic.IO
         private long fileLen;
         // Current Offset
         private long fileOffset;
+        // Whether the file was opened for writing, so that Open reopens it the same way
+        private Boolean isWritable;
 
         /// <summary>
         /// Holds the byte count of the last successful operation, or -1 after a caught failure;
@@ -842,6 +844,7 @@ namespace CaldeLin.Imaging.Basic.IO
 				this.imgStream = new System.IO.FileStream(filePath, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite);
 				this.filePath = filePath;
 				this.isOpened = true;
+				this.isWritable = false;
 
                 return 0;
 			}
@@ -874,8 +877,7 @@ namespace CaldeLin.Imaging.Basic.IO
                 if (File.Exists(filePath) == true)
                 {
                     // The explicit delete also works on a ReadOnly file where FileMode.Create
-                    // alone fails on an existing read-only file. fileLen and fileOffset are not
-                    // reset, so a new file may inherit the previous values.
+                    // alone fails on an existing read-only file.
                     File.Delete(filePath);
                 }
 
@@ -883,6 +885,10 @@ namespace CaldeLin.Imaging.Basic.IO
                     System.IO.FileAccess.ReadWrite);
 				this.filePath = filePath;
 				this.isOpened = true;
+				this.isWritable = true;
+				// The new file is empty, whatever file this object held before.
+				fileLen = 0;
+				fileOffset = 0;
 
                 return 0;
 			}
@@ -922,6 +928,7 @@ namespace CaldeLin.Imaging.Basic.IO
 				this.imgStream = new System.IO.FileStream(filePath, System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
 				this.filePath = filePath;
 				this.isOpened = true;
+				this.isWritable = true;
 
                 return 0;
 			}
@@ -942,8 +949,8 @@ namespace CaldeLin.Imaging.Basic.IO
         {
             try
             {
-                // Only a FileStream is reopened; any other stream reports success as is. Reopening
-                // goes through OpenFile, so the stream comes back read-only.
+                // Only a FileStream is reopened; any other stream reports success as is. A file
+                // opened for writing is reopened for writing, any other read-only.
                 if (this.IsFileStream())
                 {
                     if (this.isStreamOpened())
@@ -952,7 +959,7 @@ namespace CaldeLin.Imaging.Basic.IO
                     }
                     else
                     {
-                        return this.OpenFile(this.filePath);
+                        return this.isWritable ? this.OpenOrCreateFile(this.filePath) : this.OpenFile(this.filePath);
                     }
                 }
             }
