@@ -132,7 +132,7 @@ namespace TextSearchCache
                     char chb;
                     if (contextEnd >= wholeDocumentText.Length)
                     {
-                        chb = wholeDocumentText[contextEnd - 1];
+                        chb = ' ';
                     }
                     else
                     {
@@ -354,7 +354,7 @@ namespace TextSearchCache
             chrResult.CharValue = chrOperator.GetCharval();
             chrResult.CharIndex = operatorOffset + idx;
             chrResult.PageIndex = GetPageIndex(offsets, idx, pageOffset, operatorOffset);
-            chrResult.IndexAtPage = idx - offsets[chrResult.PageIndex - pageOffset];
+            chrResult.IndexAtPage = idx + operatorOffset - offsets[chrResult.PageIndex - pageOffset];
             if (chrOperator is CachedCharOperator)
                 chrResult.IsSystemFont = ((CachedCharOperator)chrOperator).IsSystemFont;
 

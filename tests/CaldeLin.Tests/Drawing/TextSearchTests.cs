@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using CaldeLin.Imaging.Basic;
 using CaldeLin.Imaging.Basic.Core;
@@ -110,6 +111,22 @@ namespace CaldeLin.Tests.Drawing
             Assert.Equal(2, hello.Result.Count);
             AssertArea(hello.Result[0], 0, 0, 0, 5 * TextChar.Width);
             AssertArea(hello.Result[1], 2, 2 * TextChar.Width, 0, 5 * TextChar.Width);
+        }
+
+        [Fact]
+        public void WholeWordsAtTheEndOfACacheEntryAndPagesAfterAFullRange()
+        {
+            // An entry whose text ends with the word, without the space the document's cache puts there.
+            string cache = CacheFile();
+            File.WriteAllText(cache, "BeginText+kaishi\nhelloEOCO+jiesu\n0,0\n0\n" + string.Concat("hello".Select((c, i) => (int)c + "," + (7.5 * i).ToString(CultureInfo.InvariantCulture) + ",0,7.5,16,0\n")));
+            Assert.True(Search(cache, "hello", wholeWord: true).HaveMatched);
+
+            // Over 200000 characters close a range, so the second page is the cache's next entry.
+            cache = CacheFile();
+            new TextDocument(new string('x', 200001), "a hello").CacheSearchInfo(cache);
+            CharSearchResult h = Search(cache, "hello", wholeWord: true).Result[0].CharResults[0];
+            Assert.Equal(1, h.PageIndex);
+            Assert.Equal(2, h.IndexAtPage);
         }
 
         [Fact]
