@@ -276,6 +276,8 @@ namespace CaldeLin.Tests.Codec
             Assert.Throws<RECodecException>(() => new JPGDecoder().DecodeImage(new FileIOMgr(new MemoryStream(bmp))));
             Assert.Null(JPGDecoder.DecodeImage(bmp));
             Assert.Null(JPGDecoder.GetSegmentMgr(bmp));
+            // Nor does the encoder take a mode that it cannot code.
+            Assert.ThrowsAny<Exception>(() => CodecImages.Encode(new JPGEncoder(), new REImage(4, 4, ImageMode.RGB332)));
         }
 
         [Fact]

@@ -130,13 +130,36 @@ namespace CaldeLin.Tests.Drawing
             AssertPixel(Color.FromArgb(210, 190, 230), bm, 1);
         }
 
+        private static Bitmap OtherFormat(Color color)
+        {
+            Bitmap bm = new Bitmap(1, 1, PixelFormat.Format32bppRgb);
+            bm.SetPixel(0, 0, color);
+            return bm;
+        }
+
         [Fact]
         public void EffectsReachBitmapsOfOtherFormats()
         {
-            Bitmap bm = new Bitmap(1, 1, PixelFormat.Format32bppRgb);
-            bm.SetPixel(0, 0, Color.FromArgb(220, 10, 100));
+            Bitmap bm = OtherFormat(Color.FromArgb(220, 10, 100));
             ImageViewEffectProcessing.LumBrightness(bm, 0.2f);
             AssertPixel(Color.FromArgb(255, 61, 151), bm, 0);
+
+            // Lightness (220 + 10 + 100) / 3 / 255 = 0.43 lies under the threshold.
+            bm = OtherFormat(Color.FromArgb(220, 10, 100));
+            ImageViewEffectProcessing.BlackWhiteEffect(bm, 0.5f);
+            AssertPixel(Color.Black, bm, 0);
+
+            bm = OtherFormat(Color.FromArgb(220, 10, 100));
+            ImageViewEffectProcessing.HSL(bm, 1, 0, 1);
+            Color hsl = bm.GetPixel(0, 0);
+            Assert.Equal(hsl.R, hsl.G);
+            Assert.Equal(hsl.R, hsl.B);
+
+            bm = OtherFormat(Color.FromArgb(220, 10, 100));
+            ImageViewEffectProcessing.GreyEffect(bm);
+            Color grey = bm.GetPixel(0, 0);
+            Assert.Equal(grey.R, grey.G);
+            Assert.InRange(grey.R, 83, 85);
         }
 
         [Fact]
