@@ -1391,9 +1391,9 @@ namespace CaldeLin.Imaging.Drawing
         ///</exception>
         public GlyphBitmap GetGlyphBitmap(float fontSize, int unicodeValue, Color c)
         {
-            // The cache is checked before size or color, so a glyph cached at another size or
-            // color is returned unchanged.
-            if (IsLoaded(unicodeValue))
+            // A glyph cached at another size is rendered again. The color is not compared, so a
+            // glyph cached in another color is returned unchanged.
+            if (IsLoaded(unicodeValue) && glyphCache[unicodeValue].GlyphSize == fontSize)
             {
                 return glyphCache[unicodeValue];
             }

@@ -242,12 +242,13 @@ namespace CaldeLin.Imaging.Basic.Codec
 					for (int i = 0; i < record.wm; i++)
 					{
 						t = record.wn[srcIndex++];
-						// Bits are inverted so that JBIG2 black (1) becomes 0. The image is tagged
-						// Grayscale even though each byte holds packed 1-bit pixels.
+						// Bits are inverted so that JBIG2 black (1) becomes 0, the first entry of
+						// the monochrome palette.
 						buf[bufIndex++] = (byte)(t ^ 0xff);
 					}
 				}
-				return new REImage(record.wk, record.wl, ImageMode.Grayscale, buf);
+				// The rows are packed 1-bit pixels, top row first.
+				return new REImage(record.wk, record.wl, ImageMode.Monochrome, buf, null, false, true, false);
 			}
 			catch (Exception ex) { }
 			return null;
